@@ -1,0 +1,115 @@
+using UnityEngine;
+
+public abstract class HelperHitEntity : RaycastCollisionReceiver
+{
+	public Texture LifeNormalTexture;
+
+	public Texture LifeDangerTexture;
+
+	protected Material[][] myMats;
+
+	public EntityData Data;
+
+	private Transform _myT;
+
+	public abstract void applyHit(float Damage, Vector3 ImpactPoint, bool IsPhysicalHit);
+
+	public float LifeInDangerRatio = 0.3f;
+
+	protected override void OnStateChange()
+	{
+		base.OnStateChange();
+		if (base.State == SwarmItem.STATE.READY && this.myMesh != null)
+		{
+			// Materials are collected only once, so later READY transitions reuse them; renderers
+			// added under myMesh after the first READY are never recolored.
+			if (this.myMats == null || this.myMats.Length == 0)
+			{
+				Renderer[] componentsInChildren = this.myMesh.GetComponentsInChildren<Renderer>();
+				int num = componentsInChildren.Length;
+				this.myMats = new Material[num][];
+				for (int i = 0; i < num; i++)
+				{
+					// Renderer.materials hands back per-renderer instances, so recoloring here
+					// leaves shared materials on other objects untouched.
+					this.myMats[i] = componentsInChildren[i].materials;
+				}
+			}
+			this.setNormalMatcap();
+		}
+	}
+
+	public void setNormalMatcap()
+	{
+		this.setMatcapTexture(this.LifeNormalTexture);
+		this.setBorderColor(Color.black);
+	}
+
+	public void setDangerMatcap()
+	{
+		// Only the border turns red; the matcap texture keeps whatever was last set, and
+		// LifeDangerTexture is not applied here.
+		this.setBorderColor(Color.red);
+	}
+
+	private void setMatcapTexture(Texture newTexture)
+	{
+		// A null texture leaves the current matcap in place instead of clearing it.
+		if (this.myMats != null && newTexture != null)
+		{
+			int num = this.myMats.Length;
+			for (int i = 0; i < num; i++)
+			{
+				int num2 = this.myMats[i].Length;
+				for (int j = 0; j < num2; j++)
+				{
+					this.myMats[i][j].SetTexture("_MatCap", newTexture);
+				}
+			}
+		}
+	}
+
+	private void setBorderColor(Color newColor)
+	{
+		if (this.myMats != null)
+		{
+			int num = this.myMats.Length;
+			for (int i = 0; i < num; i++)
+			{
+				int num2 = this.myMats[i].Length;
+				for (int j = 0; j < num2; j++)
+				{
+					// Unlike setMatcapTexture, null material slots are skipped here.
+					if (this.myMats[i][j] != null)
+					{
+						this.myMats[i][j].SetColor("_Color", newColor);
+					}
+				}
+			}
+		}
+	}
+
+	public new Transform myT
+	{
+		get
+		{
+			if (this._myT == null)
+			{
+				this._myT = base.gameObject.transform;
+			}
+			return this._myT;
+		}
+	}
+
+	public virtual bool AiIsBoss()
+	{
+		return false;
+	}
+
+	public enum HitTypes
+	{
+		PlayerBullet,
+		EnemyBullet,
+		LaserBeam
+	}
+}
