@@ -156,7 +156,36 @@ public class DataCache : PanelData<DataCache>
 		TextVulnerable,
 		TextPowerUp,
 		PlayerChargedEffect,
-		TextFinishIt
+		TextFinishIt,
+
+		WarningBigger,
+		Explosion,
+		EnemyBigExplosion,
+		EnemyMediumExplosion,
+		EnemySmallExplosion,
+
+		EffectLoopEliteTrail = TrailElite,
+		EffectLoopBossTrail = TrailBoss,
+		ExplosionComic = Explosion_Enemy,
+		ExplosionCrossElite = Explosion_Enemy_Elite,
+		ExplosionOneShootBoss = Explosion_Enemy_Boss
+	}
+
+	// These index the same Effects pool as EffectType, after its last slot.
+	public enum EffectNames
+	{
+		LargeExplosion = (int)EffectType.EnemySmallExplosion + 1,
+		BoltTrack,
+		Quasar,
+		Implosion
+	}
+
+	public enum ComplexUIEffects
+	{
+		vzzzzhhh_startsDefenseMode = (int)EffectNames.Implosion + 1,
+		vzzzzhhh_endsDefenseMode,
+		vzzzzhhh_apartsTwoParts,
+		dragon_bossChangedState
 	}
 
 	public enum BonusType
@@ -169,7 +198,18 @@ public class DataCache : PanelData<DataCache>
 		OLBoost,
 		ShootingBoost,
 		WeaponBoost,
-		FullPowerUp
+		FullPowerUp,
+		vzzzzhhh_BigBoost,
+		vzzzzhhh_BigMoney,
+		vzzzzhhh_MediumMoney,
+		vzzzzhhh_SmallMoney,
+
+		SpriteAmmo = AmmoBoost,
+		SpriteEngine = EngineBoost,
+		SpriteOverload = OLBoost,
+		SpriteShooting = ShootingBoost,
+		SpriteWeapon = WeaponBoost,
+		BossBonus = FullPowerUp
 	}
 
 	public SwarmItemManager PlayerBullets;

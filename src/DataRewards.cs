@@ -386,7 +386,7 @@ public class DataRewards : PanelData<DataRewards> {
         bool showSuccessUnlockMessage = false;
         if (extraStages != null) {
           for (int i = 0; i < extraStages.Length; i++) {
-            Log ("Unlocking extra stage [4-{0}]",extraStages[i]);
+            Log (string.Format("Unlocking extra stage [4-{0}]",extraStages[i]));
             StageData extraStage = StageData.Load (4, extraStages[i]);
             // The unlock dialog is shown only if at least one extra stage was not already enabled.
             // Replaying an unlocking level stays silent.

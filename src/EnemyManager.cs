@@ -43,7 +43,6 @@ public class EnemyManager : HelperHitEntity
 	protected const float BASE_BONUS_WEAPON = 1f;
 	
 	public HelperLaser Laser;
-    public Transform myMesh;
 	
 	public tk2dUIProgressBar LifeBar;
     public GameObject[] EliteComponents;
@@ -344,7 +343,7 @@ public class EnemyManager : HelperHitEntity
         }
 
 		base.OnStateChange ();
-		if(State == STATE.Active)
+		if(State == STATE.ACTIVE)
 		{
 			PanelData<DataStage>.i.EnemyList.Add(myT);
 			PanelData<DataStage>.i.CurrentEnemyCount++;

@@ -223,7 +223,7 @@ public class EnemyManagerBoss5 : EnemyManager
             BossCooldownScale = 0.5f;
             if (PanelData<DataStage>.i.CurrentGameType == DataStage.GameType.Campaign)
             {
-                PanelData<DataMusic>.i.CrossfadeTrackC(DataMusic.MusicTrackFiles.Boss3, true);
+                PanelData<DataMusic>.i.CrossfadeTrackC(DataMusic.MusicTrackFiles.Boss3, true, false);
             }
         }
 
@@ -238,7 +238,7 @@ public class EnemyManagerBoss5 : EnemyManager
         Vector3[] vectorPath = new Vector3[31];
         for (int n = 0; n < 30; n++)
         {
-            vectorPath[n] = PanelData<DataStage>.i.GetRandomStagePoint();
+            vectorPath[n] = PanelData<DataStage>.i.GetRandomStagePoint(0.5f);
         }
         vectorPath[30] = CampPos;
         gameObject.MoveTo(vectorPath, 150, 0, EaseType.easeInOutSine);

@@ -10,6 +10,8 @@ public abstract class HelperHitEntity : RaycastCollisionReceiver
 
 	public EntityData Data;
 
+	public Transform myMesh;
+
 	private Transform _myT;
 
 	public abstract void applyHit(float Damage, Vector3 ImpactPoint, bool IsPhysicalHit);

@@ -11,7 +11,7 @@ public class UIPause : PanelUI<UIPause>
 	public void ShowOptions ()
 	{
 		Log("Showing options");
-		PanelData<DataOptions>.i.LoadData();
+		PanelData<DataOptions>.i.LoadData(true, true);
 		// The coroutines run on DataGame, because this panel is being disabled and could not keep
 		// running them itself.
 		PanelData<DataGame>.i.StartCoroutine(UIOptions.Enable());

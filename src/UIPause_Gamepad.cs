@@ -28,7 +28,7 @@ public class UIPause_Gamepad : PanelUI<UIPause_Gamepad>
 	public void ShowOptions ()
 	{
 		Log("Showing options");
-		PanelData<DataOptions>.i.LoadData();
+		PanelData<DataOptions>.i.LoadData(true, true);
 		PanelData<DataGame>.i.StartCoroutine(UIOptions.Enable());
 		PanelData<DataGame>.i.StartCoroutine(UIPause_Gamepad.Disable());
 	}

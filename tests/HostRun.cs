@@ -1,0 +1,36 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+
+/// <summary>
+/// Runs the host program with a script and gives back its log.
+/// </summary>
+public static class HostRun
+{
+	public static string NewDataFolder()
+	{
+		string folder = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(folder);
+		return folder;
+	}
+
+	public static string Run(string script, params string[] args)
+	{
+		string scriptFile = Path.GetTempFileName();
+		File.WriteAllText(scriptFile, script);
+		ProcessStartInfo start = new ProcessStartInfo("dotnet");
+		start.ArgumentList.Add(typeof(Program).Assembly.Location);
+		foreach (string arg in args)
+			start.ArgumentList.Add(arg);
+		start.ArgumentList.Add(scriptFile);
+		start.RedirectStandardOutput = true;
+		start.RedirectStandardError = true;
+		using (Process process = Process.Start(start))
+		{
+			string output = process.StandardOutput.ReadToEnd() + process.StandardError.ReadToEnd();
+			process.WaitForExit();
+			File.Delete(scriptFile);
+			return output;
+		}
+	}
+}
