@@ -140,6 +140,9 @@ public static class Program
 			FingerGestures.Up(0, center);
 			Steps(1);
 			break;
+		case "show":
+			Show(w[1]);
+			break;
 		case "quit":
 			return false;
 		default:
@@ -182,6 +185,22 @@ public static class Program
 		}
 		if (item == null || !item.SimulateClick())
 			Console.WriteLine("Nothing to tap at " + path);
+	}
+
+	/// <summary>
+	/// Prints the position and rotation of the object at a path.
+	/// </summary>
+	static void Show(string path)
+	{
+		GameObject target = SceneBuilder.Find(path);
+		if (target == null)
+		{
+			Console.WriteLine("Nothing to show at " + path);
+			return;
+		}
+		Quaternion r = target.transform.rotation;
+		Console.WriteLine("[" + EngineLoop.Frame + "] " + path + ": position " + target.transform.position +
+			string.Format(CultureInfo.InvariantCulture, " rotation ({0:F3}, {1:F3}, {2:F3}, {3:F3})", r.x, r.y, r.z, r.w));
 	}
 
 	static void Drag(float dx, float dy)

@@ -8,17 +8,56 @@ using static SceneBuilder;
 /// </summary>
 public static partial class Scenes
 {
+	/// <summary>
+	/// The screenshot keys, a spinning helper and a ring, the stats graph, and the PvP panel's
+	/// stage tiles. The cameras the screenshots render are DataCamera's.
+	/// </summary>
 	static void BuildHelpers()
 	{
+		Add<ScreenShootCapture>();
+		Add<ScreenShootTaker>();
+		HelperRotation rotation = Add<HelperRotation>();
+		rotation.myTransform = rotation.transform;
+		RingRotation ring = Add<RingRotation>();
+		ring.RotationAxis = Vector3.forward;
+		ring.RotationSpeed = 30;
+		HelperStatsGraph graph = Add<HelperStatsGraph>();
+		graph.EngineColor = Color.red;
+		graph.AmmoColor = Color.green;
+		graph.WeaponColor = Color.blue;
+		PositionBar("UIHangar");
+		PositionBar("UIExtra");
+		PositionBar("UIOptions");
+		UIItem_Stage[] pvpStages = Children<UIItem_Stage>(Find("UIPvP").GetComponent<UIPvP>(), "PvPStages", 2);
+		foreach (UIItem_Stage stage in pvpStages)
+		{
+			stage.Title = string.Empty;
+			stage.GameType = DataStage.GameType.Custom;
+		}
 	}
 
 	/// <summary>
-	/// A blank clip of a few seconds for each music and effect track.
+	/// The bar beside a panel's list whose marker follows the selected item, from the top entry
+	/// down to the last; the panel finds it among its children.
+	/// </summary>
+	static void PositionBar(string panel)
+	{
+		UIPositionBar bar = Add<UIPositionBar>(Find(panel).transform);
+		bar.PositionStart = Obj("PositionStart", bar.transform).transform;
+		bar.PositionStart.position = new Vector3(14, 10, 0);
+		bar.PositionEnd = Obj("PositionEnd", bar.transform).transform;
+		bar.PositionEnd.position = new Vector3(14, -10, 0);
+	}
+
+	/// <summary>
+	/// A blank clip for each music and effect track: music tracks of three minutes (a survival
+	/// stage starts them at a random point at least SurvivalChangeTime before their end), effects
+	/// of a second.
 	/// </summary>
 	static void BuildMusic()
 	{
 		DataMusic music = Add<DataMusic>();
-		music.MusicTracks = Clips(typeof(DataMusic.MusicTrackFiles), 30);
+		music.MusicTracks = Clips(typeof(DataMusic.MusicTrackFiles), 180);
 		music.FxTracks = Clips(typeof(DataMusic.FXTrackFiles), 1);
 		music.StageList = new[] { DataMusic.MusicTrackFiles.Stage2, DataMusic.MusicTrackFiles.Stage3, DataMusic.MusicTrackFiles.Stage4, DataMusic.MusicTrackFiles.Stage5 };
 		music.BossList = new[] { DataMusic.MusicTrackFiles.Boss1, DataMusic.MusicTrackFiles.Boss2, DataMusic.MusicTrackFiles.Boss3, DataMusic.MusicTrackFiles.Boss4, DataMusic.MusicTrackFiles.Boss5, DataMusic.MusicTrackFiles.Boss6 };
