@@ -1,0 +1,154 @@
+using System;
+using System.Diagnostics;
+using System.Globalization;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Xunit;
+
+/// <summary>
+/// Music and sound, the screenshot keys and the scene helpers.
+/// </summary>
+public class MusicTests
+{
+	[Fact]
+	public void TitleCrossfadesToTheMenuTrackOverTheCrossfadeTimeAndEffectsPlay()
+	{
+		string log = HostRun.Run("wait 300\ntap UIMenu_Bottom/ExitToggle\nwait 5", "--data", HostRun.NewDataFolder());
+		Assert.Contains("[DataMusic] Crossfading from [] to [Menu1 (UnityEngine.AudioClip)]", log);
+		// CrossFadeTime is 2 s: 120 frames from the start of the fade to its end.
+		Assert.Equal(120, FrameOf(log, "[DataMusic] Cross-fade finished") - FrameOf(log, "[DataMusic] Crossfading from"));
+		Assert.Contains("[DataMusic] Stored last played track", log);
+		Assert.Contains("[DataMusic] Playing DialogQuestion", log);
+		Assert.DoesNotContain("Exception", log);
+	}
+
+	[Fact]
+	public void F12SkipsTakenNamesAndPWritesOnePngACameraBesideTheDataFolder()
+	{
+		string game = HostRun.NewDataFolder();
+		string shots = Path.Combine(game, "screenshots");
+		Directory.CreateDirectory(shots);
+		File.WriteAllText(Path.Combine(game, "screenshot1.png"), "taken");
+		string log = RunIn(game, "wait 30\nkey F12\nkey F12\nkey P\nwait 1", "--data", Path.Combine(game, "Data"));
+		Assert.DoesNotContain("Exception", log);
+
+		Assert.Equal("taken", File.ReadAllText(Path.Combine(game, "screenshot1.png")));
+		int[] f12 = PngSize(Path.Combine(game, "screenshot2.png"));
+		Assert.Equal(f12, PngSize(Path.Combine(game, "screenshot3.png")));
+		Assert.False(File.Exists(Path.Combine(game, "screenshot4.png")));
+
+		// P renders each camera (DataCamera's three) at the screen's size.
+		string[] files = Directory.GetFiles(shots, "screen*.png");
+		Assert.Equal(3, files.Length);
+		foreach (string file in files)
+			Assert.Equal(f12, PngSize(file));
+		Directory.Delete(game, true);
+	}
+
+	[Fact]
+	public void OWritesTheOversizedPngs()
+	{
+		string game = HostRun.NewDataFolder();
+		Directory.CreateDirectory(Path.Combine(game, "screenshots"));
+		RunIn(game, "wait 30\nkey O\nwait 1", "--data", Path.Combine(game, "Data"));
+		string[] files = Directory.GetFiles(Path.Combine(game, "screenshots"), "screen*.png");
+		Assert.Equal(3, files.Length);
+		Assert.Equal(new[] { 4096, 2304 }, PngSize(files[0]));
+		Directory.Delete(game, true);
+	}
+
+	[Fact]
+	public void RotatorsTurnByTheirSpeedsOverFrames()
+	{
+		string log = HostRun.Run("wait 60\nshow HelperRotation\nshow RingRotation\nwait 10\nshow HelperRotation\nwait 50\nshow RingRotation",
+			"--data", HostRun.NewDataFolder());
+		double[] spin = Angles(log, "HelperRotation", 1);
+		double[] ring = Angles(log, "RingRotation", 2);
+		// HelperRotation: 720 degrees a second at game speed 1, around up; 10 frames give 120.
+		Assert.InRange(Turn(spin[0], spin[1]), 119.5, 120.5);
+		// RingRotation: 30 degrees a second around its axis (z here); 60 frames give 30.
+		Assert.InRange(Turn(ring[0], ring[1]), 29.5, 30.5);
+	}
+
+	[Fact]
+	public void PositionBarMarkerFollowsTheHangarRowsDownToTheEnd()
+	{
+		string log = HostRun.Run("wait 300\npress Action1\nwait 60\npress DPadDown\nwait 2\npress DPadDown\nwait 2\npress Action1\nwait 60\n" +
+			"press DPadDown\nwait 2\npress DPadDown\nwait 2\nshow UIHangar/UIPositionBar/PositionCurrent\n" +
+			"press DPadDown\nwait 2\npress DPadDown\nwait 2\nshow UIHangar/UIPositionBar/PositionCurrent",
+			"--pad", "--data", HostRun.NewDataFolder());
+		// Five rows between y 10 and -10: row 2 halfway, row 4 at the end, in front of the bar.
+		Assert.Contains("UIHangar/UIPositionBar/PositionCurrent: position (14.0, 0.0, -0.5)", log);
+		Assert.Contains("UIHangar/UIPositionBar/PositionCurrent: position (14.0, -10.0, -0.5)", log);
+	}
+
+	static int FrameOf(string log, string text)
+	{
+		string line = log.Split('\n').First(l => l.Contains(text));
+		return int.Parse(line.Substring(1, line.IndexOf(']') - 1));
+	}
+
+	/// <summary>
+	/// The angles in degrees of the shown rotations of an object about the axis (1 y, 2 z).
+	/// </summary>
+	static double[] Angles(string log, string path, int axis)
+	{
+		return Regex.Matches(log, Regex.Escape(path) + @": position \S+ \S+ \S+ rotation \(([-\d.]+), ([-\d.]+), ([-\d.]+), ([-\d.]+)\)")
+			.Select(m => 2 * Math.Atan2(double.Parse(m.Groups[1 + axis].Value, CultureInfo.InvariantCulture),
+				double.Parse(m.Groups[4].Value, CultureInfo.InvariantCulture)) * 180 / Math.PI)
+			.ToArray();
+	}
+
+	static double Turn(double from, double to)
+	{
+		return ((to - from) % 360 + 360) % 360;
+	}
+
+	/// <summary>
+	/// Width and height of an RGB PNG file, after checking its signature and that its image data
+	/// inflates to the rows of that size.
+	/// </summary>
+	static int[] PngSize(string file)
+	{
+		byte[] png = File.ReadAllBytes(file);
+		Assert.Equal(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 }, png.Take(8).ToArray());
+		Assert.Equal("IHDR", System.Text.Encoding.ASCII.GetString(png, 12, 4));
+		int width = Int(png, 16), height = Int(png, 20);
+		int idat = Int(png, 33);
+		Assert.Equal("IDAT", System.Text.Encoding.ASCII.GetString(png, 37, 4));
+		using (ZLibStream z = new ZLibStream(new MemoryStream(png, 41, idat), CompressionMode.Decompress))
+		{
+			MemoryStream rows = new MemoryStream();
+			z.CopyTo(rows);
+			Assert.Equal((long)(width * 3 + 1) * height, rows.Length);
+		}
+		return new[] { width, height };
+	}
+
+	static int Int(byte[] b, int at)
+	{
+		return (b[at] << 24) | (b[at + 1] << 16) | (b[at + 2] << 8) | b[at + 3];
+	}
+
+	/// <summary>
+	/// Runs the host in a working folder (where F12's screenshots go) and gives back its log.
+	/// </summary>
+	static string RunIn(string folder, string script, params string[] args)
+	{
+		string scriptFile = Path.Combine(folder, "script.txt");
+		File.WriteAllText(scriptFile, script);
+		ProcessStartInfo start = new ProcessStartInfo("dotnet") { WorkingDirectory = folder, RedirectStandardOutput = true, RedirectStandardError = true };
+		start.ArgumentList.Add(typeof(Program).Assembly.Location);
+		foreach (string arg in args)
+			start.ArgumentList.Add(arg);
+		start.ArgumentList.Add(scriptFile);
+		using (Process process = Process.Start(start))
+		{
+			string output = process.StandardOutput.ReadToEnd() + process.StandardError.ReadToEnd();
+			process.WaitForExit();
+			return output;
+		}
+	}
+}
