@@ -16,9 +16,19 @@ public static class HostRun
 
 	public static string Run(string script, params string[] args)
 	{
+		return RunIn(null, script, args);
+	}
+
+	/// <summary>
+	/// Runs the host in a working folder (the current one when null) and gives back its log.
+	/// </summary>
+	public static string RunIn(string folder, string script, params string[] args)
+	{
 		string scriptFile = Path.GetTempFileName();
 		File.WriteAllText(scriptFile, script);
 		ProcessStartInfo start = new ProcessStartInfo("dotnet");
+		if (folder != null)
+			start.WorkingDirectory = folder;
 		start.ArgumentList.Add(typeof(Program).Assembly.Location);
 		foreach (string arg in args)
 			start.ArgumentList.Add(arg);

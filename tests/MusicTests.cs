@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.IO.Compression;
@@ -31,7 +30,7 @@ public class MusicTests
 		string shots = Path.Combine(game, "screenshots");
 		Directory.CreateDirectory(shots);
 		File.WriteAllText(Path.Combine(game, "screenshot1.png"), "taken");
-		string log = RunIn(game, "wait 30\nkey F12\nkey F12\nkey P\nwait 1", "--data", Path.Combine(game, "Data"));
+		string log = HostRun.RunIn(game, "wait 30\nkey F12\nkey F12\nkey P\nwait 1", "--data", Path.Combine(game, "Data"));
 		Assert.DoesNotContain("Exception", log);
 
 		Assert.Equal("taken", File.ReadAllText(Path.Combine(game, "screenshot1.png")));
@@ -52,7 +51,7 @@ public class MusicTests
 	{
 		string game = HostRun.NewDataFolder();
 		Directory.CreateDirectory(Path.Combine(game, "screenshots"));
-		RunIn(game, "wait 30\nkey O\nwait 1", "--data", Path.Combine(game, "Data"));
+		HostRun.RunIn(game, "wait 30\nkey O\nwait 1", "--data", Path.Combine(game, "Data"));
 		string[] files = Directory.GetFiles(Path.Combine(game, "screenshots"), "screen*.png");
 		Assert.Equal(3, files.Length);
 		Assert.Equal(new[] { 4096, 2304 }, PngSize(files[0]));
@@ -130,25 +129,5 @@ public class MusicTests
 	static int Int(byte[] b, int at)
 	{
 		return (b[at] << 24) | (b[at + 1] << 16) | (b[at + 2] << 8) | b[at + 3];
-	}
-
-	/// <summary>
-	/// Runs the host in a working folder (where F12's screenshots go) and gives back its log.
-	/// </summary>
-	static string RunIn(string folder, string script, params string[] args)
-	{
-		string scriptFile = Path.Combine(folder, "script.txt");
-		File.WriteAllText(scriptFile, script);
-		ProcessStartInfo start = new ProcessStartInfo("dotnet") { WorkingDirectory = folder, RedirectStandardOutput = true, RedirectStandardError = true };
-		start.ArgumentList.Add(typeof(Program).Assembly.Location);
-		foreach (string arg in args)
-			start.ArgumentList.Add(arg);
-		start.ArgumentList.Add(scriptFile);
-		using (Process process = Process.Start(start))
-		{
-			string output = process.StandardOutput.ReadToEnd() + process.StandardError.ReadToEnd();
-			process.WaitForExit();
-			return output;
-		}
 	}
 }
