@@ -10,8 +10,34 @@ public static partial class Scenes
 {
 	static void BuildHangarPanels()
 	{
+		// Five upgrade rows, top to bottom; each row buys the primary stat of its pair.
 		UIHangar hangar = Add<UIHangar>();
-		Children<UIItem_HangarStat>(hangar, "StatItems", 5);
-		Add<UISkills>();
+		UIItem_HangarStat[] rows = Children<UIItem_HangarStat>(hangar, "StatItems", 5);
+		Stats.StatType[] primaries = { Stats.StatType.AmmoDamage, Stats.StatType.CriticalChance,
+			Stats.StatType.ShieldResistance, Stats.StatType.SpecialCharge, Stats.StatType.WeaponModel };
+		for (int i = 0; i < rows.Length; i++)
+			rows[i].StatType = primaries[i];
+		hangar.AmmoStat = rows[0];
+		hangar.CriticalStat = rows[1];
+		hangar.ShieldStat = rows[2];
+		hangar.SpecialStat = rows[3];
+		hangar.WeaponStat = rows[4];
+		// The gamepad cursor's position bar, looked up under the panel.
+		Add<UIPositionBar>(hangar.transform);
+
+		// A tab a skill class group (Laser, MultiShoot, Shield, Misc), then one tile a skill, in the
+		// order of SkillType; the tile's toggle is clicked by its inner item.
+		UISkills skills = Add<UISkills>();
+		Children<tk2dUIToggleControl>(skills, "GroupToggles", 4);
+		UIItem_Skill[] tiles = Children<UIItem_Skill>(skills, "SkillItems", Enum.GetValues(typeof(SkillData.SkillType)).Length);
+		for (int i = 0; i < tiles.Length; i++)
+		{
+			tiles[i].SkillType = (SkillData.SkillType)i;
+			tiles[i].Title = string.Empty;
+			tiles[i].SelfUI = Add<tk2dUIToggleControl>("SelfUI", tiles[i].transform);
+			tiles[i].InnerUI = Add<tk2dUIItem>("InnerUI", tiles[i].SelfUI.transform);
+			tiles[i].InnerUI.gameObject.AddComponent<BoxCollider>();
+			tiles[i].SelfUI.uiItem = tiles[i].InnerUI;
+		}
 	}
 }
