@@ -22,8 +22,6 @@ public static partial class Scenes
 		hangar.ShieldStat = rows[2];
 		hangar.SpecialStat = rows[3];
 		hangar.WeaponStat = rows[4];
-		// The gamepad cursor's position bar, looked up under the panel.
-		Add<UIPositionBar>(hangar.transform);
 
 		// A tab a skill class group (Laser, MultiShoot, Shield, Misc), then one tile a skill, in the
 		// order of SkillType; the tile's toggle is clicked by its inner item.
