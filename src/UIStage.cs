@@ -37,25 +37,36 @@ public class UIStage : PanelUI<UIStage>
 		LevelLabel.text = BossLabelText;
 	}
 
-	// The bars are set every frame, so they do not log.
+	// The bars are set every frame, so they log only when they cross a tenth.
 	public void SetStage(float Value)
 	{
+		LogStep("Stage bar", StageBar.Value, Value);
 		StageBar.Value = Value;
 	}
 
 	public void SetBoss(float Value)
 	{
+		LogStep("Boss bar", BossBar.Value, Value);
 		BossBar.Value = Value;
 	}
 
 	public void SetEnergy(float Value)
 	{
+		LogStep("Energy bar", EnergyBar.Value, Value);
 		EnergyBar.Value = Value;
 	}
 
 	public void SetHull(float Value)
 	{
+		LogStep("Hull bar", HullBar.Value, Value);
 		HullBar.Value = Value;
+	}
+
+	void LogStep(string bar, float OldValue, float Value)
+	{
+		int step = Mathf.CeilToInt(Mathf.Clamp01(Value) * 10f);
+		if (step != Mathf.CeilToInt(OldValue * 10f))
+			Log(bar + ": " + step * 10 + "%");
 	}
 
 	public void SwitchToBossBar()

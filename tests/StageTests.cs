@@ -1,0 +1,109 @@
+using System.Linq;
+using System.Text.RegularExpressions;
+using Xunit;
+
+public class StageTests
+{
+	const string TouchCampaign = "wait 600\ntap UIMenu_Top/CampaignToggle\nwait 30\n";
+
+	/// <summary>
+	/// A stage's own exceptions; the fight's pools (player shots, enemies) are not filled by this
+	/// part of the scene yet, so their activations are left out.
+	/// </summary>
+	internal static string[] StageExceptions(string log)
+	{
+		return log.Split('\n').Where(l => l.Contains("Exception") && !l.Contains("SwarmItemManager.ActivateItem")).ToArray();
+	}
+
+	static int FrameOf(string log, string text)
+	{
+		Match m = Regex.Match(log, @"\[(\d+)\] [^\n]*" + Regex.Escape(text));
+		Assert.True(m.Success, "missing: " + text);
+		return int.Parse(m.Groups[1].Value);
+	}
+
+	[Fact]
+	public void CampaignStageRunsPastTheTutorialToItsEndAndBackToTheMenus()
+	{
+		string log = HostRun.Run(TouchCampaign +
+			"tap UICampaign/WorldGrids[0]/Stage0\ntap UICampaign/WorldGrids[0]/Stage0/PlayButton\nwait 60\n" +
+			"tap UITutorial/ContinueButton\nwait 300\n" +
+			"tap UIStage/PauseButton\nwait 600\ntap UIPause/ResumeButton\nwait 6000",
+			"--seed", "3", "--data", HostRun.NewDataFolder());
+		Assert.Contains("[DataMap] Starting stage, Type: [Campaign] WorldStage [0-0]", log);
+		Assert.Contains("[UITutorial] Enabled", log);
+		Assert.True(FrameOf(log, "[UITutorial] Tutorial finished") < FrameOf(log, "[DataStage] Entering new stage, world: 1 index: 1 level: 1"));
+		Assert.Contains("[UIStage] Level label: 1", log);
+		Assert.Contains("[UIStage] Enabled", log);
+		Assert.Contains("[DataStage] Pausing game", log);
+		Assert.Contains("[UIPause] Enabled", log);
+		Assert.Contains("[DataStage] Un-pausing game", log);
+		// The timer runs down the stage bar, and stands still while paused.
+		Assert.True(FrameOf(log, "[UIStage] Stage bar: 90%") > FrameOf(log, "[DataStage] Un-pausing game"));
+		Assert.True(FrameOf(log, "[UIStage] Stage bar: 50%") < FrameOf(log, "[DataStage] Stage clear"));
+		int clear = FrameOf(log, "[DataStage] Stage clear");
+		Assert.True(FrameOf(log, "[UIRewards] Calculating rewards") > clear);
+		Assert.Contains("[DataRewards] Stage has been cleared for the first time", log);
+		Assert.Contains("[UIStage] Disabled", log);
+		Assert.Contains("[UIRewards] Enabled", log);
+		Assert.True(log.LastIndexOf("[UIMenu_Top] Enabled") > log.IndexOf("[DataStage] Stage clear"));
+		Assert.True(log.LastIndexOf("[UIMenu_Bottom] Enabled") > log.IndexOf("[DataStage] Stage clear"));
+		Assert.Empty(StageExceptions(log));
+	}
+
+	[Fact]
+	public void PadPauseResumesThenFleesToTheRewardsAndTheGamepadMenu()
+	{
+		string log = HostRun.Run("wait 300\npress Action1\nwait 60\npress Action1\nwait 60\npress Action1\nwait 60\npress Action1\nwait 200\n" +
+			"press Start\nwait 30\npress Action2\nwait 30\npress Start\nwait 30\npress DPadDown\npress Action1\nwait 200\npress Action2\nwait 60",
+			"--pad", "--data", HostRun.NewDataFolder());
+		Assert.Contains("[UIPause_Gamepad] Enabled", log);
+		Assert.Contains("[DataStage] Un-pausing game", log);
+		Assert.Contains("[UIPause_Gamepad] Fleeing the stage", log);
+		Assert.Contains("[DataRewards] Player has failed clearing the stage", log);
+		Assert.DoesNotContain("Stage clear", log);
+		Assert.Contains("[UIRewards] Back to menu", log);
+		Assert.True(FrameOf(log, "[UIRewards] Back to menu") < log.Split('\n').Where(l => l.Contains("[UIMenu_Gamepad] Enabled")).Select(l => int.Parse(l.Substring(1, l.IndexOf(']') - 1))).Max());
+		Assert.Empty(StageExceptions(log));
+	}
+
+	[Fact]
+	public void OnlyTheFirstCampaignStageShowsTheTutorialAndLockedStagesDoNotStart()
+	{
+		string log = HostRun.Run(TouchCampaign +
+			"tap UICampaign/WorldGrids[0]/Stage3\ntap UICampaign/WorldGrids[0]/Stage3/PlayButton\n" +
+			"tap UICampaign/WorldGrids[0]/Stage1\ntap UICampaign/WorldGrids[0]/Stage1/PlayButton\nwait 200",
+			"--data", HostRun.NewDataFolder());
+		Assert.Contains("Nothing to tap at UICampaign/WorldGrids[0]/Stage3", log);
+		Assert.DoesNotContain("WorldStage [0-3]", log);
+		Assert.Contains("[DataMap] Starting stage, Type: [Campaign] WorldStage [0-1]", log);
+		Assert.DoesNotContain("[UITutorial]", log);
+		Assert.Contains("[DataStage] Entering new stage, world: 1 index: 2 level: 2", log);
+		Assert.Empty(StageExceptions(log));
+	}
+
+	[Fact]
+	public void ExtraSurvivalAndUnlockedBossBattleStart()
+	{
+		string data = HostRun.NewDataFolder();
+		string extra = "wait 600\ntap UIMenu_Top/ExtraStagesToggle\nwait 30\n";
+		string log = HostRun.Run(extra + "tap UIExtra/StageList/Stage0\ntap UIExtra/StageList/Stage6\ntap UIExtra/StageList/Stage6/PlayButton\nwait 200",
+			"--data", data);
+		Assert.Contains("Nothing to tap at UIExtra/StageList/Stage0", log);
+		Assert.Contains("[DataMap] Starting stage, Type: [Survival] WorldStage [0-6]", log);
+		Assert.Contains("[DataStage] Entering new stage", log);
+		Assert.Contains("[UIStage] Enabled", log);
+		Assert.Empty(StageExceptions(log));
+
+		// The first boss battle opens with 1-10; here the saved data opens it.
+		string prefs = System.IO.Path.Combine(data, "PlayerPrefs.txt");
+		System.IO.File.WriteAllText(prefs, System.IO.File.ReadAllText(prefs).Replace("WORLD4_STAGE0\tFalse", "WORLD4_STAGE0\tTrue"));
+		log = HostRun.Run(extra + "tap UIExtra/StageList/Stage0\ntap UIExtra/StageList/Stage0/PlayButton\nwait 320", "--data", data);
+		Assert.Contains("[DataMap] Starting stage, Type: [BossBattle] WorldStage [0-0]", log);
+		Assert.Contains("[UIStage] Enabled", log);
+		// A boss battle's stage time is one second, then the first queued boss comes.
+		Assert.Contains("[DataStage] Boss battle new boss", log);
+		Assert.Contains("[DataStage] Spawning new boss: BOSS_1S", log);
+		Assert.Contains("[UIStage] Showing boss bar", log);
+	}
+}
