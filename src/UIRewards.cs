@@ -24,6 +24,7 @@ public class UIRewards : PanelUI<UIRewards>
 		{
 			if (i < rows.Count)
 			{
+				Log(string.Format("Row: {0} {1} x{2}{3}", rows[i].Label, rows[i].Value.ToString("N0"), rows[i].Multiplier, rows[i].HasStar ? " perfect" : ""));
 				RewardItems[i].gameObject.SetActive(true);
 				RewardItems[i].SetStatus(rows[i]);
 			}

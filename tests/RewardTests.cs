@@ -1,0 +1,120 @@
+using System.IO;
+using System.Text.RegularExpressions;
+using Xunit;
+
+public class RewardTests
+{
+	const string TouchCampaign = "wait 600\ntap UIMenu_Top/CampaignToggle\nwait 30\n";
+
+	static string Play(int world, int stage)
+	{
+		string item = "UICampaign/WorldGrids[" + world + "]/Stage" + stage;
+		return (world > 0 ? "tap UICampaign/WorldToggles[" + world + "]\n" : "") + "tap " + item + "\ntap " + item + "/PlayButton\n";
+	}
+
+	const string Flee = "wait 300\ntap UIStage/PauseButton\nwait 30\ntap UIPause/ExitButton\nwait 200\n";
+
+	/// <summary>
+	/// A saved data folder from a first run, with the given campaign stages ("W_S") opened.
+	/// </summary>
+	static string DataWith(params string[] opened)
+	{
+		string data = HostRun.NewDataFolder();
+		HostRun.Run("wait 300", "--data", data);
+		string prefs = Path.Combine(data, "PlayerPrefs.txt");
+		string text = File.ReadAllText(prefs);
+		foreach (string stage in opened)
+		{
+			string[] ws = stage.Split('_');
+			text = text.Replace("WORLD" + ws[0] + "_STAGE" + ws[1] + "\tFalse", "WORLD" + ws[0] + "_STAGE" + ws[1] + "\tTrue");
+		}
+		File.WriteAllText(prefs, text);
+		return data;
+	}
+
+	static string Saved(string data, string key)
+	{
+		Match m = Regex.Match(File.ReadAllText(Path.Combine(data, "PlayerPrefs.txt")), "^" + key + "\t(.*)$", RegexOptions.Multiline);
+		return m.Groups[1].Value;
+	}
+
+	[Fact]
+	public void ClearingTheFirstStageBanksItsRowsAndUnlocksStagesThatStayAfterARestart()
+	{
+		string data = HostRun.NewDataFolder();
+		string log = HostRun.Run(TouchCampaign + Play(0, 0) + "wait 60\ntap UITutorial/ContinueButton\nwait 5500\n" +
+			"tap UIRewards/PlayAgainButton\nwait 60\ntap UITutorial/ContinueButton\n" + Flee + "tap UIRewards/PlayNextButton\nwait 300",
+			"--seed", "3", "--data", data);
+		Assert.Contains("[DataRewards] Stage has been cleared for the first time", log);
+		foreach (string row in new[] { "CLEAR 0 x1", "KILLS 0 x1", "COINS 0 x1", "HULL 0 x2 perfect", "BOSSES 0 x1", "BEGINNER 0 x1", "DIFFICULTY 0 x1" })
+			Assert.Contains("[UIRewards] Row: REWARD_ITEM_" + row, log);
+		Assert.Contains("[DataRewards] Stage status-> Clear [True] CoinStar [False] KillStar [False] HullStar [True]", log);
+		Assert.Contains("[DataRewards] Unlocking stage [0-3]", log);
+		Assert.Contains("[DataRewards] Added to bank: 0.53775", log);
+		Assert.Contains("[UIRewards] Next stage available: True", log);
+		// Play again starts 1-1 (with its tutorial), and fleeing it keeps the clear and the star.
+		Assert.Contains("[DataStage] Playing stage again", log);
+		Assert.Equal(2, Regex.Matches(log, @"Entering new stage, world: 1 index: 1 level: 1").Count);
+		Assert.Contains("[DataRewards] Player has failed clearing the stage", log);
+		Assert.Contains("[DataStage] Entering new stage, world: 1 index: 2 level: 2", log);
+		Assert.Empty(StageTests.StageExceptions(log));
+		Assert.Equal("True_True_False_True_False_0_0", Saved(data, "WORLD0_STAGE0"));
+
+		string restart = HostRun.Run(TouchCampaign, "--data", data);
+		Assert.Contains("[UICampaign] Setting stage [0] status, Enabled: [True], Clear: [True]", restart);
+		Assert.Contains("[UICampaign] Setting stage [1] status, Enabled: [True], Clear: [False]", restart);
+		Assert.Contains("[UICampaign] Setting stage [3] status, Enabled: [True], Clear: [False]", restart);
+		Assert.Contains("[UICampaign] Setting stage [4] status, Enabled: [False], Clear: [False]", restart);
+		Assert.StartsWith("0.54", Saved(data, "HANGAR_MONEY"));
+	}
+
+	[Fact]
+	public void FleeingAWorldsLastStageUnlocksNothingAndNextGoesToTheNextWorldOnlyWhenItIsOpen()
+	{
+		string data = DataWith("0_9");
+		string log = HostRun.Run(TouchCampaign + Play(0, 9) + Flee + "tap UIRewards/PlayNextButton\nwait 30", "--data", data);
+		Assert.Contains("[DataStage] Entering new stage, world: 1 index: 10 level: 10", log);
+		Assert.Contains("[DataRewards] Player has failed clearing the stage", log);
+		Assert.DoesNotContain("Unlocking", log);
+		Assert.Contains("[DataRewards] Checking stage status [1-0]", log);
+		Assert.Contains("[UIRewards] Next stage available: False", log);
+		Assert.Contains("Nothing to tap at UIRewards/PlayNextButton", log);
+		Assert.Equal("True_False_False_False_False_0_0", Saved(data, "WORLD0_STAGE9"));
+		Assert.StartsWith("False", Saved(data, "WORLD1_STAGE0"));
+
+		data = DataWith("0_9", "1_0");
+		log = HostRun.Run(TouchCampaign + Play(0, 9) + Flee + "tap UIRewards/PlayNextButton\nwait 300", "--data", data);
+		Assert.Contains("[UIRewards] Next stage available: True", log);
+		Assert.Contains("[DataStage] Entering new stage, world: 2 index: 1 level: 11", log);
+		Assert.Empty(StageTests.StageExceptions(log));
+	}
+
+	[Fact]
+	public void ClearingInTheLastCampaignWorldUnlocksNoExtraStage()
+	{
+		string data = DataWith("3_7");
+		string log = HostRun.Run(TouchCampaign + Play(3, 7) + "wait 8600", "--seed", "3", "--data", data);
+		Assert.Contains("[DataStage] Entering new stage, world: 4 index: 8 level: 38", log);
+		Assert.Contains("[DataStage] Stage clear", log);
+		Assert.Contains("[DataRewards] Unlocking stage [3-8]", log);
+		Assert.Contains("[DataRewards] Unlocking stage [3-9]", log);
+		Assert.DoesNotContain("Unlocking stage [4-", log);
+		Assert.Contains("[DataRewards] No extra stages unlocked", log);
+		Assert.StartsWith("True_True", Saved(data, "WORLD3_STAGE7"));
+		Assert.StartsWith("False", Saved(data, "WORLD4_STAGE0"));
+		Assert.Empty(StageTests.StageExceptions(log));
+	}
+
+	[Fact]
+	public void ABossLevelsTimerBringsItsBossInsteadOfAClear()
+	{
+		string data = DataWith("0_2");
+		string log = HostRun.Run(TouchCampaign + Play(0, 2) + "wait 6400", "--seed", "3", "--data", data);
+		Assert.Contains("[DataStage] Entering new stage, world: 1 index: 3 level: 3", log);
+		Assert.Contains("[DataStage] Campaign new boss", log);
+		Assert.Contains("[DataStage] Spawning new boss: BOSS_1A", log);
+		Assert.Contains("[UIStage] Boss label", log);
+		Assert.DoesNotContain("Stage clear", log);
+		Assert.DoesNotContain("[UIRewards] Calculating rewards", log);
+	}
+}
