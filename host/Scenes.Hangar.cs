@@ -11,7 +11,9 @@ public static partial class Scenes
 	static void BuildHangarPanels()
 	{
 		UIHangar hangar = Add<UIHangar>();
-		Children<UIItem_HangarStat>(hangar, "StatItems", 5);
+		UIItem_HangarStat[] stats = Children<UIItem_HangarStat>(hangar, "StatItems", 5);
+		hangar.AmmoStat = stats[0]; hangar.CriticalStat = stats[1]; hangar.ShieldStat = stats[2]; hangar.SpecialStat = stats[3]; hangar.WeaponStat = stats[4];
+		Add<UIPositionBar>(hangar.transform);
 		Add<UISkills>();
 	}
 }

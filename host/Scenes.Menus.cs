@@ -11,13 +11,39 @@ public static partial class Scenes
 	static void BuildMenus()
 	{
 		Add<UITitle>();
-		Add<UIMenu_Top>();
-		Add<UIMenu_Bottom>();
+		UIMenu_Top top = Add<UIMenu_Top>();
+		UIMenu_Bottom bottom = Add<UIMenu_Bottom>();
+		top.CampaignToggle = Add<tk2dUIToggleControl>("CampaignToggle", top.transform);
+		top.ExtraStagesToggle = Add<tk2dUIToggleControl>("ExtraStagesToggle", top.transform);
+		bottom.HangarToggle = Add<tk2dUIToggleControl>("HangarToggle", bottom.transform);
+		bottom.SkillsToggle = Add<tk2dUIToggleControl>("SkillsToggle", bottom.transform);
+		bottom.OptionsToggle = Add<tk2dUIToggleControl>("OptionsToggle", bottom.transform);
+		bottom.CreditsToggle = Add<tk2dUIToggleControl>("CreditsToggle", bottom.transform);
+		ToggleGroup(top.CampaignToggle, top.ExtraStagesToggle, bottom.HangarToggle, bottom.SkillsToggle, bottom.OptionsToggle, bottom.CreditsToggle);
 		UIMenu_Gamepad gamepadMenu = Add<UIMenu_Gamepad>();
 		Children<GameObject>(gamepadMenu, "Buttons", 6);
 		Children<GameObject>(gamepadMenu, "ButtonColors", 6, typeof(tk2dSlicedSprite));
 		Children<GameObject>(gamepadMenu, "ButtonSelectors", 6);
 		Add<UIDialog>();
 		Add<UICredits>();
+	}
+
+	/// <summary>
+	/// The six panel toggles of the touch menus form one group, as in the scene: one that goes on
+	/// turns the others off, so the panel open before closes (the Exit toggle is not in it).
+	/// </summary>
+	static void ToggleGroup(params tk2dUIToggleButton[] toggles)
+	{
+		foreach (tk2dUIToggleButton toggle in toggles)
+		{
+			toggle.OnToggle += changed =>
+			{
+				if (!changed.IsOn)
+					return;
+				foreach (tk2dUIToggleButton other in toggles)
+					if (other != changed)
+						other.IsOn = false;
+			};
+		}
 	}
 }

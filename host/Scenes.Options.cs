@@ -15,6 +15,7 @@ public static partial class Scenes
 		Children<tk2dTextMesh>(options, "LanguageGamepad", 2);
 		Children<GameObject>(options, "ObjectsToHideInGame", 1);
 		Children<GameObject>(options, "ObjectsToShowInGame", 1);
+		Add<UIPositionBar>(options.transform);
 		UIConfigureControls controls = Add<UIConfigureControls>();
 		Children<GameObject>(controls, "ConfigItems", 18);
 		Children<GameObject>(controls, "ActionItems", 4);

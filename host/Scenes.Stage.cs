@@ -26,7 +26,9 @@ public static partial class Scenes
 		Children<tk2dSlicedSprite>(campaign, "WorldTogglesBorders", 4);
 		Children<GameObject>(campaign, "WorldGrids", 4);
 		Children<UIPositionBar>(campaign, "WorldPositions", 4);
-		Add<UIExtra>();
+		UIExtra extra = Add<UIExtra>();
+		extra.ExtraStages = new UIItem_Stage[0];
+		Add<UIPositionBar>(extra.transform);
 		Add<UIPause>();
 		UIPause_Gamepad pause = Add<UIPause_Gamepad>();
 		Children<GameObject>(pause, "Buttons", 2);

@@ -174,11 +174,12 @@ public class PanelUI<T> : MonoBehaviour where T : PanelUI<T>
 	}
 
 	/// <summary>
-	/// Only the focused, showing panel reads the pad, and only when a pad is in use.
+	/// Only the focused, enabled panel reads the pad, and only when a pad is in use: the panels
+	/// set up their selection in PostEnabledUI, so the pad waits for the end of Enable.
 	/// </summary>
 	public virtual void Update()
 	{
-		if (PanelFocus.Current == this && isShowing && Orientation == DataGame.OrientationType.Gamepad && pad != null)
+		if (PanelFocus.Current == this && isEnabled && Orientation == DataGame.OrientationType.Gamepad && pad != null)
 		{
 			processPadControls();
 		}
