@@ -140,6 +140,9 @@ public static class Program
 			FingerGestures.Up(0, center);
 			Steps(1);
 			break;
+		case "value":
+			Value(w[1], w[2]);
+			break;
 		case "quit":
 			return false;
 		default:
@@ -182,6 +185,30 @@ public static class Program
 		}
 		if (item == null || !item.SimulateClick())
 			Console.WriteLine("Nothing to tap at " + path);
+	}
+
+	/// <summary>
+	/// Prints a value held by the object at a path: MEMBERS is a component type name followed by
+	/// a chain of its fields or properties, joined with '.', e.g. DataMusic.FrontAudio.volume.
+	/// </summary>
+	static void Value(string path, string members)
+	{
+		GameObject target = SceneBuilder.Find(path);
+		string[] names = members.Split('.');
+		object value = null;
+		if (target != null)
+			foreach (System.Reflection.Assembly assembly in new[] { typeof(DataGame).Assembly, typeof(GameObject).Assembly })
+				foreach (Type type in assembly.GetTypes())
+					if (type.Name == names[0] && typeof(Component).IsAssignableFrom(type) && value == null)
+						value = target.GetComponent(type);
+		for (int i = 1; value != null && i < names.Length; i++)
+		{
+			System.Reflection.FieldInfo field = value.GetType().GetField(names[i]);
+			System.Reflection.PropertyInfo property = value.GetType().GetProperty(names[i]);
+			value = field != null ? field.GetValue(value) : property != null ? property.GetValue(value) : null;
+		}
+		Console.WriteLine("[" + EngineLoop.Frame + "] " + path + " " + members + (value != null ?
+			" = " + Convert.ToString(value, CultureInfo.InvariantCulture) : ": nothing there"));
 	}
 
 	static void Drag(float dx, float dy)

@@ -12,6 +12,7 @@ public static class SceneBuilder
 	static readonly Assembly StandIns = typeof(GameObject).Assembly;
 	static readonly List<GameObject> roots = new List<GameObject>();
 	static readonly List<Component> added = new List<Component>();
+	static readonly HashSet<KeyValuePair<Component, string>> leftEmpty = new HashSet<KeyValuePair<Component, string>>();
 
 	public static GameObject Obj(string name, Transform parent = null)
 	{
@@ -59,6 +60,15 @@ public static class SceneBuilder
 	}
 
 	/// <summary>
+	/// Keeps the named fields of c unset (null), as a scene that leaves them empty: Fill skips them.
+	/// </summary>
+	public static void LeaveEmpty(Component c, params string[] fields)
+	{
+		foreach (string field in fields)
+			leftEmpty.Add(new KeyValuePair<Component, string>(c, field));
+	}
+
+	/// <summary>
 	/// Fills every unset public field of an engine or tk2d type on each component made with Add,
 	/// then on the components that made, a few levels deep.
 	/// </summary>
@@ -76,7 +86,8 @@ public static class SceneBuilder
 		foreach (FieldInfo field in c.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
 		{
 			Type type = field.FieldType;
-			if (type.Assembly != StandIns || field.GetValue(c) as UnityEngine.Object != null)
+			if (type.Assembly != StandIns || field.GetValue(c) as UnityEngine.Object != null
+				|| leftEmpty.Contains(new KeyValuePair<Component, string>(c, field.Name)))
 				continue;
 			if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
 			{
