@@ -111,9 +111,11 @@ public static class Program
 			Pad().SetControlValue(InputControlType.LeftStickY, 0);
 			break;
 		case "button":
-			UnityInputDevice.SetRawButton(PadJoystick, int.Parse(w[1]), true);
+			for (int i = 1; i < w.Length; i++)
+				UnityInputDevice.SetRawButton(PadJoystick, int.Parse(w[i]), true);
 			Steps(1);
-			UnityInputDevice.SetRawButton(PadJoystick, int.Parse(w[1]), false);
+			for (int i = 1; i < w.Length; i++)
+				UnityInputDevice.SetRawButton(PadJoystick, int.Parse(w[i]), false);
 			break;
 		case "axis":
 			UnityInputDevice.SetRawAnalog(PadJoystick, int.Parse(w[1]), F(w[2]));

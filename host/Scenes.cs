@@ -32,10 +32,11 @@ public static partial class Scenes
 	static void BuildMain()
 	{
 		Add<DataSettings>();
+		// Sets the pad up before the options load, so their first load knows the gamepad layout.
+		Add<DataConfigureControls>();
 		// Saved as portrait in the scene, so the first load of the setting applies the layout.
 		Add<DataOptions>().Landscape = false;
 		Add<DataGame>();
-		Add<DataConfigureControls>();
 		BuildCamera();
 		BuildMusic();
 		BuildCache();
