@@ -195,6 +195,7 @@ public class UIConfigureControls : PanelUI<UIConfigureControls>
                 if (pad.Action3.IsPressed && pad.Action4.IsPressed)
                 {
                     usedButtons.Clear();
+                    myMappings.ButtonMappings.Clear();
                     break;
                 }
                 yield return new WaitForEndOfFrame();
