@@ -111,9 +111,11 @@ public static class Program
 			Pad().SetControlValue(InputControlType.LeftStickY, 0);
 			break;
 		case "button":
-			UnityInputDevice.SetRawButton(PadJoystick, int.Parse(w[1]), true);
+			for (int i = 1; i < w.Length; i++)
+				UnityInputDevice.SetRawButton(PadJoystick, int.Parse(w[i]), true);
 			Steps(1);
-			UnityInputDevice.SetRawButton(PadJoystick, int.Parse(w[1]), false);
+			for (int i = 1; i < w.Length; i++)
+				UnityInputDevice.SetRawButton(PadJoystick, int.Parse(w[i]), false);
 			break;
 		case "axis":
 			UnityInputDevice.SetRawAnalog(PadJoystick, int.Parse(w[1]), F(w[2]));
@@ -140,8 +142,8 @@ public static class Program
 			FingerGestures.Up(0, center);
 			Steps(1);
 			break;
-		case "show":
-			Show(w[1]);
+		case "value":
+			Value(w[1], w[2]);
 			break;
 		case "quit":
 			return false;
@@ -188,19 +190,27 @@ public static class Program
 	}
 
 	/// <summary>
-	/// Prints the position and rotation of the object at a path.
+	/// Prints a value held by the object at a path: MEMBERS is a component type name followed by
+	/// a chain of its fields or properties, joined with '.', e.g. DataMusic.FrontAudio.volume.
 	/// </summary>
-	static void Show(string path)
+	static void Value(string path, string members)
 	{
 		GameObject target = SceneBuilder.Find(path);
-		if (target == null)
+		string[] names = members.Split('.');
+		object value = null;
+		if (target != null)
+			foreach (System.Reflection.Assembly assembly in new[] { typeof(DataGame).Assembly, typeof(GameObject).Assembly })
+				foreach (Type type in assembly.GetTypes())
+					if (type.Name == names[0] && typeof(Component).IsAssignableFrom(type) && value == null)
+						value = target.GetComponent(type);
+		for (int i = 1; value != null && i < names.Length; i++)
 		{
-			Console.WriteLine("Nothing to show at " + path);
-			return;
+			System.Reflection.FieldInfo field = value.GetType().GetField(names[i]);
+			System.Reflection.PropertyInfo property = value.GetType().GetProperty(names[i]);
+			value = field != null ? field.GetValue(value) : property != null ? property.GetValue(value) : null;
 		}
-		Quaternion r = target.transform.rotation;
-		Console.WriteLine("[" + EngineLoop.Frame + "] " + path + ": position " + target.transform.position +
-			string.Format(CultureInfo.InvariantCulture, " rotation ({0:F3}, {1:F3}, {2:F3}, {3:F3})", r.x, r.y, r.z, r.w));
+		Console.WriteLine("[" + EngineLoop.Frame + "] " + path + " " + members + (value != null ?
+			" = " + Convert.ToString(value, CultureInfo.InvariantCulture) : ": nothing there"));
 	}
 
 	static void Drag(float dx, float dy)

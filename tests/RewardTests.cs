@@ -46,8 +46,9 @@ public class RewardTests
 			"tap UIRewards/PlayAgainButton\nwait 60\ntap UITutorial/ContinueButton\n" + Flee + "tap UIRewards/PlayNextButton\nwait 300",
 			"--seed", "3", "--data", data);
 		Assert.Contains("[DataRewards] Stage has been cleared for the first time", log);
-		foreach (string row in new[] { "CLEAR 0 x1", "KILLS 0 x1", "COINS 0 x1", "HULL 0 x2 perfect", "BOSSES 0 x1", "BEGINNER 0 x1", "DIFFICULTY 0 x1" })
-			Assert.Contains("[UIRewards] Row: REWARD_ITEM_" + row, log);
+		foreach (string row in new[] { "Stage clear 0 x1", "Enemies destroyed: 0 % 0 x1", "Coins: 0 % 0 x1", "Hull left: 100 % 0 x2 perfect",
+			"Bosses beaten: 0 0 x1", "Beginner bonus 0 x1", "Difficulty bonus 0 x1" })
+			Assert.Contains("[UIRewards] Row: " + row, log);
 		Assert.Contains("[DataRewards] Stage status-> Clear [True] CoinStar [False] KillStar [False] HullStar [True]", log);
 		Assert.Contains("[DataRewards] Unlocking stage [0-3]", log);
 		Assert.Contains("[DataRewards] Added to bank: 0.53775", log);
@@ -114,7 +115,7 @@ public class RewardTests
 		Assert.Contains("[DataStage] Campaign new boss", log);
 		Assert.Contains("[DataStage] Spawning new boss: BOSS_1A", log);
 		Assert.Contains("[UIStage] Boss label", log);
-		Assert.DoesNotContain("Stage clear", log);
+		Assert.DoesNotContain("[DataStage] Stage clear", log);
 		Assert.DoesNotContain("[UIRewards] Calculating rewards", log);
 	}
 }

@@ -61,7 +61,7 @@ public class StageTests
 		Assert.Contains("[DataStage] Un-pausing game", log);
 		Assert.Contains("[UIPause_Gamepad] Fleeing the stage", log);
 		Assert.Contains("[DataRewards] Player has failed clearing the stage", log);
-		Assert.DoesNotContain("Stage clear", log);
+		Assert.DoesNotContain("[DataStage] Stage clear", log);
 		Assert.Contains("[UIRewards] Back to menu", log);
 		Assert.True(FrameOf(log, "[UIRewards] Back to menu") < log.Split('\n').Where(l => l.Contains("[UIMenu_Gamepad] Enabled")).Select(l => int.Parse(l.Substring(1, l.IndexOf(']') - 1))).Max());
 		Assert.Empty(StageExceptions(log));
