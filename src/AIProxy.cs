@@ -349,6 +349,7 @@ public class AIProxy : MonoBehaviour
 		HelperSkillEvasion.JumpType jump = HelperSkillEvasion.GetRandomEvasionSkill(tier, category);
 		AttackThresshold = Mathf.Clamp01(BASE_ATTACK_THRESSHOLD - HelperSkillEvasion.GetRandomEvasionThresshold(tier, category));
 
+		PanelData<DataStage>.i.Log(string.Format("{0} evades: {1}", myOwner.EnemyType, jump));
 		if (CanMove)
 		{
 			yield return StartCoroutine(HelperSkillEvasion.ExecuteJump(this, movingObject, jump, Level, true));
@@ -385,6 +386,7 @@ public class AIProxy : MonoBehaviour
 	private IEnumerator ExecuteAttack(HelperSkillAttack.AttackType attack)
 	{
 		IsFiring = true;
+		PanelData<DataStage>.i.Log(string.Format("{0} attacks: {1}", myOwner.EnemyType, attack));
 		IsFiringLaser = attack == HelperSkillAttack.AttackType.Laser || attack == HelperSkillAttack.AttackType.LaserFan;
 		// Elites fire each pattern twice.
 		yield return StartCoroutine(HelperSkillAttack.ExecuteAttack(this, movingObject, attack, Level, IsElite));

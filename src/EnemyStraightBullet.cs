@@ -120,6 +120,14 @@ public class EnemyStraightBullet : SwarmItem
 	{
 		if (State == STATE.ACTIVE)
 		{
+			if (EnemyItem == EnemyProyectileType.StraightBullet || EnemyItem == EnemyProyectileType.CurvedBullet)
+			{
+				PanelData<DataStage>.i.Log(string.Format("Player hit by {0} for {1:0.##}", EnemyItem, Damage));
+			}
+			else
+			{
+				PanelData<DataStage>.i.Log(string.Format("Player picked up {0}", EnemyItem));
+			}
 			isDying = true;
 			Kill();
 		}

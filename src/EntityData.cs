@@ -142,6 +142,7 @@ public class EntityData
 			if (shieldResistance <= 0f && CanDie && IsPlayer)
 			{
 				CanDie = false;
+				PanelData<DataStage>.i.Log(string.Format("Player destroyed: {0} kills, {1} coins", PanelData<DataStage>.i.KilledEnemyCount, Money));
 				(owner as DataPlayer).applyDeadEffects();
 			}
 		}

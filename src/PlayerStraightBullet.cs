@@ -119,6 +119,7 @@ public class PlayerStraightBullet : SwarmItem
 		EnemyManager enemy = target as EnemyManager;
 		if (enemy != null)
 		{
+			PanelData<DataStage>.i.Log(string.Format("Shot hit {0} for {1:0.##}, hull {2:P0}", enemy.EnemyType, damage, enemy.Data.FilledHull));
 			enemy.BeenDisrupted();
 		}
 		DataPlayer.i.addEnergy();
