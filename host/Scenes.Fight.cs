@@ -248,13 +248,10 @@ public static partial class Scenes
 		// Placed once its parts are on: a new child keeps its world position, as in Unity.
 		player.transform.position = PlayerStart;
 
-		// Where the stage puts the player back and brings bosses in (above the play area).
+		// The stage puts the player back (and brings bosses in) on the same game plane.
 		DataStage stage = SceneBuilder.Find("DataStage").GetComponent<DataStage>();
-		if (stage.PlayerStartPosition == null)
-			stage.PlayerStartPosition = Obj("PlayerStartPosition", stage.transform);
 		stage.PlayerStartPosition.transform.position = PlayerStart;
-		if (stage.BossSpawnPoint == null)
-			stage.BossSpawnPoint = Obj("BossSpawnPoint", stage.transform).transform;
+		stage.PlayerRespawnPosition.transform.position = new Vector3(0f, -60f, PlayerStart.z);
 		stage.BossSpawnPoint.position = new Vector3(0f, 80f, PlayerStart.z);
 	}
 
