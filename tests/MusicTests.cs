@@ -84,6 +84,25 @@ public class MusicTests
 		Assert.Contains("UIHangar/UIPositionBar/PositionCurrent Transform.position = (14.0, -10.0, -0.5)", log);
 	}
 
+	[Fact]
+	public void StatsGraphDrawsTheTriangleOfTheLevelsScaledToTheLargest()
+	{
+		HelperStatsGraph graph = new UnityEngine.GameObject("Graph").AddComponent<HelperStatsGraph>();
+		graph.WeaponColor = UnityEngine.Color.blue;
+		graph.UpdateStats(0, 1, 3);
+		UnityEngine.Mesh mesh = graph.GetComponent<UnityEngine.MeshFilter>().mesh;
+		// Levels 0, 1, 3 count as 1, 2, 4 against the largest: engine 1.75, ammo 3.5, weapon 7,
+		// weapon straight up, engine turned 120 degrees clockwise, ammo 120 counterclockwise.
+		float[][] expected = { new[] { 0f, 7f }, new[] { 1.51554f, -0.875f }, new[] { -3.03109f, -1.75f } };
+		for (int i = 0; i < 3; i++)
+		{
+			Assert.Equal(expected[i][0], mesh.vertices[i].x, 3);
+			Assert.Equal(expected[i][1], mesh.vertices[i].y, 3);
+		}
+		Assert.Equal(new[] { 0, 1, 2 }, mesh.triangles);
+		Assert.Equal(UnityEngine.Color.blue, mesh.colors[0]);
+	}
+
 	static int FrameOf(string log, string text)
 	{
 		string line = log.Split('\n').First(l => l.Contains(text));
