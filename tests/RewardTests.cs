@@ -32,6 +32,17 @@ public class RewardTests
 		return data;
 	}
 
+	/// <summary>
+	/// Adds hangar levels to a saved data folder: a full hull (and, when asked, full ammo) lets the
+	/// player live through a stage's fight.
+	/// </summary>
+	static string Strong(string data, bool ammo)
+	{
+		File.AppendAllText(Path.Combine(data, "PlayerPrefs.txt"), "HANGAR_SHIELDRESISTANCE\t300\n" +
+			(ammo ? "HANGAR_AMMODAMAGE\t200\nHANGAR_AMMOSPEED\t200\n" : ""));
+		return data;
+	}
+
 	static string Saved(string data, string key)
 	{
 		Match m = Regex.Match(File.ReadAllText(Path.Combine(data, "PlayerPrefs.txt")), "^" + key + "\t(.*)$", RegexOptions.Multiline);
@@ -46,12 +57,14 @@ public class RewardTests
 			"tap UIRewards/PlayAgainButton\nwait 60\ntap UITutorial/ContinueButton\n" + Flee + "tap UIRewards/PlayNextButton\nwait 300",
 			"--seed", "3", "--data", data);
 		Assert.Contains("[DataRewards] Stage has been cleared for the first time", log);
-		foreach (string row in new[] { "Stage clear 0 x1", "Enemies destroyed: 0 % 0 x1", "Coins: 0 % 0 x1", "Hull left: 100 % 0 x2 perfect",
-			"Bosses beaten: 0 0 x1", "Beginner bonus 0 x1", "Difficulty bonus 0 x1" })
+		// Seed 3: every coin picked up and the hull kept, not every enemy destroyed. The coins' 85 and
+		// the 10% difficulty row (9) pay; the starred coin row pays twice.
+		foreach (string row in new[] { "Stage clear 0 x1", "Enemies destroyed: 57 % 0 x1", "Coins: 100 % 85 x2 perfect", "Hull left: 100 % 0 x2 perfect",
+			"Bosses beaten: 0 0 x1", "Beginner bonus 0 x1", "Difficulty bonus 9 x1" })
 			Assert.Contains("[UIRewards] Row: " + row, log);
-		Assert.Contains("[DataRewards] Stage status-> Clear [True] CoinStar [False] KillStar [False] HullStar [True]", log);
+		Assert.Contains("[DataRewards] Stage status-> Clear [True] CoinStar [True] KillStar [False] HullStar [True]", log);
 		Assert.Contains("[DataRewards] Unlocking stage [0-3]", log);
-		Assert.Contains("[DataRewards] Added to bank: 0.53775", log);
+		Assert.Contains("[DataRewards] Added to bank: 179.0662125", log);
 		Assert.Contains("[UIRewards] Next stage available: True", log);
 		// Play again starts 1-1 (with its tutorial), and fleeing it keeps the clear and the star.
 		Assert.Contains("[DataStage] Playing stage again", log);
@@ -59,14 +72,14 @@ public class RewardTests
 		Assert.Contains("[DataRewards] Player has failed clearing the stage", log);
 		Assert.Contains("[DataStage] Entering new stage, world: 1 index: 2 level: 2", log);
 		Assert.Empty(StageTests.StageExceptions(log));
-		Assert.Equal("True_True_False_True_False_0_0", Saved(data, "WORLD0_STAGE0"));
+		Assert.Equal("True_True_False_True_True_0_0", Saved(data, "WORLD0_STAGE0"));
 
 		string restart = HostRun.Run(TouchCampaign, "--data", data);
 		Assert.Contains("[UICampaign] Setting stage [0] status, Enabled: [True], Clear: [True]", restart);
 		Assert.Contains("[UICampaign] Setting stage [1] status, Enabled: [True], Clear: [False]", restart);
 		Assert.Contains("[UICampaign] Setting stage [3] status, Enabled: [True], Clear: [False]", restart);
 		Assert.Contains("[UICampaign] Setting stage [4] status, Enabled: [False], Clear: [False]", restart);
-		Assert.StartsWith("0.54", Saved(data, "HANGAR_MONEY"));
+		Assert.StartsWith("179.07", Saved(data, "HANGAR_MONEY"));
 	}
 
 	[Fact]
@@ -93,8 +106,8 @@ public class RewardTests
 	[Fact]
 	public void ClearingInTheLastCampaignWorldUnlocksNoExtraStage()
 	{
-		string data = DataWith("3_7");
-		string log = HostRun.Run(TouchCampaign + Play(3, 7) + "wait 8600", "--seed", "3", "--data", data);
+		string data = Strong(DataWith("3_7"), true);
+		string log = HostRun.Run(TouchCampaign + Play(3, 7) + "wait 6000", "--seed", "3", "--data", data);
 		Assert.Contains("[DataStage] Entering new stage, world: 4 index: 8 level: 38", log);
 		Assert.Contains("[DataStage] Stage clear", log);
 		Assert.Contains("[DataRewards] Unlocking stage [3-8]", log);
@@ -109,12 +122,14 @@ public class RewardTests
 	[Fact]
 	public void ABossLevelsTimerBringsItsBossInsteadOfAClear()
 	{
-		string data = DataWith("0_2");
+		// A full hull keeps the player alive against the boss past the time a clear would come.
+		string data = Strong(DataWith("0_2"), false);
 		string log = HostRun.Run(TouchCampaign + Play(0, 2) + "wait 6400", "--seed", "3", "--data", data);
 		Assert.Contains("[DataStage] Entering new stage, world: 1 index: 3 level: 3", log);
 		Assert.Contains("[DataStage] Campaign new boss", log);
 		Assert.Contains("[DataStage] Spawning new boss: BOSS_1A", log);
 		Assert.Contains("[UIStage] Boss label", log);
+		Assert.DoesNotContain("Player destroyed", log);
 		Assert.DoesNotContain("[DataStage] Stage clear", log);
 		Assert.DoesNotContain("[UIRewards] Calculating rewards", log);
 	}
