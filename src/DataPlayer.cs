@@ -972,6 +972,7 @@ public class DataPlayer : HelperHitEntity {
         Data.ChargedEnergy += Energy;
 
         PanelData<DataGame>.i.Log(string.Format("Charged {0} energy, current charge {1}/{2} ({3:P0})", Energy / 1f, Data.ChargedEnergy, Data.MaxEnergy, Data.FilledEnergy));
+        PanelUI<UIStage>.UI.SetEnergy(Data.FilledEnergy);
     }
 
     public override void applyHit(float Damage, Vector3 impactPoint, bool physical)

@@ -126,9 +126,9 @@ public class EntityData
 
 	#region Hull
 	/// <summary>
-	/// The hull left. It never rises above ShieldResistanceBase. When the player's hull reaches
-	/// zero while CanDie holds, CanDie is cleared and the player's death runs once; enemies handle
-	/// their own death in EnemyManager.applyHit.
+	/// The hull left. It never rises above ShieldResistanceBase; the player's sets the HUD's hull
+	/// bar. When the player's hull reaches zero while CanDie holds, CanDie is cleared and the
+	/// player's death runs once; enemies handle their own death in EnemyManager.applyHit.
 	/// </summary>
 	public float ShieldResistance
 	{
@@ -139,6 +139,10 @@ public class EntityData
 		set
 		{
 			shieldResistance = Mathf.Min(value, ShieldResistanceBase);
+			if (IsPlayer && PanelUI<UIStage>.UI != null)
+			{
+				PanelUI<UIStage>.UI.SetHull(FilledHull);
+			}
 			if (shieldResistance <= 0f && CanDie && IsPlayer)
 			{
 				CanDie = false;
@@ -307,6 +311,10 @@ public class EntityData
 	{
 		DataPlayer player = owner as DataPlayer;
 		bool isCharged = MaxEnergy > 0f && chargedEnergy >= MaxEnergy;
+		if (isCharged && !player.CanFireOverload)
+		{
+			PanelData<DataStage>.i.Log("Special ready");
+		}
 		player.CanFireOverload = isCharged;
 		if (!isCharged)
 		{

@@ -1,3 +1,6 @@
+using System.Globalization;
+using System.IO;
+using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -7,9 +10,52 @@ public class FightTests
 		"tap UICampaign/WorldGrids[0]/Stage0\ntap UICampaign/WorldGrids[0]/Stage0/PlayButton\nwait 60\n" +
 		"tap UITutorial/ContinueButton\n";
 
+	const string Stage3_7 = "wait 600\ntap UIMenu_Top/CampaignToggle\nwait 30\ntap UICampaign/WorldToggles[3]\n" +
+		"tap UICampaign/WorldGrids[3]/Stage7\ntap UICampaign/WorldGrids[3]/Stage7/PlayButton\n";
+
+	// Full ammo damage (340) and speed (game speed 1.5), full hull (3080) and special charge
+	// (+16.5%), with the first laser equipped.
+	static readonly string[] StrongWithLaser = { "HANGAR_AMMODAMAGE", "200", "HANGAR_AMMOSPEED", "200",
+		"HANGAR_SHIELDRESISTANCE", "300", "HANGAR_SPECIALCHARGE", "200", "HANGAR_SPECIALDURATION", "200",
+		"SKILL_STATUS", HangarTests.SkillStatus(0) };
+
 	static int Count(string log, string text)
 	{
 		return Regex.Matches(log, Regex.Escape(text)).Count;
+	}
+
+	/// <summary>
+	/// A first run's saved data with the given campaign stages opened and saved keys added.
+	/// </summary>
+	static string Data(string[] opened, params string[] keyValues)
+	{
+		string data = RewardTests.DataWith(opened);
+		string text = string.Empty;
+		for (int i = 0; i < keyValues.Length; i += 2)
+			text += keyValues[i] + "\t" + keyValues[i + 1] + "\n";
+		File.AppendAllText(Path.Combine(data, "PlayerPrefs.txt"), text);
+		return data;
+	}
+
+	/// <summary>
+	/// The log's lines holding the text, as (frame, line).
+	/// </summary>
+	static (int Frame, string Line)[] Lines(string log, string text)
+	{
+		return log.Split('\n').Where(l => l.Contains(text) && l.StartsWith("["))
+			.Select(l => (int.Parse(l.Substring(1, l.IndexOf(']') - 1)), l)).ToArray();
+	}
+
+	static int FrameOf(string log, string text)
+	{
+		var lines = Lines(log, text);
+		Assert.True(lines.Length > 0, "missing: " + text);
+		return lines[0].Frame;
+	}
+
+	static float Charge(string line)
+	{
+		return float.Parse(Regex.Match(line, @"Charged ([\d.]+) energy").Groups[1].Value, CultureInfo.InvariantCulture);
 	}
 
 	[Fact]
@@ -32,5 +78,93 @@ public class FightTests
 		Assert.Matches(@"Player picked up \w+Bonus", log);
 		Assert.Contains("[DataStage] Stage clear", log);
 		Assert.Contains("[DataRewards] Stage status-> Clear [True] CoinStar [True]", log);
+	}
+
+	[Fact]
+	public void PadAction1FiresTheSpecialOnlyOnceTheBarIsFullAndItDrainsTheBarWithoutRecharging()
+	{
+		// Stages 3-0 to 3-7 open and world 3 last played: the pad's campaign starts on 3-0, seven
+		// steps down is 3-7. One Action1 early in the stage, one after the special is ready. The
+		// base ammo leaves enemies many hits to take, each charging the bar.
+		string data = Data(new[] { "3_0", "3_1", "3_2", "3_3", "3_4", "3_5", "3_6", "3_7" }, StrongWithLaser.Skip(2).ToArray());
+		File.WriteAllText(Path.Combine(data, "PlayerPrefs.txt"), File.ReadAllText(Path.Combine(data, "PlayerPrefs.txt")).Replace("LAST_WORLD\t0", "LAST_WORLD\t3"));
+		string script = "wait 300\npress Action1\nwait 60\npress Action1\nwait 60\n" + string.Concat(Enumerable.Repeat("press DPadDown\nwait 5\n", 7)) +
+			"press Action1\nwait 1500\npress Action1\nwait 2300\npress Action1\nwait 900";
+		string log = HostRun.Run(script, "--pad", "--seed", "1", "--data", data);
+		Assert.DoesNotContain("Exception", log);
+		Assert.Contains("[DataStage] Entering new stage, world: 4 index: 8 level: 38", log);
+		// A hit charges 0.5% of the bar, times 1 + the special charge stat (level 200: 0.165).
+		Assert.Contains("[DataGame] Charged 5.825 energy", log);
+		int ready = FrameOf(log, "[DataStage] Special ready");
+		Assert.True(FrameOf(log, "[UIStage] Energy bar: 100%") <= ready);
+		Assert.Contains("current charge 1000/1000 (100 %)", log);
+		int[] presses = Lines(log, "> press Action1").Select(p => p.Frame).Where(f => f > FrameOf(log, "Entering new stage")).ToArray();
+		Assert.Equal(2, presses.Length);
+		Assert.True(presses[0] < ready && presses[1] > ready);
+		// Only the press after the ready fires the laser, on the next frame.
+		var fired = Lines(log, "[DataMusic] Playing PlayerChargeSpecial");
+		Assert.Single(fired);
+		Assert.Equal(presses[1] + 1, fired[0].Frame);
+		Assert.Equal(fired[0].Frame, FrameOf(log, "[DataStage] Background is in special mode"));
+		// The bar drains to empty over the special's duration (12.5 s at game speed 1.5), with no
+		// charge while it fires and the laser destroying enemies; then charging starts from zero.
+		int empty = Lines(log, "[UIStage] Energy bar: 0%").First(l => l.Frame > fired[0].Frame).Frame;
+		Assert.InRange(empty - fired[0].Frame, 490, 510);
+		Assert.DoesNotContain(Lines(log, "Charged"), l => l.Frame >= fired[0].Frame && l.Frame <= empty);
+		Assert.Contains(Lines(log, "Playing EnemyExploded"), l => l.Frame > fired[0].Frame && l.Frame < empty);
+		Assert.Contains("current charge 5.825/1000", Lines(log, "Charged").First(l => l.Frame > empty).Line);
+	}
+
+	[Fact]
+	public void BonusesRaiseTheChargeForTheirTimeAndRestoreHullAndADoubleTapFiresTheSpecial()
+	{
+		string data = Data(new[] { "3_7" }, StrongWithLaser);
+		string log = HostRun.Run(Stage3_7 + "wait 4860\ndoubletap\nwait 900", "--seed", "3", "--data", data);
+		Assert.DoesNotContain("Exception", log);
+		// The energy bonus adds 1 to the special charge: 5 x 2.165 a hit instead of 5 x 1.165, for
+		// 10 s of stage time (400 frames at game speed 1.5).
+		int bonus = FrameOf(log, "[DataStage] Player picked up EnergyChargeBonus");
+		var charges = Lines(log, "Charged").Where(l => l.Frame > bonus && l.Frame < bonus + 800).ToArray();
+		Assert.Contains(charges, l => l.Frame < bonus + 390);
+		Assert.All(charges.Where(l => l.Frame < bonus + 390), l => Assert.Equal(10.825f, Charge(l.Line)));
+		Assert.Contains(charges, l => l.Frame > bonus + 410);
+		Assert.All(charges.Where(l => l.Frame > bonus + 410), l => Assert.Equal(5.825f, Charge(l.Line)));
+		// The hull bonus restores a quarter of the hull at once: the bar was at 90%.
+		int hull = FrameOf(log, "[DataStage] Player picked up HullRecoveryBonus");
+		Assert.EndsWith("Hull bar: 90%", Lines(log, "[UIStage] Hull bar").Last(l => l.Frame < hull).Line);
+		Assert.Contains(Lines(log, "[UIStage] Hull bar: 100%"), l => l.Frame == hull);
+		// A double tap once the bar is full fires the laser.
+		int ready = FrameOf(log, "[DataStage] Special ready");
+		int tap = FrameOf(log, "> doubletap");
+		Assert.True(ready < tap);
+		Assert.InRange(FrameOf(log, "[DataMusic] Playing PlayerChargeSpecial"), tap, tap + 15);
+	}
+
+	[Fact]
+	public void ShotsDealTheirAmmoDamageAndTheHitThatEmptiesTheHullKillsThePlayerOnceAndEndsTheStage()
+	{
+		// Ammo level 6: 10 + 2 x 5 = 20 a shot, no critical chance. Hull level 10: 80 + 5 x 20 = 180.
+		string data = Data(new[] { "3_7" }, "HANGAR_AMMODAMAGE", "6", "HANGAR_AMMOSPEED", "6", "HANGAR_SHIELDRESISTANCE", "10");
+		string log = HostRun.Run(Stage3_7 + "wait 3000", "--seed", "3", "--data", data);
+		Assert.DoesNotContain("Exception", log);
+		var shots = Lines(log, "[DataStage] Shot hit ");
+		Assert.NotEmpty(shots);
+		Assert.All(shots, l => Assert.Contains(" for 20, hull ", l.Line));
+		// The player dies on the hit that takes the summed damage to the hull, and only once.
+		int death = FrameOf(log, "[DataStage] Player destroyed: ");
+		Assert.Equal(1, Count(log, "Player destroyed"));
+		var hits = Lines(log, "[DataStage] Player hit by ");
+		float taken = 0f;
+		int i = 0;
+		for (; i < hits.Length && taken < 180f; i++)
+			taken += float.Parse(hits[i].Line.Substring(hits[i].Line.LastIndexOf(' ') + 1), CultureInfo.InvariantCulture);
+		Assert.Equal(death, hits[i - 1].Frame);
+		Assert.Contains(Lines(log, "[UIStage] Hull bar: 0%"), l => l.Frame == death);
+		// Death ends the stage: failed rewards with no hull left and the kills and coins so far.
+		Assert.Matches(@"Player destroyed: [1-9]\d* kills, [1-9]\d* coins", log);
+		Assert.True(FrameOf(log, "[UIRewards] Calculating rewards") > death);
+		Assert.Contains("[DataRewards] Player has failed clearing the stage", log);
+		Assert.Contains("[UIRewards] Row: Hull left: 0 % 0 x1", log);
+		Assert.DoesNotContain("[DataStage] Stage clear", log);
 	}
 }

@@ -38,7 +38,7 @@ public class HangarTests
 		return "press " + control + "\nwait 5\n";
 	}
 
-	static string SkillStatus(params int[] equipped)
+	internal static string SkillStatus(params int[] equipped)
 	{
 		string[] status = new string[26];
 		for (int i = 0; i < status.Length; i++)

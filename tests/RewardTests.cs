@@ -17,7 +17,7 @@ public class RewardTests
 	/// <summary>
 	/// A saved data folder from a first run, with the given campaign stages ("W_S") opened.
 	/// </summary>
-	static string DataWith(params string[] opened)
+	internal static string DataWith(params string[] opened)
 	{
 		string data = HostRun.NewDataFolder();
 		HostRun.Run("wait 300", "--data", data);
