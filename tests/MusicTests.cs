@@ -24,6 +24,22 @@ public class MusicTests
 	}
 
 	[Fact]
+	public void SurvivalPicksAStageTrackUnlikeTheLastOneAndFleeingBringsTheMenuTrack()
+	{
+		// With seed 5 the survival's draws would repeat Stage3 but for the no-repeat rule.
+		string log = HostRun.Run("wait 600\ntap UIMenu_Top/ExtraStagesToggle\nwait 30\ntap UIExtra/StageList/Stage6\n" +
+			"tap UIExtra/StageList/Stage6/PlayButton\nwait 12000\ntap UIStage/PauseButton\nwait 30\ntap UIPause/ExitButton\nwait 300",
+			"--seed", "5", "--data", HostRun.NewDataFolder());
+		string[] tracks = Regex.Matches(log, @"Selected random stage track: (\w+)").Select(m => m.Groups[1].Value).ToArray();
+		Assert.True(tracks.Length >= 4);
+		for (int i = 1; i < tracks.Length; i++)
+			Assert.NotEqual(tracks[i - 1], tracks[i]);
+		Assert.All(tracks, t => Assert.Contains(t, new[] { "Stage2", "Stage3", "Stage4", "Stage5" }));
+		Assert.Contains("[DataMusic] Crossfading from [Menu1 (UnityEngine.AudioClip)] to [" + tracks[0], log);
+		Assert.Contains("[DataMusic] Crossfading from [" + tracks[tracks.Length - 1] + " (UnityEngine.AudioClip)] to [Menu2", log);
+	}
+
+	[Fact]
 	public void F12SkipsTakenNamesAndPWritesOnePngACameraBesideTheDataFolder()
 	{
 		string game = HostRun.NewDataFolder();
