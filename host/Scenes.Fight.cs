@@ -20,6 +20,7 @@ public static partial class Scenes
 		cache.PlayerBullets = Pool(cache, "PlayerBullets", 0, null);
 		cache.EnemyBullets = Pool(cache, "EnemyBullets", 0, null);
 		cache.Enemies = Pool(cache, "Enemies", 0, null);
+		AddBossPrefabs(cache.Enemies);
 		cache.Bonus = Pool(cache, "Bonus", 0, null);
 		cache.Spawners = new Spawner[0];
 	}
@@ -77,7 +78,9 @@ public static partial class Scenes
 	{
 		GameObject prefab = Obj(name);
 		prefab.SetActive(false);
-		Obj("Visual", prefab.transform);
+		GameObject visual = Obj("Visual", prefab.transform);
+		if (component == typeof(UIItem_TextEffect))
+			visual.AddComponent<tk2dTextMesh>().text = name;
 		Component c = prefab.AddComponent(component);
 		Fill(c, 0);
 		return prefab;

@@ -16,7 +16,7 @@ public static partial class Scenes
 
 	static void BuildCinematics()
 	{
-		Add<DataCinematics>();
+		AddCinematicsDummies(Add<DataCinematics>());
 	}
 
 	static void BuildStagePanels()
