@@ -94,6 +94,9 @@ public static partial class Scenes
 		EnemyManagerBoss5 boss5 = enemy as EnemyManagerBoss5;
 		if (boss5 != null)
 		{
+			// Its first activation sets the tier's hull before reset gives it its stats, so the
+			// scene holds one (EntityData is serialized, each copy gets its own).
+			boss5.Data = new EntityData(boss5);
 			Children<GameObject>(boss5, "Rings", 3);
 			boss5.Sizes = new float[] { 1f, 1.25f, 1.5f, 1.75f };
 			Children<MeshRenderer>(boss5, "RendererHalo", 2);

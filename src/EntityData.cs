@@ -8,6 +8,7 @@ using System.Collections.Generic;
 /// this class only holds and derives the values, and reports the player's death and full charge
 /// to DataPlayer.
 /// </summary>
+[System.Serializable]
 public class EntityData
 {
 	/// <summary>
