@@ -16,45 +16,38 @@ public static partial class Scenes
 	const float FinishMoveLength = 2f;
 
 	/// <summary>
-	/// Grows the Enemies pool to one slot a DataCache.EnemyType and puts a boss or asteroid
-	/// prefab in each BOSS_* and Asteroid* slot; the other slots keep the prefabs they have.
+	/// Grows the Enemies pool to one slot a DataCache.EnemyType. Each BOSS_* and Asteroid* slot
+	/// without a prefab gets a plain one, then every boss prefab gets the parts its own class reads.
 	/// </summary>
 	static void AddBossPrefabs(SwarmItemManager enemies)
 	{
 		int count = Enum.GetValues(typeof(DataCache.EnemyType)).Length;
 		SwarmItemManager.PrefabItem[] items = new SwarmItemManager.PrefabItem[count];
+		Array.Copy(enemies.itemPrefabs, items, Math.Min(count, enemies.itemPrefabs.Length));
 		for (int i = 0; i < count; i++)
 		{
-			GameObject boss = BossPrefab((DataCache.EnemyType)i);
-			if (boss != null)
+			DataCache.EnemyType type = (DataCache.EnemyType)i;
+			if (!type.ToString().StartsWith("BOSS_") && !type.ToString().StartsWith("Asteroid"))
+				continue;
+			if (items[i] == null || items[i].prefab == null)
 			{
 				items[i] = new SwarmItemManager.PrefabItem();
-				items[i].prefab = boss;
+				items[i].prefab = BossPrefab(type);
 			}
-			else if (i < enemies.itemPrefabs.Length)
-			{
-				items[i] = enemies.itemPrefabs[i];
-			}
+			AddBossParts(items[i].prefab.GetComponent<EnemyManager>());
 		}
 		enemies.itemPrefabs = items;
 	}
 
 	/// <summary>
-	/// The prefab of a boss or asteroid slot, null for the other enemies: the boss's manager with
-	/// a laser, a body that takes hits (rigidbody and collider), a mesh and three boss AIs (one for
-	/// Boss5), each with its gun; an asteroid's Meteor with its rock type.
+	/// A plain boss or asteroid prefab: the boss's manager with a laser, a body that takes hits
+	/// (rigidbody and collider), a mesh and three boss AIs (one for Boss5), each with its gun; an
+	/// asteroid's Meteor with its rock type.
 	/// </summary>
 	static GameObject BossPrefab(DataCache.EnemyType type)
 	{
 		string name = type.ToString();
-		Type manager;
-		if (name.StartsWith("Asteroid"))
-			manager = typeof(Meteor);
-		else if (name.StartsWith("BOSS_"))
-			manager = Type.GetType("EnemyManagerBoss" + name[5] + ", " + typeof(EnemyManager).Assembly.FullName);
-		else
-			return null;
-
+		Type manager = name.StartsWith("Asteroid") ? typeof(Meteor) : typeof(EnemyManager).Assembly.GetType("EnemyManagerBoss" + name[5]);
 		GameObject prefab = Obj("EnemiesPrefab" + (int)type);
 		prefab.SetActive(false);
 		prefab.AddComponent<Rigidbody>();
@@ -62,7 +55,7 @@ public static partial class Scenes
 		Transform mesh = Obj("Mesh", prefab.transform).transform;
 		Obj("Visual", mesh).AddComponent<MeshRenderer>();
 		if (manager != typeof(Meteor))
-			prefab.AddComponent<HelperLaser>();
+			Fill(prefab.AddComponent<HelperLaser>(), 0);
 		EnemyManager enemy = (EnemyManager)prefab.AddComponent(manager);
 		enemy.EnemyType = type;
 		enemy.myMesh = mesh;
@@ -88,14 +81,24 @@ public static partial class Scenes
 				enemy.AIs[i] = ai;
 			}
 		}
+		Fill(enemy, 0);
+		return prefab;
+	}
+
+	/// <summary>
+	/// What each boss's own class reads: Boss2's shield (a blank child), Boss3's detached effects,
+	/// Boss5's rings, globe sizes, materials and halo renderers, and the stats Boss5's first
+	/// activation sets its hull on before reset gives it its own (EntityData is serialized, so each
+	/// copy gets one).
+	/// </summary>
+	static void AddBossParts(EnemyManager enemy)
+	{
 		EnemyManagerBoss3 boss3 = enemy as EnemyManagerBoss3;
 		if (boss3 != null)
 			Children<GameObject>(boss3, "DetachedEffects", 2);
 		EnemyManagerBoss5 boss5 = enemy as EnemyManagerBoss5;
 		if (boss5 != null)
 		{
-			// Its first activation sets the tier's hull before reset gives it its stats, so the
-			// scene holds one (EntityData is serialized, each copy gets its own).
 			boss5.Data = new EntityData(boss5);
 			Children<GameObject>(boss5, "Rings", 3);
 			boss5.Sizes = new float[] { 1f, 1.25f, 1.5f, 1.75f };
@@ -104,9 +107,6 @@ public static partial class Scenes
 			boss5.MaterialHalo = new Material[] { new Material(), new Material(), new Material(), new Material() };
 		}
 		Fill(enemy, 0);
-		if (enemy.AIs.Length > 0)
-			Fill(prefab.GetComponent<HelperLaser>(), 0);
-		return prefab;
 	}
 
 	static float AsteroidRadius(string name)
