@@ -52,7 +52,6 @@ public static partial class Scenes
 			extra.ExtraStages[i] = item;
 		}
 		extra.StagesForPadNavigation = extra.ExtraStages;
-		Add<UIPositionBar>("PositionBar", extra.transform);
 
 		UIPause pause = Add<UIPause>();
 		Button(pause.transform, "ResumeButton").OnClick += pause.Resume;

@@ -6,14 +6,16 @@ using Xunit;
 public class BossTests
 {
 	/// <summary>
-	/// A saved data folder from a first run, with the six boss battles of the extra panel opened.
+	/// A saved data folder from a first run, with the six boss battles of the extra panel opened
+	/// and the saved values given ("KEY\tVALUE" lines, e.g. hangar levels).
 	/// </summary>
-	static string DataWithBossBattles()
+	static string DataWithBossBattles(params string[] saved)
 	{
 		string data = HostRun.NewDataFolder();
 		HostRun.Run("wait 300", "--data", data);
 		string prefs = Path.Combine(data, "PlayerPrefs.txt");
-		File.WriteAllText(prefs, Regex.Replace(File.ReadAllText(prefs), @"(WORLD4_STAGE[0-5])\tFalse", "$1\tTrue"));
+		string text = Regex.Replace(File.ReadAllText(prefs), @"(WORLD4_STAGE[0-5])\tFalse", "$1\tTrue");
+		File.WriteAllText(prefs, text + string.Concat(saved.Select(line => line + "\n")));
 		return data;
 	}
 
@@ -39,10 +41,50 @@ public class BossTests
 		return Regex.Matches(log, Regex.Escape(text)).Count;
 	}
 
-	[Fact]
-	public void Boss4EntersThroughItsSequenceWithThePlayerHeldThenFights()
+	static string Repeat(string line, int times)
 	{
-		string log = HostRun.Run(Extra(3) + "wait 700", "--seed", "2", "--data", DataWithBossBattles());
+		return string.Concat(Enumerable.Repeat(line + "\n", times));
+	}
+
+	[Fact]
+	public void Boss2ShieldsItselfBelowHalfAndAQuarterAndTakesNoHitsWhileShielded()
+	{
+		string log = HostRun.Run(Extra(1) + "wait 3500", "--seed", "2", "--data", DataWithBossBattles());
+		Assert.Contains("[DataStage] Spawning new boss: BOSS_2S", log);
+		// Each shield starts as the hull falls under its mark and holds the bar until it drops:
+		// 7.5-15 s for the first, 12.5-25 s for the second.
+		int first = FrameOf(log, "[UIStage] Boss bar: 50%");
+		Assert.Equal(first, FrameOf(log, "[DataMusic] Playing BossChangedState"));
+		Assert.InRange(FrameOf(log, "[UIStage] Boss bar: 40%") - first, 450, 900);
+		Match second = Regex.Matches(log, @"\[(\d+)\] \[DataMusic\] Playing BossChangedState").Cast<Match>().ElementAt(1);
+		int secondFrame = int.Parse(second.Groups[1].Value);
+		Assert.True(secondFrame > FrameOf(log, "[UIStage] Boss bar: 30%"));
+		Assert.InRange(FrameOf(log, "[UIStage] Boss bar: 20%") - secondFrame, 750, 1500);
+		// Two shields a life, then the finishing window and the death that clears the battle.
+		Assert.Equal(2, Count(log.Substring(0, log.IndexOf("Playing BossAlmostDead")), "Playing BossChangedState"));
+		Assert.True(FrameOf(log, "[DataMusic] Playing BossExploded") > FrameOf(log, "[DataMusic] Playing BossAlmostDead"));
+		Assert.Contains("[UIRewards] Row: Bosses beaten: 1 1 x1", log);
+		Assert.DoesNotContain("Exception", log);
+	}
+
+	[Fact]
+	public void Boss3SplitsOnceAtItsMarkAndDiesWithItsFreedParts()
+	{
+		string log = HostRun.Run(Extra(2) + "wait 1900", "--seed", "2", "--data", DataWithBossBattles());
+		Assert.Contains("[DataStage] Spawning new boss: BOSS_3S", log);
+		// The S kind splits under 95% hull, before the bar shows 90%, and only once.
+		int split = FrameOf(log, "[DataMusic] Playing BossChangedState");
+		Assert.True(split < FrameOf(log, "[UIStage] Boss bar: 90%"));
+		Assert.Equal(1, Count(log.Substring(0, log.IndexOf("Playing BossAlmostDead")), "Playing BossChangedState"));
+		Assert.True(FrameOf(log, "[DataMusic] Playing BossExploded") > FrameOf(log, "[UIStage] Boss bar: 0%"));
+		Assert.Contains("[UIRewards] Row: Bosses beaten: 1 1 x1", log);
+		Assert.DoesNotContain("Exception", log);
+	}
+
+	[Fact]
+	public void Boss4EntersThroughItsSequenceAndLeavesThroughItsExitWithNoFinishingWindow()
+	{
+		string log = HostRun.Run(Extra(3) + "wait 1900", "--seed", "2", "--data", DataWithBossBattles());
 		int enters = FrameOf(log, "[DataCinematics] Boss4S ENTERS");
 		Assert.True(FrameOf(log, "[DataStage] Spawning new boss: BOSS_4S") <= enters);
 		Assert.True(FrameOf(log, "[DataCinematics] Disabling player movement") == enters);
@@ -50,6 +92,68 @@ public class BossTests
 		int leaves = FrameOf(log, "[DataCinematics] Leaving cinematic status");
 		Assert.Equal(180, leaves - enters);
 		Assert.True(FrameOf(log, "[DataCinematics] Enabling player movement") == leaves);
-		Assert.Empty(StageTests.StageExceptions(log));
+		Assert.True(FrameOf(log, "[UIStage] Boss bar: 90%") > leaves);
+		// Boss4 dies at once: its exit plays as it explodes; Boss5 follows it only in the campaign.
+		int exits = FrameOf(log, "[DataCinematics] Boss4S EXITS");
+		Assert.Equal(FrameOf(log, "[UIStage] Boss bar: 0%"), exits);
+		Assert.Equal(exits, FrameOf(log, "[DataMusic] Playing BossExploded"));
+		Assert.DoesNotContain("BossAlmostDead", log);
+		Assert.DoesNotContain("Boss5 SPAWNS", log);
+		Assert.Contains("[UIRewards] Row: Bosses beaten: 1 1 x1", log);
+		Assert.DoesNotContain("Exception", log);
+	}
+
+	[Fact]
+	public void Boss5GoesThroughItsTiersEachWithItsHullBackThenDies()
+	{
+		// A ship with a strong hull that keeps weaving, out of the line of the boss's counters.
+		string log = HostRun.Run(Extra(4) + "wait 250\n" + Repeat("drag 80 -30\ndrag -80 -30", 100) + "wait 700",
+			"--seed", "1", "--data", DataWithBossBattles("HANGAR_SHIELDRESISTANCE\t30", "HANGAR_SHIELDRECOVERY\t30"));
+		Assert.Contains("[DataStage] Spawning new boss: BOSS_5", log);
+		// Under 75%, 50% and 25% it changes tier, and its hull comes back to all, 75% and half.
+		MatchCollection changes = Regex.Matches(log, @"Playing BossChangedState\n(?:(?![^\n]*Boss bar)[^\n]*\n)*[^\n]*Boss bar: (\d+)%");
+		Assert.Equal(new[] { "100", "80", "50" }, changes.Cast<Match>().Take(3).Select(m => m.Groups[1].Value));
+		Assert.Equal(3, Count(log.Substring(0, log.IndexOf("Playing BossAlmostDead")), "Playing BossChangedState"));
+		Assert.True(FrameOf(log, "[DataMusic] Playing BossExploded") > FrameOf(log, "[DataMusic] Playing BossAlmostDead"));
+		Assert.DoesNotContain("Player destroyed", log);
+		Assert.Contains("[UIRewards] Row: Bosses beaten: 1 1 x1", log);
+		Assert.DoesNotContain("Exception", log);
+	}
+
+	[Fact]
+	public void TouchingTheBeatenBossPlaysTheFinishMoveAndItPaysHalfAgain()
+	{
+		// Boss1S stands beaten at (-4, 23) from frame 1577; the ship flies up into it.
+		string log = HostRun.Run(Extra(0) + "wait 947\ndrag 0 540\nwait 300", "--seed", "2", "--data", DataWithBossBattles());
+		int window = FrameOf(log, "[DataMusic] Playing BossAlmostDead");
+		int finish = FrameOf(log, "[DataCinematics] Entering cinematic status");
+		Assert.InRange(finish - window, 1, 180);
+		Assert.True(FrameOf(log, "[DataCinematics] Disabling player movement") == finish);
+		// The move plays 2 s, the boss dies half a second later, and a second after that the
+		// player is back.
+		int dies = FrameOf(log, "[DataMusic] Playing BossExploded");
+		Assert.Equal(150, dies - finish);
+		Assert.Equal(60, FrameOf(log, "[DataCinematics] Leaving cinematic status") - dies);
+		Assert.DoesNotContain("killing enemy", log);
+		// Five boss coins, half again for the finish: eight, all falling on the ship.
+		Assert.Equal(8, Count(log, "Player picked up BossCoin"));
+		Assert.DoesNotContain("Exception", log);
+	}
+
+	[Fact]
+	public void AnAsteroidShotDownDropsItsMoneyForTheShip()
+	{
+		// The battle rolls an asteroid rain; a medium rock crosses from the right from frame 1744
+		// and the ship, moved up under it, follows it while shooting.
+		string log = HostRun.Run(Extra(0) + "wait 1487\ndrag 100 140\n" + Repeat("drag -5 0", 10) + "wait 100",
+			"--seed", "2", "--data", DataWithBossBattles("HANGAR_AMMODAMAGE\t30"));
+		Assert.Contains("[DataStage] Stage has asteroids!", log);
+		Assert.Contains("[DataStage] New asteroid: AsteroidMediumMoneyA", log);
+		int destroyed = FrameOf(log, "[DataStage] Asteroid destroyed!");
+		Assert.True(FrameOf(log, "Shot hit AsteroidMediumMoneyA") < destroyed);
+		Assert.Equal(destroyed, FrameOf(log, "[DataMusic] Playing EnemyExploded"));
+		// A medium money rock drops an elite coin.
+		Assert.True(FrameOf(log, "[DataStage] Player picked up EliteCoin") > destroyed);
+		Assert.DoesNotContain("Exception", log);
 	}
 }

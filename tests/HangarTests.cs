@@ -77,7 +77,7 @@ public class HangarTests
 			+ Press("RightBumper") + Press("RightBumper") + Press("Action1");
 		string log = HostRun.Run(script, "--pad", "--data", data);
 		Assert.Contains("[DataHangar] Bought CriticalChance: level 1, money 955, rank 2", log);
-		Assert.Contains("[UIDialog] Making question: HANGAR_NEWSKILLS_TITLE", log);
+		Assert.Contains("[UIDialog] Making question: New skills", log);
 		Assert.Contains("[UISkills] Enabled", log);
 		Assert.Contains("[UISkills] Showing skill group Shield", log);
 		Assert.Contains("[DataHangar] New status for skill [Shield] is [True]", log);
@@ -202,7 +202,7 @@ public class HangarTests
 		string multi = Tap("UISkills/GroupToggles[1]") + Tap("UISkills/SkillItems[6]/SelfUI") + "wait 20\n";
 		string log = HostRun.Run(OpenSkills + multi + Tap("UIDialog/FirstOptionButton") + "wait 20\n"
 			+ Tap("UISkills/SkillItems[6]/SelfUI") + "wait 20\n" + Tap("UIDialog/SecondOptionButton") + "wait 20\n", "--data", data);
-		Assert.Contains("[UIDialog] Making question: SKILL_INCOMPATIBLE_TITLE", log);
+		Assert.Contains("[UIDialog] Making question: MultiShoot skill", log);
 		// Touch: First keeps the lasers and takes the multishoot back off; Second swaps.
 		int declined = log.IndexOf("New status for skill [Multi1] is [False]");
 		int swapped = log.IndexOf("New status for skill [Laser1] is [False]");

@@ -61,10 +61,11 @@ public class MusicTests
 	[Fact]
 	public void RotatorsTurnByTheirSpeedsOverFrames()
 	{
-		string log = HostRun.Run("wait 60\nshow HelperRotation\nshow RingRotation\nwait 10\nshow HelperRotation\nwait 50\nshow RingRotation",
+		string log = HostRun.Run("wait 60\n" + Rotation("HelperRotation", "y") + Rotation("RingRotation", "z") + "wait 10\n" + Rotation("HelperRotation", "y") +
+			"wait 50\n" + Rotation("RingRotation", "z"),
 			"--data", HostRun.NewDataFolder());
-		double[] spin = Angles(log, "HelperRotation", 1);
-		double[] ring = Angles(log, "RingRotation", 2);
+		double[] spin = Angles(log, "HelperRotation", "y");
+		double[] ring = Angles(log, "RingRotation", "z");
 		// HelperRotation: 720 degrees a second at game speed 1, around up; 10 frames give 120.
 		Assert.InRange(Turn(spin[0], spin[1]), 119.5, 120.5);
 		// RingRotation: 30 degrees a second around its axis (z here); 60 frames give 30.
@@ -75,12 +76,12 @@ public class MusicTests
 	public void PositionBarMarkerFollowsTheHangarRowsDownToTheEnd()
 	{
 		string log = HostRun.Run("wait 300\npress Action1\nwait 60\npress DPadDown\nwait 2\npress DPadDown\nwait 2\npress Action1\nwait 60\n" +
-			"press DPadDown\nwait 2\npress DPadDown\nwait 2\nshow UIHangar/UIPositionBar/PositionCurrent\n" +
-			"press DPadDown\nwait 2\npress DPadDown\nwait 2\nshow UIHangar/UIPositionBar/PositionCurrent",
+			"press DPadDown\nwait 2\npress DPadDown\nwait 2\nvalue UIHangar/UIPositionBar/PositionCurrent Transform.position\n" +
+			"press DPadDown\nwait 2\npress DPadDown\nwait 2\nvalue UIHangar/UIPositionBar/PositionCurrent Transform.position",
 			"--pad", "--data", HostRun.NewDataFolder());
 		// Five rows between y 10 and -10: row 2 halfway, row 4 at the end, in front of the bar.
-		Assert.Contains("UIHangar/UIPositionBar/PositionCurrent: position (14.0, 0.0, -0.5)", log);
-		Assert.Contains("UIHangar/UIPositionBar/PositionCurrent: position (14.0, -10.0, -0.5)", log);
+		Assert.Contains("UIHangar/UIPositionBar/PositionCurrent Transform.position = (14.0, 0.0, -0.5)", log);
+		Assert.Contains("UIHangar/UIPositionBar/PositionCurrent Transform.position = (14.0, -10.0, -0.5)", log);
 	}
 
 	static int FrameOf(string log, string text)
@@ -90,14 +91,21 @@ public class MusicTests
 	}
 
 	/// <summary>
-	/// The angles in degrees of the shown rotations of an object about the axis (1 y, 2 z).
+	/// Script lines that print the axis part and the w part of an object's rotation.
 	/// </summary>
-	static double[] Angles(string log, string path, int axis)
+	static string Rotation(string path, string axis)
 	{
-		return Regex.Matches(log, Regex.Escape(path) + @": position \S+ \S+ \S+ rotation \(([-\d.]+), ([-\d.]+), ([-\d.]+), ([-\d.]+)\)")
-			.Select(m => 2 * Math.Atan2(double.Parse(m.Groups[1 + axis].Value, CultureInfo.InvariantCulture),
-				double.Parse(m.Groups[4].Value, CultureInfo.InvariantCulture)) * 180 / Math.PI)
-			.ToArray();
+		return "value " + path + " Transform.rotation." + axis + "\nvalue " + path + " Transform.rotation.w\n";
+	}
+
+	/// <summary>
+	/// The angles in degrees of the printed rotations of an object about the axis.
+	/// </summary>
+	static double[] Angles(string log, string path, string axis)
+	{
+		double[] parts = Regex.Matches(log, Regex.Escape(path) + @" Transform\.rotation\.(?:" + axis + @"|w) = (\S+)")
+			.Select(m => double.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture)).ToArray();
+		return Enumerable.Range(0, parts.Length / 2).Select(i => 2 * Math.Atan2(parts[2 * i], parts[2 * i + 1]) * 180 / Math.PI).ToArray();
 	}
 
 	static double Turn(double from, double to)
