@@ -20,6 +20,7 @@ public static partial class Scenes
 		cache.PlayerBullets = Pool(cache, "PlayerBullets", Enum.GetValues(typeof(DataCache.PlayerBulletType)).Length, PlayerBulletPrefab);
 		cache.EnemyBullets = Pool(cache, "EnemyBullets", Enum.GetValues(typeof(DataCache.EnemyBulletType)).Length, EnemyBulletPrefab);
 		cache.Enemies = Pool(cache, "Enemies", Enum.GetValues(typeof(DataCache.EnemyType)).Length, EnemyPrefab);
+		AddBossPrefabs(cache.Enemies);
 		cache.Bonus = Pool(cache, "Bonus", (int)DataCache.BonusType.vzzzzhhh_SmallMoney + 1, BonusPrefab);
 		cache.Spawners = BuildSpawners(cache);
 	}
@@ -197,7 +198,9 @@ public static partial class Scenes
 	{
 		GameObject prefab = Obj(name);
 		prefab.SetActive(false);
-		Obj("Visual", prefab.transform);
+		GameObject visual = Obj("Visual", prefab.transform);
+		if (component == typeof(UIItem_TextEffect))
+			visual.AddComponent<tk2dTextMesh>().text = name;
 		Component c = prefab.AddComponent(component);
 		Fill(c, 0);
 		return prefab;
