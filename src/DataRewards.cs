@@ -206,21 +206,21 @@ public class DataRewards : PanelData<DataRewards> {
       CoinMoney = (decimal)DataPlayer.i.Data.Money;
 
       CoinStar = StageIsClear && CoinRatio == 1f;
-      Log ("Coin ratio: " + CoinRatio.ToString ("0:P0") + " money: " + CoinMoney.ToString ("N0"));
+      Log ("Coin ratio: " + CoinRatio.ToString ("P0") + " money: " + CoinMoney.ToString ("N0"));
 
       KillRatio = Mathf.Clamp01((float)PanelData<DataStage>.i.KilledEnemyCount / (float)Mathf.Max(1,PanelData<DataStage>.i.SpawnedEnemyCount));
       KillRatio = Mathf.Floor (KillRatio * 1000) / 1000;
       KillMoney = BaseMoney * (decimal)RewardForKills * (decimal)KillRatio;
 
       KillStar = StageIsClear && KillRatio == 1f;
-      Log ("Kill ratio: " + KillRatio.ToString ("0:P0") + " money: " + KillMoney.ToString ("N0"));
+      Log ("Kill ratio: " + KillRatio.ToString ("P0") + " money: " + KillMoney.ToString ("N0"));
 
       HullRatio = DataPlayer.i.Data.FilledHull;
       HullRatio = Mathf.Floor (HullRatio * 1000) / 1000;
       HullMoney = BaseMoney * (decimal)RewardForHull * (decimal)HullRatio;
 
       HullStar = StageIsClear && HullRatio == 1f;
-      Log ("Hull ratio: " + HullRatio.ToString ("0:P0") + " money: " + HullMoney.ToString ("N0"));
+      Log ("Hull ratio: " + HullRatio.ToString ("P0") + " money: " + HullMoney.ToString ("N0"));
 
       BossMoney = GetBossMoneyForStage (Level) * (decimal)PanelData<DataStage>.i.BeatenBosses;
       Log ("Boss count: " + PanelData<DataStage>.i.BeatenBosses.ToString () + " money: " + BossMoney.ToString ("N0"));

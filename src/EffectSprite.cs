@@ -1,28 +1,13 @@
 using UnityEngine;
-using System.Collections;
 
 /// <summary>
-/// Pooled sprite animation that plays once where it is put and gives itself back to the pool
-/// after Duration seconds.
+/// Pooled sprite animation: it plays once where it is put, like EffectOneShoot, for half a second
+/// unless the prefab says otherwise.
 /// </summary>
-public class EffectSprite : SwarmItem, IEffect
+public class EffectSprite : EffectOneShoot
 {
-	public float Duration = 0.5f;
-
-	public void Reset(Vector3 Position)
+	public EffectSprite()
 	{
-		transform.position = Position;
-		// A reused item drops the timer of its previous play.
-		StopAllCoroutines();
-		StartCoroutine(killWhenDone());
-	}
-
-	private IEnumerator killWhenDone()
-	{
-		yield return new WaitForSeconds(Duration);
-		if (State == STATE.ACTIVE)
-		{
-			Kill();
-		}
+		Duration = 0.5f;
 	}
 }

@@ -77,11 +77,6 @@ namespace PreviewLabs
 			File.WriteAllText(FilePath, text.ToString());
 		}
 
-		public static bool HasKey(string key)
-		{
-			return Values.ContainsKey(key);
-		}
-
 		public static void DeleteKey(string key)
 		{
 			Values.Remove(key);

@@ -23,65 +23,29 @@ namespace UnityEngine
 		}
 	}
 
-	// Plays on the frame clock: the position advances with Time.time while playing.
-	// playOnAwake is held but does not start playback; Play does.
+	// Holds its values; nothing is heard.
 	public class AudioSource : Behaviour
 	{
-		bool playing;
-		float offset;
-		float since;
-		float oneShotsEnd = float.NegativeInfinity;
-
 		public AudioClip clip { get; set; }
 		public float volume { get; set; } = 1f;
 		public bool loop { get; set; }
 		public bool playOnAwake { get; set; } = true;
-
-		float Elapsed { get { return offset + (Time.time - since); } }
-
-		float ClipLength { get { return clip == null ? 0f : clip.length; } }
-
-		// Playback position in seconds; wraps when looping.
-		public float time
-		{
-			get
-			{
-				if (!playing) return offset;
-				float length = ClipLength;
-				if (length <= 0f) return 0f;
-				return loop ? Elapsed % length : Math.Min(Elapsed, length);
-			}
-			set
-			{
-				offset = value;
-				since = Time.time;
-			}
-		}
-
-		// False once the clip's length has passed (unless it loops) and every one-shot has ended.
-		public bool isPlaying
-		{
-			get { return (playing && clip != null && (loop || Elapsed < ClipLength)) || Time.time < oneShotsEnd; }
-		}
+		// Playback position in seconds.
+		public float time { get; set; }
 
 		public void Play()
 		{
-			playing = true;
-			offset = 0f;
-			since = Time.time;
+			time = 0f;
 		}
 
 		public void Stop()
 		{
-			playing = false;
-			offset = 0f;
-			oneShotsEnd = float.NegativeInfinity;
+			time = 0f;
 		}
 
 		// Plays the clip once alongside the source's own clip, which it leaves unchanged.
 		public void PlayOneShot(AudioClip clip, float volumeScale)
 		{
-			if (clip != null) oneShotsEnd = Math.Max(oneShotsEnd, Time.time + clip.length);
 		}
 	}
 
@@ -356,14 +320,11 @@ namespace UnityEngine
 		public static void DrawLine(Vector3 from, Vector3 to) { }
 	}
 
-	// Holds no clips; Play marks it playing.
+	// Holds no clips: nothing moves.
 	public class Animation : Behaviour
 	{
-		public bool isPlaying { get; private set; }
-
 		public bool Play()
 		{
-			isPlaying = true;
 			return true;
 		}
 	}
