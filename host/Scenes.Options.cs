@@ -30,7 +30,8 @@ public static partial class Scenes
 
 	/// <summary>
 	/// Sliders with a Down and an Up button (tap UIOptions/MusicBar/Up), drop-downs with one
-	/// item a choice (tap UIOptions/DifficultyList/Item[3]) and the landscape toggle.
+	/// item a choice (tap UIOptions/DifficultyList/Item[3]), the landscape toggle and the in-game
+	/// back button (tap UIOptions/BackButton).
 	/// </summary>
 	static void BuildTouchOptions(UIOptions options)
 	{
@@ -48,7 +49,10 @@ public static partial class Scenes
 		options.LandcapeToggle = Add<tk2dUIToggleButton>("LandcapeToggle", options.transform);
 		options.LandcapeToggleInGame = Add<tk2dUIToggleButton>("LandcapeToggleInGame", options.transform);
 		options.ObjectsToHideInGame = new GameObject[] { options.DifficultyList.gameObject, options.LanguageList.gameObject, options.LandcapeToggle.gameObject };
-		options.ObjectsToShowInGame = new GameObject[] { options.DifficultyListInGame.gameObject, options.LanguageListInGame.gameObject, options.LandcapeToggleInGame.gameObject };
+		// In game the options return to the pause panel through DataStage's pause toggle.
+		tk2dUIItem back = Button(options.transform, "BackButton");
+		back.OnClick += Find("DataStage").GetComponent<DataStage>().TogglePause;
+		options.ObjectsToShowInGame = new GameObject[] { options.DifficultyListInGame.gameObject, options.LanguageListInGame.gameObject, options.LandcapeToggleInGame.gameObject, back.gameObject };
 	}
 
 	/// <summary>
