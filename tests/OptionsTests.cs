@@ -137,6 +137,47 @@ public class OptionsTests
 		Assert.Null(Saved(cancelData, "profile_" + UnknownPad));
 	}
 
+	static int FrameOf(string log, string text)
+	{
+		string line = log.Split('\n').First(l => l.Contains(text));
+		return int.Parse(line.Substring(1, line.IndexOf(']') - 1));
+	}
+
+	[Fact]
+	public void OptionsFromThePausePanelChangeInGameAndReturnToItInBothLayouts()
+	{
+		// Touch: 1-1 past the tutorial, pause, options; the difficulty list is hidden in game, the
+		// in-game back button brings the pause panel back, and resume lets the stage run on.
+		string data = HostRun.NewDataFolder();
+		string log = HostRun.Run("wait 600\ntap UIMenu_Top/CampaignToggle\nwait 30\n" +
+			"tap UICampaign/WorldGrids[0]/Stage0\ntap UICampaign/WorldGrids[0]/Stage0/PlayButton\nwait 60\n" +
+			"tap UITutorial/ContinueButton\nwait 300\ntap UIStage/PauseButton\nwait 60\ntap UIPause/OptionsButton\nwait 60\n" +
+			"tap UIOptions/MusicBar/Up\ntap UIOptions/DifficultyList/Item[3]\nwait 30\ntap UIOptions/BackButton\nwait 60\n" +
+			"tap UIPause/ResumeButton\nwait 300", "--seed", "3", "--data", data);
+		Assert.Contains("[DataOptions] Loading player data, AllowChanges: [True] IsInGame: [True]", log);
+		Assert.Contains("Nothing to tap at UIOptions/DifficultyList/Item[3]", log);
+		Assert.True(FrameOf(log, "[UIOptions] Disabled") > FrameOf(log, "tap UIOptions/BackButton"));
+		Assert.True(log.LastIndexOf("[UIPause] Enabled") > log.IndexOf("tap UIOptions/BackButton"));
+		Assert.True(FrameOf(log, "[UIStage] Stage bar: 90%") > FrameOf(log, "[DataStage] Un-pausing game"));
+		Assert.Empty(StageTests.StageExceptions(log));
+		Assert.Equal(new[] { "0.4", "1" }, new[] { "MUSIC", "DIFFICULTY" }.Select(key => Saved(data, key)).ToArray());
+
+		// Pad: options from the pad pause panel keep the gamepad layout, the zoom steps, the
+		// difficulty does not in game, Action2 goes back to the pause panel and again resumes.
+		string padData = HostRun.NewDataFolder();
+		string pad = HostRun.Run("wait 300\n" + string.Concat(Enumerable.Repeat("press Action1\nwait 60\n", 4)) + "wait 140\n" +
+			"press Start\nwait 30\npress Action1\nwait 30\npress DPadDown\nwait 2\npress DPadRight\nwait 2\npress DPadDown\nwait 2\n" +
+			"press DPadDown\nwait 2\npress DPadRight\nwait 30\npress Action2\nwait 30\npress Action2\nwait 300", "--pad", "--seed", "3", "--data", padData);
+		Assert.Contains("[UIPause_Gamepad] Showing options", pad);
+		Assert.Contains("[UIOptions] Zoom has changed to value: 0.75", pad);
+		Assert.True(pad.LastIndexOf("[UIPause_Gamepad] Enabled") > pad.IndexOf("[UIOptions] Disabled"));
+		Assert.True(FrameOf(pad, "[DataStage] Un-pausing game") > FrameOf(pad, "[UIOptions] Disabled"));
+		Assert.True(pad.LastIndexOf("[DataStage] Spawned enemy") > pad.IndexOf("[DataStage] Un-pausing game"));
+		Assert.DoesNotContain("Changing screen orientation to Landscape", pad.Substring(pad.IndexOf("Showing options")));
+		Assert.Empty(StageTests.StageExceptions(pad));
+		Assert.Equal(new[] { "3", "1" }, new[] { "ZOOMINDEX", "DIFFICULTY" }.Select(key => Saved(padData, key)).ToArray());
+	}
+
 	[Fact]
 	public void CustomMappingsReadBackWhatTheyWriteAndRefuseBrokenData()
 	{
