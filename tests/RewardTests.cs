@@ -133,4 +133,38 @@ public class RewardTests
 		Assert.DoesNotContain("[DataStage] Stage clear", log);
 		Assert.DoesNotContain("[UIRewards] Calculating rewards", log);
 	}
+
+	[Fact]
+	public void ClearingUnlockingLevelsShowsTheirDialogsWhoseAnswerOpensTheExtraStagesOrTheSkills()
+	{
+		// 1-9 (level 9, Boss1C) opens the first boss battle: its dialog's second answer switches
+		// the top menu to the extra stages, where the new battle plays.
+		string data = Strong(DataWith("0_8"), true);
+		string log = HostRun.Run(TouchCampaign + Play(0, 8) + "wait 5700\n" +
+			"value UIMenu_Top/NewChallengesLabel tk2dTextMesh.gameObject.activeSelf\ntap UIDialog/SecondOptionButton\nwait 60\n" +
+			"tap UIExtra/StageList/Stage0\ntap UIExtra/StageList/Stage0/PlayButton\nwait 200", "--seed", "3", "--data", data);
+		Assert.Contains("[DataStage] Spawning new boss: BOSS_1C", log);
+		Assert.Contains("[DataRewards] Unlocking extra stage [4-0]", log);
+		Assert.Contains("[UIDialog] Making question: New stage", log);
+		Assert.Contains("UIMenu_Top/NewChallengesLabel tk2dTextMesh.gameObject.activeSelf = True", log);
+		Assert.Contains("[UIMenu_Top] Survival toggled: True", log);
+		Assert.True(log.IndexOf("[UIExtra] Enabled") > log.IndexOf("[DataDialog] Player selected an option: Second"));
+		Assert.Contains("[DataMap] Starting stage, Type: [BossBattle] WorldStage [0-0]", log);
+		Assert.Contains("[DataStage] Spawning new boss: BOSS_1S", log);
+		Assert.DoesNotContain("New skill", log);
+		Assert.Empty(StageTests.StageExceptions(log));
+		Assert.StartsWith("True", Saved(data, "WORLD4_STAGE0"));
+
+		// 1-10 (level 10, Boss1S), opened by that clear, unlocks the third laser for a ship of
+		// its rank: no stage dialog, the skill dialog, whose second answer opens the skills.
+		log = HostRun.Run(TouchCampaign + Play(0, 9) + "wait 5700\ntap UIDialog/SecondOptionButton\nwait 60", "--seed", "3", "--data", data);
+		Assert.Contains("[DataStage] Entering new stage, world: 1 index: 10 level: 10", log);
+		Assert.Contains("[DataRewards] No extra stages unlocked", log);
+		Assert.DoesNotContain("New stage", log);
+		Assert.Contains("[UIDialog] Making question: New skill", log);
+		Assert.Contains("[UIMenu_Bottom] Skills toggled: True", log);
+		Assert.True(log.IndexOf("[UISkills] Enabled") > log.IndexOf("[DataDialog] Player selected an option: Second"));
+		Assert.Empty(StageTests.StageExceptions(log));
+		Assert.Equal("True", Saved(data, "SKILL_UNLOCKED_LASER3"));
+	}
 }
