@@ -159,7 +159,7 @@ public class OptionsTests
 		Assert.True(FrameOf(log, "[UIOptions] Disabled") > FrameOf(log, "tap UIOptions/BackButton"));
 		Assert.True(log.LastIndexOf("[UIPause] Enabled") > log.IndexOf("tap UIOptions/BackButton"));
 		Assert.True(FrameOf(log, "[UIStage] Stage bar: 90%") > FrameOf(log, "[DataStage] Un-pausing game"));
-		Assert.Empty(StageTests.StageExceptions(log));
+		Assert.DoesNotContain("Exception", log);
 		Assert.Equal(new[] { "0.4", "1" }, new[] { "MUSIC", "DIFFICULTY" }.Select(key => Saved(data, key)).ToArray());
 
 		// Pad: options from the pad pause panel keep the gamepad layout, the zoom steps, the
@@ -174,7 +174,7 @@ public class OptionsTests
 		Assert.True(FrameOf(pad, "[DataStage] Un-pausing game") > FrameOf(pad, "[UIOptions] Disabled"));
 		Assert.True(pad.LastIndexOf("[DataStage] Spawned enemy") > pad.IndexOf("[DataStage] Un-pausing game"));
 		Assert.DoesNotContain("Changing screen orientation to Landscape", pad.Substring(pad.IndexOf("Showing options")));
-		Assert.Empty(StageTests.StageExceptions(pad));
+		Assert.DoesNotContain("Exception", pad);
 		Assert.Equal(new[] { "3", "1" }, new[] { "ZOOMINDEX", "DIFFICULTY" }.Select(key => Saved(padData, key)).ToArray());
 	}
 

@@ -71,7 +71,7 @@ public class RewardTests
 		Assert.Equal(2, Regex.Matches(log, @"Entering new stage, world: 1 index: 1 level: 1").Count);
 		Assert.Contains("[DataRewards] Player has failed clearing the stage", log);
 		Assert.Contains("[DataStage] Entering new stage, world: 1 index: 2 level: 2", log);
-		Assert.Empty(StageTests.StageExceptions(log));
+		Assert.DoesNotContain("Exception", log);
 		Assert.Equal("True_True_False_True_True_0_0", Saved(data, "WORLD0_STAGE0"));
 
 		string restart = HostRun.Run(TouchCampaign, "--data", data);
@@ -100,7 +100,7 @@ public class RewardTests
 		log = HostRun.Run(TouchCampaign + Play(0, 9) + Flee + "tap UIRewards/PlayNextButton\nwait 300", "--data", data);
 		Assert.Contains("[UIRewards] Next stage available: True", log);
 		Assert.Contains("[DataStage] Entering new stage, world: 2 index: 1 level: 11", log);
-		Assert.Empty(StageTests.StageExceptions(log));
+		Assert.DoesNotContain("Exception", log);
 	}
 
 	[Fact]
@@ -116,7 +116,7 @@ public class RewardTests
 		Assert.Contains("[DataRewards] No extra stages unlocked", log);
 		Assert.StartsWith("True_True", Saved(data, "WORLD3_STAGE7"));
 		Assert.StartsWith("False", Saved(data, "WORLD4_STAGE0"));
-		Assert.Empty(StageTests.StageExceptions(log));
+		Assert.DoesNotContain("Exception", log);
 	}
 
 	[Fact]
@@ -152,7 +152,7 @@ public class RewardTests
 		Assert.Contains("[DataMap] Starting stage, Type: [BossBattle] WorldStage [0-0]", log);
 		Assert.Contains("[DataStage] Spawning new boss: BOSS_1S", log);
 		Assert.DoesNotContain("New skill", log);
-		Assert.Empty(StageTests.StageExceptions(log));
+		Assert.DoesNotContain("Exception", log);
 		Assert.StartsWith("True", Saved(data, "WORLD4_STAGE0"));
 
 		// 1-10 (level 10, Boss1S), opened by that clear, unlocks the third laser for a ship of
@@ -164,7 +164,7 @@ public class RewardTests
 		Assert.Contains("[UIDialog] Making question: New skill", log);
 		Assert.Contains("[UIMenu_Bottom] Skills toggled: True", log);
 		Assert.True(log.IndexOf("[UISkills] Enabled") > log.IndexOf("[DataDialog] Player selected an option: Second"));
-		Assert.Empty(StageTests.StageExceptions(log));
+		Assert.DoesNotContain("Exception", log);
 		Assert.Equal("True", Saved(data, "SKILL_UNLOCKED_LASER3"));
 	}
 }

@@ -6,15 +6,6 @@ public class StageTests
 {
 	const string TouchCampaign = "wait 600\ntap UIMenu_Top/CampaignToggle\nwait 30\n";
 
-	/// <summary>
-	/// A stage's own exceptions; the fight's pools (player shots, enemies) are not filled by this
-	/// part of the scene yet, so their activations are left out.
-	/// </summary>
-	internal static string[] StageExceptions(string log)
-	{
-		return log.Split('\n').Where(l => l.Contains("Exception") && !l.Contains("SwarmItemManager.ActivateItem")).ToArray();
-	}
-
 	static int FrameOf(string log, string text)
 	{
 		Match m = Regex.Match(log, @"\[(\d+)\] [^\n]*" + Regex.Escape(text));
@@ -48,7 +39,7 @@ public class StageTests
 		Assert.Contains("[UIRewards] Enabled", log);
 		Assert.True(log.LastIndexOf("[UIMenu_Top] Enabled") > log.IndexOf("[DataStage] Stage clear"));
 		Assert.True(log.LastIndexOf("[UIMenu_Bottom] Enabled") > log.IndexOf("[DataStage] Stage clear"));
-		Assert.Empty(StageExceptions(log));
+		Assert.DoesNotContain("Exception", log);
 	}
 
 	[Fact]
@@ -64,7 +55,7 @@ public class StageTests
 		Assert.DoesNotContain("[DataStage] Stage clear", log);
 		Assert.Contains("[UIRewards] Back to menu", log);
 		Assert.True(FrameOf(log, "[UIRewards] Back to menu") < log.Split('\n').Where(l => l.Contains("[UIMenu_Gamepad] Enabled")).Select(l => int.Parse(l.Substring(1, l.IndexOf(']') - 1))).Max());
-		Assert.Empty(StageExceptions(log));
+		Assert.DoesNotContain("Exception", log);
 	}
 
 	[Fact]
@@ -79,7 +70,7 @@ public class StageTests
 		Assert.Contains("[DataMap] Starting stage, Type: [Campaign] WorldStage [0-1]", log);
 		Assert.DoesNotContain("[UITutorial]", log);
 		Assert.Contains("[DataStage] Entering new stage, world: 1 index: 2 level: 2", log);
-		Assert.Empty(StageExceptions(log));
+		Assert.DoesNotContain("Exception", log);
 	}
 
 	[Fact]
@@ -93,7 +84,7 @@ public class StageTests
 		Assert.Contains("[DataMap] Starting stage, Type: [Survival] WorldStage [0-6]", log);
 		Assert.Contains("[DataStage] Entering new stage", log);
 		Assert.Contains("[UIStage] Enabled", log);
-		Assert.Empty(StageExceptions(log));
+		Assert.DoesNotContain("Exception", log);
 
 		// The first boss battle opens with 1-10; here the saved data opens it.
 		string prefs = System.IO.Path.Combine(data, "PlayerPrefs.txt");
