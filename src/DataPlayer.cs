@@ -1043,6 +1043,7 @@ public class DataPlayer : HelperHitEntity {
                 recovery = recovery + 1;
                 float Ammount = Mathf.Min(Data.ShieldResistanceBase * 0.005f, BASE_ABSORPTION_AMMOUNT * recovery * damage * 0.01f);
                 Data.ShieldResistance = Data.ShieldResistance + Ammount;
+                PanelData<DataStage>.i.Log(string.Format("Shield hit restored {0:0.###} hull, hull {1:0.###}", Ammount, Data.ShieldResistance));
             }
         }
     }

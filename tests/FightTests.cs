@@ -167,4 +167,76 @@ public class FightTests
 		Assert.Contains("[UIRewards] Row: Hull left: 0 % 0 x1", log);
 		Assert.DoesNotContain("[DataStage] Stage clear", log);
 	}
+
+	/// <summary>
+	/// The log's "Shield hit restored" lines as (frame, amount, hull after).
+	/// </summary>
+	static (int Frame, float Amount, float Hull)[] Restores(string log)
+	{
+		return Lines(log, "[DataStage] Shield hit restored ").Select(l =>
+		{
+			Match m = Regex.Match(l.Line, @"restored ([\d.]+) hull, hull ([\d.]+)");
+			return (l.Frame, float.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture), float.Parse(m.Groups[2].Value, CultureInfo.InvariantCulture));
+		}).ToArray();
+	}
+
+	[Fact]
+	public void TheShieldSpecialTakesNoHullDamageItsGridHitsRestoreHullWithRecoveryAndTheSafeShieldSavesOnce()
+	{
+		// The shield with the recovery skill, charged and fired by Action1 on a pad, on stage 3-7
+		// (as above) with a full hull (3080) and hull recovery 1.5.
+		string data = Data(new[] { "3_0", "3_1", "3_2", "3_3", "3_4", "3_5", "3_6", "3_7" }, "HANGAR_AMMOSPEED", "200",
+			"HANGAR_SHIELDRESISTANCE", "300", "HANGAR_SPECIALCHARGE", "200", "HANGAR_SPECIALDURATION", "200",
+			"SKILL_STATUS", HangarTests.SkillStatus(12, 13));
+		File.WriteAllText(Path.Combine(data, "PlayerPrefs.txt"), File.ReadAllText(Path.Combine(data, "PlayerPrefs.txt")).Replace("LAST_WORLD\t0", "LAST_WORLD\t3"));
+		string script = "wait 300\npress Action1\nwait 60\npress Action1\nwait 60\n" + string.Concat(Enumerable.Repeat("press DPadDown\nwait 5\n", 7)) +
+			"press Action1\nwait 3800\npress Action1\nwait 600";
+		string log = HostRun.Run(script, "--pad", "--seed", "1", "--data", data);
+		Assert.DoesNotContain("Exception", log);
+		int press = Lines(log, "> press Action1").Last().Frame;
+		Assert.True(FrameOf(log, "[DataStage] Special ready") < press);
+		int fired = FrameOf(log, "[DataMusic] Playing PlayerChargeSpecial");
+		Assert.Equal(press + 1, fired);
+		Assert.Equal(fired, FrameOf(log, "[DataStage] Background is in special mode"));
+		int end = Lines(log, "[DataStage] Background is in normal mode").First(l => l.Frame > fired).Frame;
+		// While it fires, bullets hit the shield grid only: each hit restores (1 + 1.5) x its
+		// damage % of hull (56.25 -> 1.406, 15 -> 0.375), and the hull only rises between hits.
+		Assert.True(Lines(log, "[DataStage] Player hit by ").Count(l => l.Frame > fired && l.Frame < end) >= 10);
+		var restores = Restores(log);
+		Assert.True(restores.Length >= 10);
+		Assert.All(restores, r => Assert.InRange(r.Frame, fired, end));
+		Assert.All(restores, r => Assert.Contains(r.Amount, new[] { 1.406f, 0.375f }));
+		for (int i = 1; i < restores.Length; i++)
+			Assert.InRange(restores[i].Hull - restores[i - 1].Hull - restores[i].Amount, -0.002f, 0.002f);
+		Assert.DoesNotContain(Lines(log, "[UIStage] Hull bar"), l => l.Frame > fired && l.Frame < end);
+		// Once it ends, the hull grid takes the hits again.
+		Assert.Contains(Lines(log, "[UIStage] Hull bar"), l => l.Frame > end);
+
+		// The safe shield (no recovery skill), a hull of 180, no special fired: the hit that would
+		// empty the hull leaves 1 and raises the shield for its time, whose grid hits restore
+		// (1 + 0.045 x 1.25) x their damage % of hull; the next emptying hit, after it, kills.
+		data = Data(new[] { "3_7" }, "HANGAR_AMMODAMAGE", "6", "HANGAR_AMMOSPEED", "6", "HANGAR_SHIELDRESISTANCE", "10",
+			"SKILL_STATUS", HangarTests.SkillStatus(12, 14));
+		log = HostRun.Run(Stage3_7 + "wait 2400", "--seed", "3", "--data", data);
+		Assert.DoesNotContain("Exception", log);
+		Assert.DoesNotContain("Playing PlayerChargeSpecial", log);
+		int safe = FrameOf(log, "[DataMusic] Playing BossChangedState");
+		Assert.Equal(1, Count(log, "Playing BossChangedState"));
+		Assert.Contains(Lines(log, "[DataStage] Player hit by "), l => l.Frame == safe);
+		Assert.Equal(safe, FrameOf(log, "[DataStage] Background is in special mode"));
+		end = Lines(log, "[DataStage] Background is in normal mode").First(l => l.Frame > safe).Frame;
+		restores = Restores(log);
+		Assert.NotEmpty(restores);
+		Assert.All(restores, r => Assert.InRange(r.Frame, safe, end));
+		Assert.All(restores, r => Assert.Contains(r.Amount, new[] { 0.594f, 0.158f }));
+		Assert.InRange(restores[0].Hull - 1f - restores[0].Amount, -0.002f, 0.002f);
+		for (int i = 1; i < restores.Length; i++)
+			Assert.InRange(restores[i].Hull - restores[i - 1].Hull - restores[i].Amount, -0.002f, 0.002f);
+		int death = FrameOf(log, "[DataStage] Player destroyed: ");
+		Assert.Equal(1, Count(log, "Player destroyed"));
+		Assert.True(death > end);
+		Assert.EndsWith("Hull bar: 10%", Lines(log, "[UIStage] Hull bar").Last(l => l.Frame < death).Line);
+		Assert.Equal(death, FrameOf(log, "[UIStage] Hull bar: 0%"));
+		Assert.Contains(Lines(log, "[DataStage] Player hit by "), l => l.Frame == death);
+	}
 }
