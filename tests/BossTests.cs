@@ -143,17 +143,21 @@ public class BossTests
 	[Fact]
 	public void AnAsteroidShotDownDropsItsMoneyForTheShip()
 	{
-		// The battle rolls an asteroid rain; a medium rock crosses from the right from frame 1744
-		// and the ship, moved up under it, follows it while shooting.
-		string log = HostRun.Run(Extra(0) + "wait 1487\ndrag 100 140\n" + Repeat("drag -5 0", 10) + "wait 100",
-			"--seed", "2", "--data", DataWithBossBattles("HANGAR_AMMODAMAGE\t30"));
+		// The equipped meteor field skill forces asteroids outside the campaign: seed 34 rolls no
+		// rain, so without the skill the battle has none. With it, a small rock comes from frame
+		// 1744 and the ship, moved up under it, follows it while shooting.
+		string log = HostRun.Run(Extra(0) + "wait 400", "--seed", "34", "--data", DataWithBossBattles("HANGAR_AMMODAMAGE\t30"));
+		Assert.Contains("[DataStage] Entering new stage", log);
+		Assert.DoesNotContain("Stage has asteroids!", log);
+		log = HostRun.Run(Extra(0) + "wait 1487\ndrag 100 140\n" + Repeat("drag -5 0", 6) + "wait 250", "--seed", "34",
+			"--data", DataWithBossBattles("HANGAR_AMMODAMAGE\t30", "SKILL_UNLOCKED_METEOR_FIELD\tTrue", "SKILL_STATUS\t" + HangarTests.SkillStatus(23)));
 		Assert.Contains("[DataStage] Stage has asteroids!", log);
-		Assert.Contains("[DataStage] New asteroid: AsteroidMediumMoneyA", log);
+		Assert.Contains("[DataStage] New asteroid: AsteroidSmallMoneyA", log);
 		int destroyed = FrameOf(log, "[DataStage] Asteroid destroyed!");
-		Assert.True(FrameOf(log, "Shot hit AsteroidMediumMoneyA") < destroyed);
+		Assert.True(FrameOf(log, "Shot hit AsteroidSmallMoneyA") < destroyed);
 		Assert.Equal(destroyed, FrameOf(log, "[DataMusic] Playing EnemyExploded"));
-		// A medium money rock drops an elite coin.
-		Assert.True(FrameOf(log, "[DataStage] Player picked up EliteCoin") > destroyed);
+		// A small money rock drops a coin.
+		Assert.True(FrameOf(log, "[DataStage] Player picked up Coin") > destroyed);
 		Assert.DoesNotContain("Exception", log);
 	}
 }
