@@ -144,12 +144,13 @@ public class BossTests
 	public void AnAsteroidShotDownDropsItsMoneyForTheShip()
 	{
 		// The equipped meteor field skill forces asteroids outside the campaign: seed 34 rolls no
-		// rain, so without the skill the battle has none. With it, a small rock comes from frame
-		// 1744 and the ship, moved up under it, follows it while shooting.
+		// rain, so without the skill the battle has none. With it, the rain starts with the stage
+		// and again with the boss (nothing stops the first); a small rock comes from frame 1744
+		// and the ship, moved up and left under it, follows it while shooting.
 		string log = HostRun.Run(Extra(0) + "wait 400", "--seed", "34", "--data", DataWithBossBattles("HANGAR_AMMODAMAGE\t30"));
 		Assert.Contains("[DataStage] Entering new stage", log);
 		Assert.DoesNotContain("Stage has asteroids!", log);
-		log = HostRun.Run(Extra(0) + "wait 1487\ndrag 100 140\n" + Repeat("drag -5 0", 6) + "wait 250", "--seed", "34",
+		log = HostRun.Run(Extra(0) + "wait 1300\ndrag -100 140\n" + Repeat("drag -5 0", 6) + "wait 350", "--seed", "34",
 			"--data", DataWithBossBattles("HANGAR_AMMODAMAGE\t30", "SKILL_UNLOCKED_METEOR_FIELD\tTrue", "SKILL_STATUS\t" + HangarTests.SkillStatus(23)));
 		Assert.Contains("[DataStage] Stage has asteroids!", log);
 		Assert.Contains("[DataStage] New asteroid: AsteroidSmallMoneyA", log);

@@ -191,7 +191,7 @@ public class FightTests
 		File.WriteAllText(Path.Combine(data, "PlayerPrefs.txt"), File.ReadAllText(Path.Combine(data, "PlayerPrefs.txt")).Replace("LAST_WORLD\t0", "LAST_WORLD\t3"));
 		string script = "wait 300\npress Action1\nwait 60\npress Action1\nwait 60\n" + string.Concat(Enumerable.Repeat("press DPadDown\nwait 5\n", 7)) +
 			"press Action1\nwait 3800\npress Action1\nwait 600";
-		string log = HostRun.Run(script, "--pad", "--seed", "1", "--data", data);
+		string log = HostRun.Run(script, "--pad", "--seed", "4", "--data", data);
 		Assert.DoesNotContain("Exception", log);
 		int press = Lines(log, "> press Action1").Last().Frame;
 		Assert.True(FrameOf(log, "[DataStage] Special ready") < press);
