@@ -55,6 +55,7 @@ public static partial class Scenes
 		case DataCache.PlayerBulletType.StraightCritical:
 			GameObject prefab = Prefab("PlayerBulletsPrefab" + index, typeof(PlayerStraightBullet));
 			prefab.GetComponent<PlayerStraightBullet>().IsCritical = index == (int)DataCache.PlayerBulletType.StraightCritical;
+			prefab.GetComponent<PlayerStraightBullet>().TargetLayer = 1 << EnemyLayer;
 			return prefab;
 		default:
 			// Homing, multishot and curved critical shots fly the special's homing curve.
@@ -203,6 +204,9 @@ public static partial class Scenes
 			visual.AddComponent<tk2dTextMesh>().text = name;
 		Component c = prefab.AddComponent(component);
 		Fill(c, 0);
+		// The sprite animations play for half a second.
+		if (c is EffectSprite)
+			((EffectSprite)c).Duration = 0.5f;
 		return prefab;
 	}
 

@@ -12,12 +12,10 @@ public static partial class Scenes
 	{
 		DataStage stage = Add<DataStage>();
 		Children<GameObject>(stage, "BackgroundScenes", 5);
+		// Placed on the game plane with the player (Scenes.Fight.cs).
 		stage.PlayerStartPosition = Obj("PlayerStartPosition", stage.transform);
-		stage.PlayerStartPosition.transform.position = new Vector3(0f, -30f, 0f);
 		stage.PlayerRespawnPosition = Obj("PlayerRespawnPosition", stage.transform);
-		stage.PlayerRespawnPosition.transform.position = new Vector3(0f, -60f, 0f);
 		stage.BossSpawnPoint = Obj("BossSpawnPoint", stage.transform).transform;
-		stage.BossSpawnPoint.position = new Vector3(0f, 80f, 0f);
 	}
 
 	static void BuildCinematics()

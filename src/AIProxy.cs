@@ -242,10 +242,6 @@ public class AIProxy : MonoBehaviour
 	public void Reset(int index)
 	{
 		Index = index;
-		if (myOwner == null)
-		{
-			myOwner = findOwner();
-		}
 		if (!hasSpawnFlags)
 		{
 			isEliteOnSpawn = IsElite;
@@ -265,18 +261,6 @@ public class AIProxy : MonoBehaviour
 		{
 			transform.parent = null;
 		}
-	}
-
-	private EnemyManager findOwner()
-	{
-		EnemyManager owner = null;
-		Transform t = transform;
-		while (owner == null && t != null)
-		{
-			owner = t.GetComponent<EnemyManager>();
-			t = t.parent;
-		}
-		return owner;
 	}
 
 	/// <summary>

@@ -50,14 +50,6 @@ public class DataCamera : PanelData<DataCamera>
 	public float ScrollSpeed = 0f;
 	public bool StarsArePaused = false;
 
-	/// <summary>
-	/// The speed the stars move at now: zero while paused.
-	/// </summary>
-	public float CurrentStarsSpeed
-	{
-		get { return StarsArePaused ? 0f : StarsSpeed; }
-	}
-
 	FloatLerp fovLerp;
 	FloatLerp starsSpeedLerp;
 	FloatLerp starsScaleLerp;

@@ -526,7 +526,6 @@ public class DataHangar : PanelData<DataHangar> {
         // checked here, so callers must ensure the player can afford it.
         Money -= Stats.GetPrice(Stat, newLevel);
 		PanelData<DataSettings>.i.SetHangarMoney(Money);
-		Log(string.Format("Bought {0}: level {1}, money {2}, rank {3}", Stat, newLevel, Money, ShipRank));
 		PanelUI<UIHangar>.UI.scaleMoneyUI();
 		PanelUI<UIHangar>.UI.PreEnabledUI();
 

@@ -972,7 +972,6 @@ public class DataPlayer : HelperHitEntity {
         Data.ChargedEnergy += Energy;
 
         PanelData<DataGame>.i.Log(string.Format("Charged {0} energy, current charge {1}/{2} ({3:P0})", Energy / 1f, Data.ChargedEnergy, Data.MaxEnergy, Data.FilledEnergy));
-        PanelUI<UIStage>.UI.SetEnergy(Data.FilledEnergy);
     }
 
     public override void applyHit(float Damage, Vector3 impactPoint, bool physical)
@@ -1043,7 +1042,6 @@ public class DataPlayer : HelperHitEntity {
                 recovery = recovery + 1;
                 float Ammount = Mathf.Min(Data.ShieldResistanceBase * 0.005f, BASE_ABSORPTION_AMMOUNT * recovery * damage * 0.01f);
                 Data.ShieldResistance = Data.ShieldResistance + Ammount;
-                PanelData<DataStage>.i.Log(string.Format("Shield hit restored {0:0.###} hull, hull {1:0.###}", Ammount, Data.ShieldResistance));
             }
         }
     }

@@ -4,7 +4,7 @@ using UnityEngine;
 /// Pooled effect that plays until it is killed. It can follow a transform, and Hide/Show switch
 /// its visuals (the object's children) without giving the item back to the pool.
 /// </summary>
-public class EffectLoop : SwarmItem, IEffect
+public class EffectLoop : SwarmItem
 {
 	private Transform target;
 
@@ -64,12 +64,6 @@ public class EffectLoop : SwarmItem, IEffect
 	public void ScaleTo(Vector3 Scale)
 	{
 		transform.localScale = Scale;
-	}
-
-	public void Reset(Vector3 Position)
-	{
-		Relocate(Position);
-		Show();
 	}
 
 	void LateUpdate()

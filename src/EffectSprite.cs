@@ -1,13 +1,9 @@
 using UnityEngine;
 
 /// <summary>
-/// Pooled sprite animation: it plays once where it is put, like EffectOneShoot, for half a second
-/// unless the prefab says otherwise.
+/// Pooled sprite animation: it plays once where it is put, like EffectOneShoot, for the Duration
+/// its prefab sets.
 /// </summary>
 public class EffectSprite : EffectOneShoot
 {
-	public EffectSprite()
-	{
-		Duration = 0.5f;
-	}
 }

@@ -46,12 +46,12 @@ public class EnemyStraightBullet : SwarmItem
 			hasChased = false;
 			isAttracted = false;
 			isDying = false;
-			if (stage != null && !stage.EnemyBullets.Contains(this))
+			if (!stage.EnemyBullets.Contains(this))
 			{
 				stage.EnemyBullets.Add(this);
 			}
 		}
-		else if (stage != null)
+		else
 		{
 			stage.EnemyBullets.Remove(this);
 		}

@@ -23,7 +23,6 @@ public class PanelData<T> : MonoBehaviour where T : MonoBehaviour
 		{
 			if (instance == null)
 			{
-				instance = null;
 				Object[] found = FindObjectsOfType(typeof(T));
 				if (found != null && found.Length > 0)
 				{

@@ -36,7 +36,6 @@ public class PanelUI<T> : MonoBehaviour where T : PanelUI<T>
 		{
 			if (ui == null)
 			{
-				ui = null;
 				Object[] found = FindObjectsOfType(typeof(T));
 				if (found != null && found.Length > 0)
 				{

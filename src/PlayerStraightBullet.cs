@@ -16,8 +16,7 @@ public class PlayerStraightBullet : SwarmItem
 	/// </summary>
 	public bool IsCritical;
 	/// <summary>
-	/// The layers the ray tests. Left empty, the shot uses the layers of the player's special
-	/// (the same targets the laser hits), or every layer if that is empty too.
+	/// The layers the ray tests, set on the pool's prefab.
 	/// </summary>
 	public LayerMask TargetLayer;
 
@@ -30,12 +29,12 @@ public class PlayerStraightBullet : SwarmItem
 		if (State == STATE.ACTIVE)
 		{
 			isDying = false;
-			if (stage != null && !stage.PlayerBullets.Contains(this))
+			if (!stage.PlayerBullets.Contains(this))
 			{
 				stage.PlayerBullets.Add(this);
 			}
 		}
-		else if (stage != null)
+		else
 		{
 			stage.PlayerBullets.Remove(this);
 		}
@@ -55,7 +54,7 @@ public class PlayerStraightBullet : SwarmItem
 		if (distance > 0f)
 		{
 			RaycastHit hit;
-			if (Physics.Raycast(position, direction, out hit, distance, targetMask()))
+			if (Physics.Raycast(position, direction, out hit, distance, TargetLayer.value))
 			{
 				HelperHitEntity target = targetFromHit(hit);
 				if (target != null && !(target is DataPlayer))
@@ -70,19 +69,6 @@ public class PlayerStraightBullet : SwarmItem
 		{
 			KillDelayed();
 		}
-	}
-
-	private int targetMask()
-	{
-		if (TargetLayer.value != 0)
-		{
-			return TargetLayer.value;
-		}
-		if (DataPlayer.i.SpecialSkill != null && DataPlayer.i.SpecialSkill.Layer.value != 0)
-		{
-			return DataPlayer.i.SpecialSkill.Layer.value;
-		}
-		return -1;
 	}
 
 	/// <summary>

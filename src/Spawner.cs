@@ -55,10 +55,6 @@ public class Spawner : MonoBehaviour
 	{
 		DataCache.EnemyType enemyType = Data.Enemies[Random.Range(0, Data.Enemies.Length)];
 		SwarmItem item = PanelData<DataCache>.i.Enemies.ActivateItem((int)enemyType);
-		if (item == null)
-		{
-			return;
-		}
 		Rect bounds = DataPlayer.i.GameBounds;
 		item.Position = new Vector3(Random.Range(bounds.xMin, bounds.xMax), DataPlayer.i.TopBound, DataPlayer.i.GameDepthPlane);
 		PanelData<DataStage>.i.Log(string.Format("Spawned enemy {0}", enemyType));

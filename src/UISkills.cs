@@ -14,13 +14,13 @@ public class UISkills : PanelUI<UISkills>
 	/// </summary>
 	public tk2dUIToggleControl[] GroupToggles = new tk2dUIToggleControl[0];
 
-	private const int GroupCount = 4;
+	private const int GROUP_COUNT = 4;
 	private int selectedSkill = 0;
-	private bool isFirstRun = true;
+	private bool IsFirstRun = true;
 
 	public override void PreEnabledUI()
 	{
-		if (isFirstRun)
+		if (IsFirstRun)
 		{
 			Log("First run, linking group toggles");
 			for (int i = 0; i < GroupToggles.Length; i++)
@@ -28,7 +28,7 @@ public class UISkills : PanelUI<UISkills>
 				int group = i;
 				GroupToggles[i].OnToggle += button => groupToggled(group, button);
 			}
-			isFirstRun = false;
+			IsFirstRun = false;
 		}
 		Log("Setting up skill tiles");
 		for (int i = 0; i < SkillItems.Length; i++)
@@ -119,12 +119,12 @@ public class UISkills : PanelUI<UISkills>
 
 		if (pad.LeftBumper.WasPressed || pad.DPadLeft.WasPressed)
 		{
-			showGroup((PanelData<DataHangar>.i.LastSelectedSkillGroup + GroupCount - 1) % GroupCount);
+			showGroup((PanelData<DataHangar>.i.LastSelectedSkillGroup + GROUP_COUNT - 1) % GROUP_COUNT);
 		}
 
 		if (pad.RightBumper.WasPressed || pad.DPadRight.WasPressed)
 		{
-			showGroup((PanelData<DataHangar>.i.LastSelectedSkillGroup + 1) % GroupCount);
+			showGroup((PanelData<DataHangar>.i.LastSelectedSkillGroup + 1) % GROUP_COUNT);
 		}
 
 		// Up and down move over the shown group's tiles and wrap around.

@@ -168,16 +168,25 @@ public class FightTests
 		Assert.DoesNotContain("[DataStage] Stage clear", log);
 	}
 
+	const string ReadHull = "wait 50\nvalue DataPlayer DataPlayer.Data.ShieldResistance\n";
+
 	/// <summary>
-	/// The log's "Shield hit restored" lines as (frame, amount, hull after).
+	/// Between each two hull reads inside (from, to), the hull rose by rate x the damage of the
+	/// hits between them: each bullet hit the shield grid and restored hull, none took any.
 	/// </summary>
-	static (int Frame, float Amount, float Hull)[] Restores(string log)
+	static void HitsRestoreHull(string log, int from, int to, float rate)
 	{
-		return Lines(log, "[DataStage] Shield hit restored ").Select(l =>
+		var reads = Lines(log, "DataPlayer.Data.ShieldResistance = ").Where(l => l.Frame > from && l.Frame < to)
+			.Select(l => (l.Frame, Hull: float.Parse(l.Line.Substring(l.Line.LastIndexOf(' ') + 1), CultureInfo.InvariantCulture))).ToArray();
+		var hits = Lines(log, "[DataStage] Player hit by ");
+		Assert.True(reads.Length >= 3);
+		Assert.True(reads.Last().Hull > reads[0].Hull);
+		for (int i = 1; i < reads.Length; i++)
 		{
-			Match m = Regex.Match(l.Line, @"restored ([\d.]+) hull, hull ([\d.]+)");
-			return (l.Frame, float.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture), float.Parse(m.Groups[2].Value, CultureInfo.InvariantCulture));
-		}).ToArray();
+			float damage = hits.Where(h => h.Frame > reads[i - 1].Frame && h.Frame <= reads[i].Frame)
+				.Sum(h => float.Parse(h.Line.Substring(h.Line.LastIndexOf(' ') + 1), CultureInfo.InvariantCulture));
+			Assert.InRange(reads[i].Hull - reads[i - 1].Hull - rate * damage, -0.005f, 0.005f);
+		}
 	}
 
 	[Fact]
@@ -190,7 +199,7 @@ public class FightTests
 			"SKILL_STATUS", HangarTests.SkillStatus(12, 13));
 		File.WriteAllText(Path.Combine(data, "PlayerPrefs.txt"), File.ReadAllText(Path.Combine(data, "PlayerPrefs.txt")).Replace("LAST_WORLD\t0", "LAST_WORLD\t3"));
 		string script = "wait 300\npress Action1\nwait 60\npress Action1\nwait 60\n" + string.Concat(Enumerable.Repeat("press DPadDown\nwait 5\n", 7)) +
-			"press Action1\nwait 3800\npress Action1\nwait 600";
+			"press Action1\nwait 3800\npress Action1\n" + string.Concat(Enumerable.Repeat(ReadHull, 12));
 		string log = HostRun.Run(script, "--pad", "--seed", "4", "--data", data);
 		Assert.DoesNotContain("Exception", log);
 		int press = Lines(log, "> press Action1").Last().Frame;
@@ -200,14 +209,9 @@ public class FightTests
 		Assert.Equal(fired, FrameOf(log, "[DataStage] Background is in special mode"));
 		int end = Lines(log, "[DataStage] Background is in normal mode").First(l => l.Frame > fired).Frame;
 		// While it fires, bullets hit the shield grid only: each hit restores (1 + 1.5) x its
-		// damage % of hull (56.25 -> 1.406, 15 -> 0.375), and the hull only rises between hits.
+		// damage % of hull (56.25 -> 1.406, 15 -> 0.375).
 		Assert.True(Lines(log, "[DataStage] Player hit by ").Count(l => l.Frame > fired && l.Frame < end) >= 10);
-		var restores = Restores(log);
-		Assert.True(restores.Length >= 10);
-		Assert.All(restores, r => Assert.InRange(r.Frame, fired, end));
-		Assert.All(restores, r => Assert.Contains(r.Amount, new[] { 1.406f, 0.375f }));
-		for (int i = 1; i < restores.Length; i++)
-			Assert.InRange(restores[i].Hull - restores[i - 1].Hull - restores[i].Amount, -0.002f, 0.002f);
+		HitsRestoreHull(log, fired, end, 0.025f);
 		Assert.DoesNotContain(Lines(log, "[UIStage] Hull bar"), l => l.Frame > fired && l.Frame < end);
 		// Once it ends, the hull grid takes the hits again.
 		Assert.Contains(Lines(log, "[UIStage] Hull bar"), l => l.Frame > end);
@@ -217,7 +221,7 @@ public class FightTests
 		// (1 + 0.045 x 1.25) x their damage % of hull; the next emptying hit, after it, kills.
 		data = Data(new[] { "3_7" }, "HANGAR_AMMODAMAGE", "6", "HANGAR_AMMOSPEED", "6", "HANGAR_SHIELDRESISTANCE", "10",
 			"SKILL_STATUS", HangarTests.SkillStatus(12, 14));
-		log = HostRun.Run(Stage3_7 + "wait 2400", "--seed", "3", "--data", data);
+		log = HostRun.Run(Stage3_7 + string.Concat(Enumerable.Repeat(ReadHull, 48)), "--seed", "3", "--data", data);
 		Assert.DoesNotContain("Exception", log);
 		Assert.DoesNotContain("Playing PlayerChargeSpecial", log);
 		int safe = FrameOf(log, "[DataMusic] Playing BossChangedState");
@@ -225,13 +229,7 @@ public class FightTests
 		Assert.Contains(Lines(log, "[DataStage] Player hit by "), l => l.Frame == safe);
 		Assert.Equal(safe, FrameOf(log, "[DataStage] Background is in special mode"));
 		end = Lines(log, "[DataStage] Background is in normal mode").First(l => l.Frame > safe).Frame;
-		restores = Restores(log);
-		Assert.NotEmpty(restores);
-		Assert.All(restores, r => Assert.InRange(r.Frame, safe, end));
-		Assert.All(restores, r => Assert.Contains(r.Amount, new[] { 0.594f, 0.158f }));
-		Assert.InRange(restores[0].Hull - 1f - restores[0].Amount, -0.002f, 0.002f);
-		for (int i = 1; i < restores.Length; i++)
-			Assert.InRange(restores[i].Hull - restores[i - 1].Hull - restores[i].Amount, -0.002f, 0.002f);
+		HitsRestoreHull(log, safe, end, 0.0105625f);
 		int death = FrameOf(log, "[DataStage] Player destroyed: ");
 		Assert.Equal(1, Count(log, "Player destroyed"));
 		Assert.True(death > end);

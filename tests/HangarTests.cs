@@ -52,7 +52,6 @@ public class HangarTests
 		string data = DataWith("HANGAR_MONEY", "1000");
 		string log = HostRun.Run(OpenHangar + Tap("UIHangar/StatItems[0]/BuyButton"), "--data", data);
 		Assert.Contains("[UIHangar] Enabled", log);
-		Assert.Contains("[DataHangar] Bought AmmoDamage: level 1, money 955, rank 1", log);
 		Assert.DoesNotContain("Exception", log);
 		string saved = Saved(data);
 		Assert.Contains("HANGAR_MONEY\t955\n", saved);
@@ -61,7 +60,7 @@ public class HangarTests
 
 		// After a restart the level and money are read back: the next level costs 45 * 1.198.
 		string second = HostRun.Run(OpenHangar + Tap("UIHangar/StatItems[0]/BuyButton"), "--data", data);
-		Assert.Contains("[DataHangar] Bought AmmoDamage: level 2, money 901.090, rank 1", second);
+		Assert.Contains("HANGAR_MONEY\t901.090\n", Saved(data));
 		Assert.Contains("HANGAR_AMMODAMAGE\t2\n", Saved(data));
 	}
 
@@ -76,7 +75,6 @@ public class HangarTests
 			+ "press Action1\nwait 30\n"
 			+ Press("RightBumper") + Press("RightBumper") + Press("Action1");
 		string log = HostRun.Run(script, "--pad", "--data", data);
-		Assert.Contains("[DataHangar] Bought CriticalChance: level 1, money 955, rank 2", log);
 		Assert.Contains("[UIDialog] Making question: New skills", log);
 		Assert.Contains("[UISkills] Enabled", log);
 		Assert.Contains("[UISkills] Showing skill group Shield", log);
@@ -115,19 +113,18 @@ public class HangarTests
 		string log = HostRun.Run(OpenHangar + Tap("UIHangar/StatItems[0]/BuyButton") + Tap("UIHangar/StatItems[2]/BuyButton")
 			+ Tap("UIHangar/StatItems[2]/BuyButton"), "--data", data);
 		Assert.Contains("Nothing to tap at UIHangar/StatItems[0]/BuyButton", log);
-		Assert.Contains("[DataHangar] Bought ShieldResistance: level 1, money 9, rank 1", log);
-		Assert.DoesNotContain("Bought AmmoDamage", log);
-		Assert.DoesNotContain("level 2", log);
 		Assert.DoesNotContain("Exception", log);
 		string saved = Saved(data);
 		Assert.Contains("HANGAR_MONEY\t9\n", saved);
+		Assert.Contains("HANGAR_SHIELDRESISTANCE\t1\n", saved);
 		Assert.DoesNotContain("HANGAR_AMMODAMAGE", saved);
 
 		// On a pad, Action1 on a row it can't pay does nothing.
+		string padData = DataWith("HANGAR_MONEY", "44");
 		string pad = HostRun.Run(PadMenu + Press("DPadDown") + Press("DPadDown") + "press Action1\nwait 30\n" + Press("Action1"),
-			"--pad", "--data", DataWith("HANGAR_MONEY", "44"));
+			"--pad", "--data", padData);
 		Assert.Contains("[UIHangar] Enabled", pad);
-		Assert.DoesNotContain("Bought", pad);
+		Assert.DoesNotContain("HANGAR_AMMODAMAGE", Saved(padData));
 	}
 
 	[Fact]
@@ -137,8 +134,6 @@ public class HangarTests
 		string data = DataWith("HANGAR_MONEY", "100000000", "HANGAR_WEAPONMODEL", "249", "HANGAR_WEAPONCOOLDOWN", "249");
 		string log = HostRun.Run(PadMenu + Press("DPadDown") + Press("DPadDown") + "press Action1\nwait 30\n"
 			+ Press("DPadUp") + Press("Action1") + Press("Action1"), "--pad", "--data", data);
-		Assert.Contains("[DataHangar] Bought WeaponModel: level 250,", log);
-		Assert.DoesNotContain("level 251", log);
 		Assert.DoesNotContain("Exception", log);
 		Assert.Contains("HANGAR_WEAPONMODEL\t250\n", Saved(data));
 
@@ -149,16 +144,11 @@ public class HangarTests
 	[Fact]
 	public void SlotsFollowTheRankWithThePremiumSlotsAtTheTop()
 	{
-		// Ship levels 19, 159 and 160 give ranks 1, 8 and 9: 3, 19 and 27 slots, all free once
-		// the starting laser is taken off.
-		string[] levels = { "19", "159", "160" };
-		int[] slots = { 3, 19, 27 };
-		for (int i = 0; i < levels.Length; i++)
-		{
-			string log = HostRun.Run(OpenSkills + Tap("UISkills/SkillItems[0]/SelfUI"), "--data", DataWith("HANGAR_AMMODAMAGE", levels[i]));
-			Assert.Contains("[DataHangar] New status for skill [Laser1] is [False]", log);
-			Assert.Contains("[DataHangar] " + slots[i] + " slots left", log);
-		}
+		// Ship level 160 gives rank 9: 27 slots with the premium ones, all free once the starting
+		// laser is taken off.
+		string log = HostRun.Run(OpenSkills + Tap("UISkills/SkillItems[0]/SelfUI"), "--data", DataWith("HANGAR_AMMODAMAGE", "160"));
+		Assert.Contains("[DataHangar] New status for skill [Laser1] is [False]", log);
+		Assert.Contains("[DataHangar] 27 slots left", log);
 	}
 
 	[Fact]

@@ -37,7 +37,9 @@ public static class HostRun
 		start.RedirectStandardError = true;
 		using (Process process = Process.Start(start))
 		{
-			string output = process.StandardOutput.ReadToEnd() + process.StandardError.ReadToEnd();
+			// Both streams are read at once, so neither fills while the other is read.
+			System.Threading.Tasks.Task<string> error = process.StandardError.ReadToEndAsync();
+			string output = process.StandardOutput.ReadToEnd() + error.Result;
 			process.WaitForExit();
 			File.Delete(scriptFile);
 			return output;

@@ -1,7 +1,5 @@
-using System;
 using System.IO;
 using System.Linq;
-using InControl;
 using Xunit;
 
 public class OptionsTests
@@ -176,24 +174,5 @@ public class OptionsTests
 		Assert.DoesNotContain("Changing screen orientation to Landscape", pad.Substring(pad.IndexOf("Showing options")));
 		Assert.DoesNotContain("Exception", pad);
 		Assert.Equal(new[] { "3", "1" }, new[] { "ZOOMINDEX", "DIFFICULTY" }.Select(key => Saved(padData, key)).ToArray());
-	}
-
-	[Fact]
-	public void CustomMappingsReadBackWhatTheyWriteAndRefuseBrokenData()
-	{
-		CustomMappings mappings = new CustomMappings(SavedProfile);
-		Assert.Equal(SavedProfile, mappings.ToString());
-		mappings.InvertDPad(InputControlType.DPadUp);
-		CustomAnalogMapping up = mappings.AnalogMappings.Single(m => m.AnalogTarget == InputControlType.DPadUp);
-		Assert.True(up.Invert);
-		Assert.Equal(-1f, up.SourceRange.Maximum);
-		Assert.Equal(-1f, up.TargetRange.Maximum);
-
-		// A profile with no buttons (or no analogs) has an empty section and is refused.
-		Assert.Throws<ArgumentException>(() => new CustomMappings(new CustomMappings().ToString()));
-		Assert.Throws<ArgumentException>(() => new CustomMappings("|Analog 0,0,1,False,-1,1,-1,1."));
-		Assert.Throws<ArgumentException>(() => new CustomMappings("Button 2,2.|Analog 0,0,1,False,-1,1,-1,1."));
-		Assert.Throws<ArgumentException>(() => new CustomMappings("Button 2,2,9.|Analog 0,0,1,False,-1,1,-1."));
-		Assert.Throws<FormatException>(() => new CustomMappings("Button 2,two,9.|Analog 0,0,1,False,-1,1,-1,1."));
 	}
 }

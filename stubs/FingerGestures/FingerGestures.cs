@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Finger events. The host raises them with Down, Move, Up and Swipe; Touches holds the fingers
+/// Finger events. The host raises them with Down, Move and Up; Touches holds the fingers
 /// that are down.
 /// </summary>
 public static class FingerGestures
@@ -91,24 +91,4 @@ public static class FingerGestures
 			OnFingerUp(finger, pos, Time.time - downTime);
 	}
 
-	/// <summary>
-	/// Host hook: a swipe from startPos; raises OnFingerSwipe.
-	/// </summary>
-	public static void Swipe(int finger, Vector2 startPos, SwipeDirection direction, float velocity)
-	{
-		if (OnFingerSwipe != null)
-			OnFingerSwipe(finger, startPos, direction, velocity);
-	}
-
-	/// <summary>
-	/// Host hook: back to the start of a run (no fingers down, no listeners).
-	/// </summary>
-	public static void Reset()
-	{
-		touches = new FingerList();
-		OnFingerDown = null;
-		OnFingerUp = null;
-		OnFingerDragMove = null;
-		OnFingerSwipe = null;
-	}
 }

@@ -199,15 +199,6 @@ namespace InControl
 			Raw(rawAnalogs, joystickId, AnalogCount)[analog] = value;
 		}
 
-		/// <summary>
-		/// Host hook: forgets all raw state (every button up, every analog at 0).
-		/// </summary>
-		public static void ClearRaw()
-		{
-			rawButtons.Clear();
-			rawAnalogs.Clear();
-		}
-
 		static float[] Raw(Dictionary<int, float[]> table, int joystickId, int count)
 		{
 			float[] values;
@@ -379,17 +370,6 @@ namespace InControl
 			devices.Remove(device);
 			if (activeDevice == device)
 				activeDevice = devices.Count > 0 ? devices[devices.Count - 1] : InputDevice.Null;
-		}
-
-		/// <summary>
-		/// Host hook: back to the start of a run (no devices, Null active, no listeners, no raw input).
-		/// </summary>
-		public static void Reset()
-		{
-			devices.Clear();
-			activeDevice = InputDevice.Null;
-			OnActiveDeviceChanged = null;
-			UnityInputDevice.ClearRaw();
 		}
 	}
 }

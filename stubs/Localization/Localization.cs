@@ -29,20 +29,6 @@ public class Localization
 		}
 	}
 
-	/// <summary>
-	/// Host hook: the language the instance loads when it is first used. Changing it drops the
-	/// loaded instance.
-	/// </summary>
-	public static string StartingLanguage
-	{
-		get { return startingLanguage; }
-		set
-		{
-			startingLanguage = value;
-			current = null;
-		}
-	}
-
 	public static Localization instance
 	{
 		get

@@ -31,14 +31,6 @@ namespace PreviewLabs
 			}
 		}
 
-		/// <summary>
-		/// Host/test hook: drops the values in memory, so the next access reads the file again.
-		/// </summary>
-		public static void Reset()
-		{
-			values = null;
-		}
-
 		static string FilePath
 		{
 			get { return Path.Combine(folder, FileName); }

@@ -65,13 +65,6 @@ namespace UnityEngine
 
 		internal static bool IsKeyDown(KeyCode key) { return keysDown.Contains(key); }
 
-		// Sends a message (e.g. OnApplicationPause with a bool) to every awake behaviour of an active object.
-		public static void Broadcast(string methodName, object arg)
-		{
-			foreach (MonoBehaviour b in behaviours.ToArray())
-				if (!b.destroyed && b.awoken && b.owner.activeInHierarchy) SendMessageTo(b, methodName, arg);
-		}
-
 		// One frame.
 		public static void Step()
 		{
@@ -101,31 +94,6 @@ namespace UnityEngine
 			ProcessDestroys();
 			Compact();
 			keysDown.Clear();
-		}
-
-		// Clears every static state so a new run can start in the same process.
-		public static void Reset()
-		{
-			foreach (GameObject go in objects)
-			{
-				go.destroyed = true;
-				foreach (Component c in go.components) c.destroyed = true;
-			}
-			objects.Clear();
-			behaviours.Clear();
-			coroutines.Clear();
-			pendingDestroy.Clear();
-			scenes.Clear();
-			keysPressed.Clear();
-			keysDown.Clear();
-			buildDepth = 0;
-			pendingLoad = null;
-			pendingLoadName = null;
-			Frame = 0;
-			time = fixedTime = levelLoadTime = 0;
-			HasQuit = false;
-			Screen.ResetDefaults();
-			Application.targetFrameRate = -1;
 		}
 
 		// ---- scenes ----

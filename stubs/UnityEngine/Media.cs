@@ -55,7 +55,6 @@ namespace UnityEngine
 		public float fieldOfView { get; set; } = 60f;
 		public float depth { get; set; }
 		public float nearClipPlane { get; set; } = 0.3f;
-		public float farClipPlane { get; set; } = 1000f;
 		public RenderTexture targetTexture { get; set; }
 
 		// Unity 4 name of fieldOfView.
@@ -117,24 +116,10 @@ namespace UnityEngine
 		public Vector3[] vertices { get; set; } = new Vector3[0];
 		public int[] triangles { get; set; } = new int[0];
 		public Color[] colors { get; set; } = new Color[0];
-		public Vector3[] normals { get; private set; } = new Vector3[0];
 
-		// Each vertex normal is the normalized sum of the normals of the triangles using it,
-		// each triangle (a, b, c) contributing Cross(b - a, c - a).
+		// Nothing is lit, so no normals are kept.
 		public void RecalculateNormals()
 		{
-			Vector3[] v = vertices;
-			int[] t = triangles;
-			Vector3[] n = new Vector3[v.Length];
-			for (int i = 0; i + 2 < t.Length; i += 3)
-			{
-				Vector3 face = Vector3.Cross(v[t[i + 1]] - v[t[i]], v[t[i + 2]] - v[t[i]]);
-				n[t[i]] += face;
-				n[t[i + 1]] += face;
-				n[t[i + 2]] += face;
-			}
-			for (int i = 0; i < n.Length; i++) n[i] = n[i].normalized;
-			normals = n;
 		}
 	}
 
@@ -323,9 +308,8 @@ namespace UnityEngine
 	// Holds no clips: nothing moves.
 	public class Animation : Behaviour
 	{
-		public bool Play()
+		public void Play()
 		{
-			return true;
 		}
 	}
 }

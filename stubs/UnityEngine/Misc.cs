@@ -12,7 +12,6 @@ namespace UnityEngine
 		public static float time { get { return (float)EngineLoop.time; } }
 		public static float fixedTime { get { return (float)EngineLoop.fixedTime; } }
 		public static float timeSinceLevelLoad { get { return (float)(EngineLoop.time - EngineLoop.levelLoadTime); } }
-		public static int frameCount { get { return EngineLoop.Frame; } }
 	}
 
 	public enum RuntimePlatform

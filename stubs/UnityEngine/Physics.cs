@@ -186,7 +186,6 @@ namespace UnityEngine
 		// Radians per second, about a world axis.
 		public Vector3 angularVelocity { get; set; }
 		public float maxAngularVelocity { get; set; } = 7f;
-		public bool isKinematic { get; set; }
 
 		public Rigidbody() { Physics.Register(this); }
 
@@ -302,16 +301,16 @@ namespace UnityEngine
 			return hits.ToArray();
 		}
 
-		// One fixed step: bodies that are not kinematic move by their velocity and turn by their
+		// One fixed step: bodies move by their velocity and turn by their
 		// angular velocity (capped at maxAngularVelocity); then OnCollisionEnter(Collision) goes to
 		// both objects of each pair of colliders that starts to overlap, when at least one of the
-		// two has a Rigidbody that is not kinematic. No gravity.
+		// two has a Rigidbody. No gravity.
 		internal static void Simulate(float dt)
 		{
 			bodies.RemoveAll(b => b.destroyed);
 			foreach (Rigidbody b in bodies.ToArray())
 			{
-				if (!b.IsLive || b.isKinematic) continue;
+				if (!b.IsLive) continue;
 				Vector3 w = b.angularVelocity;
 				if (w.magnitude > b.maxAngularVelocity) b.angularVelocity = w = w.normalized * b.maxAngularVelocity;
 				Transform t = b.transform;
@@ -327,7 +326,7 @@ namespace UnityEngine
 			HashSet<(Collider, Collider)> now = new HashSet<(Collider, Collider)>();
 			List<KeyValuePair<Collider, Collider>> begun = new List<KeyValuePair<Collider, Collider>>();
 			bool[] dynamic = new bool[live.Count];
-			for (int i = 0; i < live.Count; i++) dynamic[i] = attached[i] != null && !attached[i].isKinematic;
+			for (int i = 0; i < live.Count; i++) dynamic[i] = attached[i] != null;
 			for (int i = 0; i < live.Count; i++)
 			{
 				if (!dynamic[i]) continue;

@@ -53,8 +53,6 @@ namespace UnityEngine
 			if (value != null) value.children.Add(this);
 		}
 
-		public int childCount { get { return children.Count; } }
-
 		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 
 		public Vector3 position

@@ -39,12 +39,11 @@ public class tk2dUIBaseItemControl : MonoBehaviour
 
 /// <summary>
 /// A button that flips IsOn on each click of its uiItem and raises OnToggle when IsOn changes;
-/// onStateGO is shown while on, offStateGO while off. A disabled toggle ignores clicks.
+/// onStateGO is shown while on. A disabled toggle ignores clicks.
 /// </summary>
 public class tk2dUIToggleButton : tk2dUIBaseItemControl
 {
 	public GameObject onStateGO;
-	public GameObject offStateGO;
 	public event Action<tk2dUIToggleButton> OnToggle;
 
 	bool isOn;
@@ -102,8 +101,6 @@ public class tk2dUIToggleButton : tk2dUIBaseItemControl
 	{
 		if (onStateGO != null)
 			onStateGO.SetActive(isOn);
-		if (offStateGO != null)
-			offStateGO.SetActive(!isOn);
 	}
 }
 
