@@ -122,7 +122,7 @@ public class DataRewards : PanelData<DataRewards> {
       w++;
     }
 
-    if (w == 4 && s == 10) {
+    if (w == 4 && s == 0) {
       // Off-limits! ..for now
       return false;
     }

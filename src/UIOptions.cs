@@ -642,7 +642,7 @@ public class UIOptions : PanelUI<UIOptions>
 				// Difficulty cannot be changed in game, which matches SetStatus disabling the
 				// list.
 				if(!PanelData<DataOptions>.i.IsInGame) {
-					changeScrollOption((inc ? 1 : -1) * (1/3f), selectedItem);
+					DifficultyBar.Value = GetRatio(PanelData<DataOptions>.i.Difficulty + (inc ? 1 : -1), 0, 3);
 				}
 				break;
 			case 4: // Language

@@ -186,12 +186,16 @@ public class HangarTests
 		Assert.True(refused >= 0 && refused < noShield.IndexOf("New status for skill [Shield] is [True]"));
 		Assert.Contains("New status for skill [ShieldRegen1] is [True]", noShield);
 
-		// At rank 7 the laser L3 still needs its unlock flag; the saved flag opens it.
+		// At rank 7 the laser L3 still needs its unlock flag; the saved flag opens it. A base skill
+		// takes the other of its class off, a safe shield level the other level: 15 slots, 8 left.
 		string locked = HostRun.Run(OpenSkills + Tap("UISkills/SkillItems[2]/SelfUI"), "--data", DataWith("HANGAR_AMMODAMAGE", "120"));
 		Assert.Contains("Nothing to tap at UISkills/SkillItems[2]/SelfUI", locked);
-		string unlocked = HostRun.Run(OpenSkills + Tap("UISkills/SkillItems[2]/SelfUI"),
-			"--data", DataWith("HANGAR_AMMODAMAGE", "120", "SKILL_UNLOCKED_LASER3", "True"));
+		data = DataWith("HANGAR_AMMODAMAGE", "120", "SKILL_UNLOCKED_LASER3", "True");
+		string unlocked = HostRun.Run(OpenSkills + Tap("UISkills/SkillItems[2]/SelfUI") + Tap("UISkills/GroupToggles[2]")
+			+ Tap("UISkills/SkillItems[12]/SelfUI") + Tap("UISkills/SkillItems[14]/SelfUI") + Tap("UISkills/SkillItems[15]/SelfUI"), "--data", data);
 		Assert.Contains("[DataHangar] New status for skill [Laser3] is [True]", unlocked);
+		Assert.Contains("[DataHangar] 8 slots left", unlocked);
+		Assert.Contains("SKILL_STATUS\t" + SkillStatus(2, 12, 15) + "\n", Saved(data));
 	}
 
 	[Fact]

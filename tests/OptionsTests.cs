@@ -85,15 +85,18 @@ public class OptionsTests
 	{
 		string data = HostRun.NewDataFolder();
 		// Up from the first item wraps to the last (effects), down from it back to quality, then
-		// three down to difficulty, one more to language.
+		// three down to difficulty (up twice to insane, down a step at a time to easy), one more
+		// to language.
 		string log = HostRun.Run("wait 200\npress Action1\nwait 40\n" + string.Concat(Enumerable.Repeat("press DPadDown\nwait 2\n", 4)) +
 			"press Action1\nwait 30\npress DPadUp\nwait 2\npress DPadLeft\nwait 2\n" +
-			string.Concat(Enumerable.Repeat("press DPadDown\nwait 2\n", 4)) + "press DPadRight\nwait 2\npress DPadDown\nwait 2\n" +
-			"press DPadRight\nwait 30\npress Action1\nwait 200", "--pad", "--data", data);
+			string.Concat(Enumerable.Repeat("press DPadDown\nwait 2\n", 4)) + "press DPadRight\nwait 2\npress DPadRight\nwait 2\n" +
+			string.Concat(Enumerable.Repeat("value DataStage DataStage.Difficulty\npress DPadLeft\nwait 2\n", 3)) +
+			"value DataStage DataStage.Difficulty\npress DPadDown\nwait 2\npress DPadRight\nwait 30\npress Action1\nwait 200", "--pad", "--data", data);
 		Assert.Contains("[UIDialog] Making question: Change language", log);
 		Assert.Contains("[DataGame] Quitting game", log);
 		Assert.DoesNotContain("Exception", log);
-		Assert.Equal(new[] { "0.45", "2", "1" }, new[] { "FX", "DIFFICULTY", "LANGUAGE" }.Select(key => Saved(data, key)).ToArray());
+		Assert.Equal(new[] { "Insane", "Hard", "Normal", "Easy" }, log.Split("DataStage.Difficulty = ").Skip(1).Select(v => v.Substring(0, v.IndexOf('\n'))));
+		Assert.Equal(new[] { "0.45", "0", "1" }, new[] { "FX", "DIFFICULTY", "LANGUAGE" }.Select(key => Saved(data, key)).ToArray());
 	}
 
 	[Fact]

@@ -85,16 +85,23 @@ public class RewardTests
 	[Fact]
 	public void FleeingAWorldsLastStageUnlocksNothingAndNextGoesToTheNextWorldOnlyWhenItIsOpen()
 	{
-		string data = DataWith("0_9");
-		string log = HostRun.Run(TouchCampaign + Play(0, 9) + Flee + "tap UIRewards/PlayNextButton\nwait 30", "--data", data);
+		string data = DataWith("0_9", "3_9", "4_0");
+		string next = "tap UIRewards/PlayNextButton\nwait 30\n";
+		string log = HostRun.Run(TouchCampaign + Play(0, 9) + Flee + next + "tap UIRewards/MenuButton\nwait 60\n" +
+			"tap UIMenu_Top/CampaignToggle\nwait 30\n" + Play(3, 9) + Flee + next, "--data", data);
 		Assert.Contains("[DataStage] Entering new stage, world: 1 index: 10 level: 10", log);
 		Assert.Contains("[DataRewards] Player has failed clearing the stage", log);
 		Assert.DoesNotContain("Unlocking", log);
 		Assert.Contains("[DataRewards] Checking stage status [1-0]", log);
 		Assert.Contains("[UIRewards] Next stage available: False", log);
-		Assert.Contains("Nothing to tap at UIRewards/PlayNextButton", log);
+		// Then 4-10, the campaign's last stage: the open first boss battle (4-0) is no next stage.
+		Assert.Contains("[DataStage] Entering new stage, world: 4 index: 10 level: 40", log);
+		Assert.DoesNotContain("Checking stage status [4-0]", log);
+		Assert.DoesNotContain("Next stage available: True", log);
+		Assert.Equal(2, Regex.Matches(log, "Nothing to tap at UIRewards/PlayNextButton").Count);
 		Assert.Equal("True_False_False_False_False_0_0", Saved(data, "WORLD0_STAGE9"));
 		Assert.StartsWith("False", Saved(data, "WORLD1_STAGE0"));
+		Assert.Equal("True_False_False_False_False_0_0", Saved(data, "WORLD4_STAGE0"));
 
 		data = DataWith("0_9", "1_0");
 		log = HostRun.Run(TouchCampaign + Play(0, 9) + Flee + "tap UIRewards/PlayNextButton\nwait 300", "--data", data);
