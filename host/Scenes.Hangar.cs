@@ -37,9 +37,13 @@ public static partial class Scenes
 			tiles[i].InnerUI.gameObject.AddComponent<BoxCollider>();
 			tiles[i].SelfUI.uiItem = tiles[i].InnerUI;
 		}
-		// The base skills of a class, and the safe shield levels, switch each other off.
-		ToggleGroup(tiles[0].SelfUI, tiles[1].SelfUI, tiles[2].SelfUI);
-		ToggleGroup(tiles[6].SelfUI, tiles[7].SelfUI, tiles[8].SelfUI, tiles[9].SelfUI);
-		ToggleGroup(tiles[14].SelfUI, tiles[15].SelfUI, tiles[16].SelfUI);
+		// The base skills of a class, and the safe shield levels, switch each other off once the
+		// tile switched on has handled its change.
+		LinkAtStart.Add(skills, () =>
+		{
+			ToggleGroup(tiles[0].SelfUI, tiles[1].SelfUI, tiles[2].SelfUI);
+			ToggleGroup(tiles[6].SelfUI, tiles[7].SelfUI, tiles[8].SelfUI, tiles[9].SelfUI);
+			ToggleGroup(tiles[14].SelfUI, tiles[15].SelfUI, tiles[16].SelfUI);
+		});
 	}
 }

@@ -47,3 +47,22 @@ public static partial class Scenes
 		}
 	}
 }
+
+/// <summary>
+/// Runs a link of the scene at Start, after every Awake: a toggle group linked then acts after the
+/// toggles' own handlers, which their Awake subscribed.
+/// </summary>
+public class LinkAtStart : MonoBehaviour
+{
+	Action link;
+
+	public static void Add(Component holder, Action link)
+	{
+		holder.gameObject.AddComponent<LinkAtStart>().link = link;
+	}
+
+	void Start()
+	{
+		link();
+	}
+}

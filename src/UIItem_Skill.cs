@@ -390,11 +390,6 @@ public class UIItem_Skill : UIItem
 		if (PanelUI<UISkills>.IsShowing)
 		{
 			PanelData<DataHangar>.i.setSkillEquipStatus(SkillType, button.IsOn);
-			// In a toggle group the tile switched on turns the others off before it is equipped:
-			// checking the tiles then would switch it back off, so it checks them once equipped.
-			foreach (UIItem_Skill item in PanelUI<UISkills>.UI.SkillItems)
-				if (item.SelfUI.IsOn && !PanelData<DataHangar>.i.hasEquipedSkill(item.SkillType))
-					return;
 			checkIncompatibilityAndChangeState(button.IsOn);
 		}
 	}
