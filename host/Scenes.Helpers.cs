@@ -42,7 +42,14 @@ public static partial class Scenes
 	/// </summary>
 	static void PositionBar(string panel)
 	{
-		UIPositionBar bar = Add<UIPositionBar>(Find(panel).transform);
+		PositionPoints(Add<UIPositionBar>(Find(panel).transform));
+	}
+
+	/// <summary>
+	/// The bar's start and end, beside the list's top and bottom entries.
+	/// </summary>
+	static void PositionPoints(UIPositionBar bar)
+	{
 		bar.PositionStart = Obj("PositionStart", bar.transform).transform;
 		bar.PositionStart.position = new Vector3(14, 10, 0);
 		bar.PositionEnd = Obj("PositionEnd", bar.transform).transform;

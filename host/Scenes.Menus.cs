@@ -23,14 +23,15 @@ public static partial class Scenes
 		UIMenu_Gamepad gamepadMenu = Add<UIMenu_Gamepad>();
 		Children<GameObject>(gamepadMenu, "Buttons", 6);
 		Children<GameObject>(gamepadMenu, "ButtonColors", 6, typeof(tk2dSlicedSprite));
-		Children<GameObject>(gamepadMenu, "ButtonSelectors", 6);
+		foreach (GameObject selector in Children<GameObject>(gamepadMenu, "ButtonSelectors", 6))
+			selector.SetActive(false);
 		Add<UIDialog>();
 		Add<UICredits>();
 	}
 
 	/// <summary>
-	/// The six panel toggles of the touch menus form one group, as in the scene: one that goes on
-	/// turns the others off, so the panel open before closes (the Exit toggle is not in it).
+	/// Toggles that form one group, as in the scene: one that goes on turns the others off (the six
+	/// panel toggles of the touch menus: the panel open before closes; the Exit toggle is not in it).
 	/// </summary>
 	static void ToggleGroup(params tk2dUIToggleButton[] toggles)
 	{

@@ -17,7 +17,6 @@ public static partial class Scenes
 	static void BuildOptionsPanels()
 	{
 		UIOptions options = Add<UIOptions>();
-		Add<UIPositionBar>(options.transform);
 		if (InControl.InputManager.Devices.Count > 0)
 			BuildGamepadOptions(options);
 		else

@@ -28,15 +28,17 @@ public static partial class Scenes
 	static void BuildStagePanels()
 	{
 		UICampaign campaign = Add<UICampaign>();
-		Children<tk2dUIToggleControl>(campaign, "WorldToggles", 4);
+		ToggleGroup(Children<tk2dUIToggleControl>(campaign, "WorldToggles", 4));
 		Children<tk2dSlicedSprite>(campaign, "WorldTogglesBorders", 4);
 		GameObject[] grids = Children<GameObject>(campaign, "WorldGrids", 4);
 		UIPositionBar[] positions = Children<UIPositionBar>(campaign, "WorldPositions", 4);
 		for (int w = 0; w < grids.Length; w++)
 		{
 			positions[w].itemCount = 9;
+			PositionPoints(positions[w]);
 			for (int s = 0; s < 10; s++)
 				CampaignStageItem(grids[w].transform, w, s);
+			ToggleGroup(grids[w].GetComponentsInChildren<tk2dUIToggleControl>());
 		}
 
 		UIExtra extra = Add<UIExtra>();
@@ -52,6 +54,7 @@ public static partial class Scenes
 			extra.ExtraStages[i] = item;
 		}
 		extra.StagesForPadNavigation = extra.ExtraStages;
+		ToggleGroup(extra.StageList.GetComponentsInChildren<tk2dUIToggleControl>());
 
 		UIPause pause = Add<UIPause>();
 		Button(pause.transform, "ResumeButton").OnClick += pause.Resume;
@@ -63,6 +66,8 @@ public static partial class Scenes
 		Children<GameObject>(padPause, "ButtonSelectors", 2);
 
 		UIStage hud = Add<UIStage>();
+		hud.BossBar = Add<tk2dUIProgressBar>("BossBar", hud.transform);
+		hud.BossBar.gameObject.SetActive(false);
 		Children<GameObject>(hud, "SkillIcons", Enum.GetValues(typeof(SkillData.SkillType)).Length);
 		tk2dUIItem pauseButton = Button(hud.transform, "PauseButton");
 		pauseButton.OnClick += hud.Pause;

@@ -399,6 +399,7 @@ public class UICampaign : PanelUI<UICampaign>
 
     private void playSelectedStage()
     {
+        if (!stageIsEnabled()) { return; }
         var stage = getAllstagesFromWorld(currentWorld)[currentStage[currentWorld]];
 
         stage.PlayPressed();

@@ -211,6 +211,7 @@ public class UIExtra : PanelUI<UIExtra>
 
     private void playSelectedStage()
     {
+        if (!stageIsEnabled()) { return; }
         StagesForPadNavigation[currentStage].PlayPressed();
     }
 }

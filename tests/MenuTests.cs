@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -73,7 +74,7 @@ public class MenuTests
 	[Fact]
 	public void PadMenuOpensEachEntryAndGetsTheFocusBackThenQuitsThroughTheDialog()
 	{
-		string log = Pad(
+		string log = Pad(string.Concat(Enumerable.Range(0, 6).Select(i => "value UIMenu_Gamepad/ButtonSelectors[" + i + "] Transform.gameObject.activeSelf\n")) +
 			"press Action1\nwait 20\npress Action2\nwait 20\n" +
 			"press DPadDown\npress Action1\nwait 20\npress Action2\nwait 20\n" +
 			"press DPadDown\npress Action1\nwait 20\npress Action2\nwait 20\n" +
@@ -81,6 +82,7 @@ public class MenuTests
 			"press DPadDown\npress Action1\nwait 20\npress Action2\nwait 20\n" +
 			"press Action2\nwait 20\npress Action1\nwait 200\n");
 		OpensAndCloses(log, "UICampaign", "UIExtra", "UIHangar", "UIOptions", "UICredits");
+		Assert.Equal(1, Count(log, "activeSelf = True"));
 		Assert.Equal(1, Count(log, "[DataDialog] Showing question panel"));
 		string quit = After(log, "[DataDialog] Player selected an option: First");
 		Assert.Contains("[UIMenu_Gamepad] Disabled", quit);

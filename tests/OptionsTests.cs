@@ -87,9 +87,10 @@ public class OptionsTests
 		// Up from the first item wraps to the last (effects), down from it back to quality, then
 		// three down to difficulty, one more to language.
 		string log = HostRun.Run("wait 200\npress Action1\nwait 40\n" + string.Concat(Enumerable.Repeat("press DPadDown\nwait 2\n", 4)) +
-			"press Action1\nwait 30\npress DPadUp\nwait 2\npress DPadLeft\nwait 2\n" +
+			"press Action1\nwait 30\npress DPadUp\nwait 2\nvalue UIOptions/UIPositionBar/PositionCurrent Transform.position\npress DPadLeft\nwait 2\n" +
 			string.Concat(Enumerable.Repeat("press DPadDown\nwait 2\n", 4)) + "press DPadRight\nwait 2\npress DPadDown\nwait 2\n" +
 			"press DPadRight\nwait 30\npress Action1\nwait 200", "--pad", "--data", data);
+		Assert.Contains("PositionCurrent Transform.position = (14.0, -10.0, -0.5)", log);
 		Assert.Contains("[UIDialog] Making question: Change language", log);
 		Assert.Contains("[DataGame] Quitting game", log);
 		Assert.DoesNotContain("Exception", log);

@@ -43,11 +43,20 @@ public class StageTests
 	}
 
 	[Fact]
-	public void PadPauseResumesThenFleesToTheRewardsAndTheGamepadMenu()
+	public void PadStartsOnlyOpenStagesAndPauseResumesThenFleesToTheRewardsAndTheGamepadMenu()
 	{
-		string log = HostRun.Run("wait 300\npress Action1\nwait 60\npress Action1\nwait 60\npress Action1\nwait 60\npress Action1\nwait 200\n" +
-			"press Start\nwait 30\npress Action2\nwait 30\npress Start\nwait 30\npress DPadDown\npress Action1\nwait 200\npress Action2\nwait 60",
+		// Locked 2-1 does not start; the marker follows 1-2 and back, 1-1 starts. Back at the menu,
+		// the extra list's locked boss battle does not start, survival does.
+		string log = HostRun.Run("wait 300\npress Action1\nwait 60\npress Action1\nwait 60\npress RightBumper\nwait 5\npress Action1\nwait 5\n" +
+			"press LeftBumper\nwait 5\npress DPadDown\nwait 5\nvalue UICampaign/WorldPositions[0]/PositionCurrent Transform.position\n" +
+			"press DPadUp\nwait 5\npress Action1\nwait 60\npress Action1\nwait 200\n" +
+			"press Start\nwait 30\npress Action2\nwait 30\npress Start\nwait 30\npress DPadDown\npress Action1\nwait 200\npress Action2\nwait 60\n" +
+			"press DPadDown\npress Action1\nwait 30\npress Action1\nwait 5\npress DPadUp\nwait 5\npress Action1\nwait 30",
 			"--pad", "--data", HostRun.NewDataFolder());
+		Assert.DoesNotContain("WorldStage [1-0]", log);
+		Assert.Contains("PositionCurrent Transform.position = (14.0, 7.8, -0.5)", log);
+		Assert.DoesNotContain("[BossBattle]", log);
+		Assert.Contains("[DataMap] Starting stage, Type: [Survival]", log);
 		Assert.Contains("[UIPause_Gamepad] Enabled", log);
 		Assert.Contains("[DataStage] Un-pausing game", log);
 		Assert.Contains("[UIPause_Gamepad] Fleeing the stage", log);
@@ -61,10 +70,14 @@ public class StageTests
 	[Fact]
 	public void OnlyTheFirstCampaignStageShowsTheTutorialAndLockedStagesDoNotStart()
 	{
-		string log = HostRun.Run(TouchCampaign +
-			"tap UICampaign/WorldGrids[0]/Stage3\ntap UICampaign/WorldGrids[0]/Stage3/PlayButton\n" +
-			"tap UICampaign/WorldGrids[0]/Stage1\ntap UICampaign/WorldGrids[0]/Stage1/PlayButton\nwait 200",
+		// World 2 then world 1: world 1 shows at once and world 2 hides; picking 1-2 unselects 1-1.
+		string log = HostRun.Run(TouchCampaign + "tap UICampaign/WorldToggles[1]\ntap UICampaign/WorldToggles[0]\n" +
+			"tap UICampaign/WorldGrids[0]/Stage3\ntap UICampaign/WorldGrids[0]/Stage3/PlayButton\ntap UICampaign/WorldGrids[0]/Stage0\n" +
+			"tap UICampaign/WorldGrids[0]/Stage1\nvalue UICampaign/WorldGrids[0]/Stage0 tk2dUIToggleControl.IsOn\n" +
+			"tap UICampaign/WorldGrids[0]/Stage1/PlayButton\nwait 200",
 			"--data", HostRun.NewDataFolder());
+		Assert.Contains("[UICampaign] Toggling world [1], new state [False]", log);
+		Assert.Contains("tk2dUIToggleControl.IsOn = False", log);
 		Assert.Contains("Nothing to tap at UICampaign/WorldGrids[0]/Stage3", log);
 		Assert.DoesNotContain("WorldStage [0-3]", log);
 		Assert.Contains("[DataMap] Starting stage, Type: [Campaign] WorldStage [0-1]", log);
@@ -89,7 +102,10 @@ public class StageTests
 		// The first boss battle opens with 1-10; here the saved data opens it.
 		string prefs = System.IO.Path.Combine(data, "PlayerPrefs.txt");
 		System.IO.File.WriteAllText(prefs, System.IO.File.ReadAllText(prefs).Replace("WORLD4_STAGE0\tFalse", "WORLD4_STAGE0\tTrue"));
-		log = HostRun.Run(extra + "tap UIExtra/StageList/Stage0\ntap UIExtra/StageList/Stage0/PlayButton\nwait 320", "--data", data);
+		log = HostRun.Run(extra + "tap UIExtra/StageList/Stage0\ntap UIExtra/StageList/Stage0/PlayButton\nwait 150\n" +
+			"value UIStage/BossBar Transform.gameObject.activeSelf\nwait 170", "--data", data);
+		// The boss bar stays hidden through the second before the boss.
+		Assert.Contains("activeSelf = False", log);
 		Assert.Contains("[DataMap] Starting stage, Type: [BossBattle] WorldStage [0-0]", log);
 		Assert.Contains("[UIStage] Enabled", log);
 		// A boss battle's stage time is one second, then the first queued boss comes.
