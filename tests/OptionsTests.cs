@@ -86,10 +86,11 @@ public class OptionsTests
 		// three down to difficulty (up twice to insane, down a step at a time to easy), one more
 		// to language.
 		string log = HostRun.Run("wait 200\npress Action1\nwait 40\n" + string.Concat(Enumerable.Repeat("press DPadDown\nwait 2\n", 4)) +
-			"press Action1\nwait 30\npress DPadUp\nwait 2\npress DPadLeft\nwait 2\n" +
+			"press Action1\nwait 30\npress DPadUp\nwait 2\nvalue UIOptions/UIPositionBar/PositionCurrent Transform.position\npress DPadLeft\nwait 2\n" +
 			string.Concat(Enumerable.Repeat("press DPadDown\nwait 2\n", 4)) + "press DPadRight\nwait 2\npress DPadRight\nwait 2\n" +
 			string.Concat(Enumerable.Repeat("value DataStage DataStage.Difficulty\npress DPadLeft\nwait 2\n", 3)) +
 			"value DataStage DataStage.Difficulty\npress DPadDown\nwait 2\npress DPadRight\nwait 30\npress Action1\nwait 200", "--pad", "--data", data);
+		Assert.Contains("PositionCurrent Transform.position = (14.0, -10.0, -0.5)", log);
 		Assert.Contains("[UIDialog] Making question: Change language", log);
 		Assert.Contains("[DataGame] Quitting game", log);
 		Assert.DoesNotContain("Exception", log);
