@@ -29,7 +29,7 @@ public class FightTests
 	/// </summary>
 	static string Data(string[] opened, params string[] keyValues)
 	{
-		string data = RewardTests.DataWith(opened);
+		string data = HostRun.FirstRunData(opened);
 		string text = string.Empty;
 		for (int i = 0; i < keyValues.Length; i += 2)
 			text += keyValues[i] + "\t" + keyValues[i + 1] + "\n";

@@ -1,5 +1,6 @@
 using System.IO;
 using Xunit;
+using static HostRun;
 
 /// <summary>
 /// The hangar's stat purchases and the skills panel, through the host. The saved data file is
@@ -12,21 +13,6 @@ public class HangarTests
 	const string OpenSkills = Menu + "tap UIMenu_Bottom/SkillsToggle\nwait 20\n";
 	// Pad: past the controls panel to the gamepad menu, then down to an entry (2 hangar, 3 skills).
 	const string PadMenu = Menu + "press Action1\nwait 30\n";
-
-	static string DataWith(params string[] keyValues)
-	{
-		string data = HostRun.NewDataFolder();
-		string text = string.Empty;
-		for (int i = 0; i < keyValues.Length; i += 2)
-			text += keyValues[i] + "\t" + keyValues[i + 1] + "\n";
-		File.WriteAllText(Path.Combine(data, "PlayerPrefs.txt"), text);
-		return data;
-	}
-
-	static string Saved(string data)
-	{
-		return File.ReadAllText(Path.Combine(data, "PlayerPrefs.txt"));
-	}
 
 	static string Tap(string path)
 	{
@@ -49,26 +35,25 @@ public class HangarTests
 	[Fact]
 	public void BuyingAStatTakesItsPriceRaisesBothStatsAndIsReadBackAfterARestart()
 	{
-		string data = DataWith("HANGAR_MONEY", "1000");
+		string data = AddSaved(NewDataFolder(), "HANGAR_MONEY", "1000");
 		string log = HostRun.Run(OpenHangar + Tap("UIHangar/StatItems[0]/BuyButton"), "--data", data);
 		Assert.Contains("[UIHangar] Enabled", log);
 		Assert.DoesNotContain("Exception", log);
-		string saved = Saved(data);
-		Assert.Contains("HANGAR_MONEY\t955\n", saved);
-		Assert.Contains("HANGAR_AMMODAMAGE\t1\n", saved);
-		Assert.Contains("HANGAR_AMMOSPEED\t1\n", saved);
+		Assert.Equal("955", Saved(data, "HANGAR_MONEY"));
+		Assert.Equal("1", Saved(data, "HANGAR_AMMODAMAGE"));
+		Assert.Equal("1", Saved(data, "HANGAR_AMMOSPEED"));
 
 		// After a restart the level and money are read back: the next level costs 45 * 1.198.
 		string second = HostRun.Run(OpenHangar + Tap("UIHangar/StatItems[0]/BuyButton"), "--data", data);
-		Assert.Contains("HANGAR_MONEY\t901.090\n", Saved(data));
-		Assert.Contains("HANGAR_AMMODAMAGE\t2\n", Saved(data));
+		Assert.Equal("901.090", Saved(data, "HANGAR_MONEY"));
+		Assert.Equal("2", Saved(data, "HANGAR_AMMODAMAGE"));
 	}
 
 	[Fact]
 	public void PadBuysTheSelectedRowAndARankUpLeadsToTheSkillsWhereOneIsEquipped()
 	{
 		// 19 levels bought: the next purchase reaches rank 2.
-		string data = DataWith("HANGAR_MONEY", "1000", "HANGAR_AMMODAMAGE", "19", "HANGAR_AMMOSPEED", "19");
+		string data = AddSaved(NewDataFolder(), "HANGAR_MONEY", "1000", "HANGAR_AMMODAMAGE", "19", "HANGAR_AMMOSPEED", "19");
 		string script = PadMenu + Press("DPadDown") + Press("DPadDown") + "press Action1\nwait 30\n"
 			+ Press("DPadDown") + "press Action1\nwait 30\n"
 			// The new-skills question: First opens the skills panel on a pad.
@@ -81,27 +66,26 @@ public class HangarTests
 		Assert.Contains("[DataHangar] New status for skill [Shield] is [True]", log);
 		Assert.Contains("[DataHangar] 2 slots left", log);
 		Assert.DoesNotContain("Exception", log);
-		string saved = Saved(data);
-		Assert.Contains("HANGAR_CRITICALCHANCE\t1\n", saved);
-		Assert.Contains("HANGAR_CRITICALDAMAGE\t1\n", saved);
-		Assert.Contains("SKILL_STATUS\t" + SkillStatus(0, 12) + "\n", saved);
+		Assert.Equal("1", Saved(data, "HANGAR_CRITICALCHANCE"));
+		Assert.Equal("1", Saved(data, "HANGAR_CRITICALDAMAGE"));
+		Assert.Equal(SkillStatus(0, 12), Saved(data, "SKILL_STATUS"));
 	}
 
 	[Fact]
 	public void AnAllowedSkillIsEquippedSavedAndReadBackAfterARestart()
 	{
-		string data = DataWith("HANGAR_AMMODAMAGE", "20");
+		string data = AddSaved(NewDataFolder(), "HANGAR_AMMODAMAGE", "20");
 		string log = HostRun.Run(OpenSkills + Tap("UISkills/GroupToggles[2]") + Tap("UISkills/SkillItems[12]/SelfUI"), "--data", data);
 		Assert.Contains("[UISkills] Showing skill group Shield", log);
 		Assert.Contains("[DataHangar] New status for skill [Shield] is [True]", log);
 		Assert.DoesNotContain("Exception", log);
-		Assert.Contains("SKILL_STATUS\t" + SkillStatus(0, 12) + "\n", Saved(data));
+		Assert.Equal(SkillStatus(0, 12), Saved(data, "SKILL_STATUS"));
 
 		// Read back: the tile is on, so a tap takes it off.
 		string second = HostRun.Run(OpenSkills + Tap("UISkills/GroupToggles[2]") + Tap("UISkills/SkillItems[12]/SelfUI"), "--data", data);
 		Assert.Contains("[DataHangar] New status for skill [Shield] is [False]", second);
 		Assert.Contains("[DataHangar] 3 slots left", second);
-		Assert.Contains("SKILL_STATUS\t" + SkillStatus(0) + "\n", Saved(data));
+		Assert.Equal(SkillStatus(0), Saved(data, "SKILL_STATUS"));
 	}
 
 	[Fact]
@@ -109,33 +93,32 @@ public class HangarTests
 	{
 		// 44 is under the ammo base price (45) and over the shield's (35); the second shield level
 		// costs 35 * 1.198 = 41.93.
-		string data = DataWith("HANGAR_MONEY", "44");
+		string data = AddSaved(NewDataFolder(), "HANGAR_MONEY", "44");
 		string log = HostRun.Run(OpenHangar + Tap("UIHangar/StatItems[0]/BuyButton") + Tap("UIHangar/StatItems[2]/BuyButton")
 			+ Tap("UIHangar/StatItems[2]/BuyButton"), "--data", data);
 		Assert.Contains("Nothing to tap at UIHangar/StatItems[0]/BuyButton", log);
 		Assert.DoesNotContain("Exception", log);
-		string saved = Saved(data);
-		Assert.Contains("HANGAR_MONEY\t9\n", saved);
-		Assert.Contains("HANGAR_SHIELDRESISTANCE\t1\n", saved);
-		Assert.DoesNotContain("HANGAR_AMMODAMAGE", saved);
+		Assert.Equal("9", Saved(data, "HANGAR_MONEY"));
+		Assert.Equal("1", Saved(data, "HANGAR_SHIELDRESISTANCE"));
+		Assert.Null(Saved(data, "HANGAR_AMMODAMAGE"));
 
 		// On a pad, Action1 on a row it can't pay does nothing.
-		string padData = DataWith("HANGAR_MONEY", "44");
+		string padData = AddSaved(NewDataFolder(), "HANGAR_MONEY", "44");
 		string pad = HostRun.Run(PadMenu + Press("DPadDown") + Press("DPadDown") + "press Action1\nwait 30\n" + Press("Action1"),
 			"--pad", "--data", padData);
 		Assert.Contains("[UIHangar] Enabled", pad);
-		Assert.DoesNotContain("HANGAR_AMMODAMAGE", Saved(padData));
+		Assert.Null(Saved(padData, "HANGAR_AMMODAMAGE"));
 	}
 
 	[Fact]
 	public void AGroupIsMaxedOnlyWhenBothItsStatsAre()
 	{
 		// The weapon model tops out at level 54, the cooldown at 250: level 249 still sells.
-		string data = DataWith("HANGAR_MONEY", "100000000", "HANGAR_WEAPONMODEL", "249", "HANGAR_WEAPONCOOLDOWN", "249");
+		string data = AddSaved(NewDataFolder(), "HANGAR_MONEY", "100000000", "HANGAR_WEAPONMODEL", "249", "HANGAR_WEAPONCOOLDOWN", "249");
 		string log = HostRun.Run(PadMenu + Press("DPadDown") + Press("DPadDown") + "press Action1\nwait 30\n"
 			+ Press("DPadUp") + Press("Action1") + Press("Action1"), "--pad", "--data", data);
 		Assert.DoesNotContain("Exception", log);
-		Assert.Contains("HANGAR_WEAPONMODEL\t250\n", Saved(data));
+		Assert.Equal("250", Saved(data, "HANGAR_WEAPONMODEL"));
 
 		string touch = HostRun.Run(OpenHangar + Tap("UIHangar/StatItems[4]/BuyButton"), "--data", data);
 		Assert.Contains("Nothing to tap at UIHangar/StatItems[4]/BuyButton", touch);
@@ -146,7 +129,7 @@ public class HangarTests
 	{
 		// Ship level 160 gives rank 9: 27 slots with the premium ones, all free once the starting
 		// laser is taken off.
-		string log = HostRun.Run(OpenSkills + Tap("UISkills/SkillItems[0]/SelfUI"), "--data", DataWith("HANGAR_AMMODAMAGE", "160"));
+		string log = HostRun.Run(OpenSkills + Tap("UISkills/SkillItems[0]/SelfUI"), "--data", AddSaved(NewDataFolder(), "HANGAR_AMMODAMAGE", "160"));
 		Assert.Contains("[DataHangar] New status for skill [Laser1] is [False]", log);
 		Assert.Contains("[DataHangar] 27 slots left", log);
 	}
@@ -155,7 +138,7 @@ public class HangarTests
 	public void SkillsNeedTheirRankSlotsRequiredClassAndUnlock()
 	{
 		// Rank 5, 9 slots: laser, big laser, shield, safe shield, frenzy and recovery shield fill 8.
-		string data = DataWith("HANGAR_AMMODAMAGE", "80", "SKILL_STATUS", SkillStatus(0, 4, 12, 14, 22, 13));
+		string data = AddSaved(NewDataFolder(), "HANGAR_AMMODAMAGE", "80", "SKILL_STATUS", SkillStatus(0, 4, 12, 14, 22, 13));
 		string log = HostRun.Run(OpenSkills
 			+ Tap("UISkills/SkillItems[3]/SelfUI")      // piercing laser: 3 slots, 1 free
 			+ Tap("UISkills/SkillItems[5]/SelfUI")      // strong laser: rank 8
@@ -171,28 +154,28 @@ public class HangarTests
 
 		// A required class: the safe shield needs the shield; without it the tile is locked.
 		string noShield = HostRun.Run(OpenSkills + Tap("UISkills/GroupToggles[2]") + Tap("UISkills/SkillItems[14]/SelfUI")
-			+ Tap("UISkills/SkillItems[12]/SelfUI") + Tap("UISkills/SkillItems[14]/SelfUI"), "--data", DataWith("HANGAR_AMMODAMAGE", "40"));
+			+ Tap("UISkills/SkillItems[12]/SelfUI") + Tap("UISkills/SkillItems[14]/SelfUI"), "--data", AddSaved(NewDataFolder(), "HANGAR_AMMODAMAGE", "40"));
 		int refused = noShield.IndexOf("Nothing to tap at UISkills/SkillItems[14]/SelfUI");
 		Assert.True(refused >= 0 && refused < noShield.IndexOf("New status for skill [Shield] is [True]"));
 		Assert.Contains("New status for skill [ShieldRegen1] is [True]", noShield);
 
 		// At rank 7 the laser L3 still needs its unlock flag; the saved flag opens it. A base skill
 		// takes the other of its class off, a safe shield level the other level: 15 slots, 8 left.
-		string locked = HostRun.Run(OpenSkills + Tap("UISkills/SkillItems[2]/SelfUI"), "--data", DataWith("HANGAR_AMMODAMAGE", "120"));
+		string locked = HostRun.Run(OpenSkills + Tap("UISkills/SkillItems[2]/SelfUI"), "--data", AddSaved(NewDataFolder(), "HANGAR_AMMODAMAGE", "120"));
 		Assert.Contains("Nothing to tap at UISkills/SkillItems[2]/SelfUI", locked);
-		data = DataWith("HANGAR_AMMODAMAGE", "120", "SKILL_UNLOCKED_LASER3", "True");
+		data = AddSaved(NewDataFolder(), "HANGAR_AMMODAMAGE", "120", "SKILL_UNLOCKED_LASER3", "True");
 		string unlocked = HostRun.Run(OpenSkills + Tap("UISkills/SkillItems[2]/SelfUI") + Tap("UISkills/GroupToggles[2]")
 			+ Tap("UISkills/SkillItems[12]/SelfUI") + Tap("UISkills/SkillItems[14]/SelfUI") + Tap("UISkills/SkillItems[15]/SelfUI"), "--data", data);
 		Assert.Contains("[DataHangar] New status for skill [Laser3] is [True]", unlocked);
 		Assert.Contains("[DataHangar] 8 slots left", unlocked);
-		Assert.Contains("SKILL_STATUS\t" + SkillStatus(2, 12, 15) + "\n", Saved(data));
+		Assert.Equal(SkillStatus(2, 12, 15), Saved(data, "SKILL_STATUS"));
 	}
 
 	[Fact]
 	public void IncompatibleClassesAskFirstAndAClassLeftWithoutItsBaseIsCleared()
 	{
 		// Rank 3 with the laser and the big laser on; the multishoot is incompatible with lasers.
-		string data = DataWith("HANGAR_AMMODAMAGE", "40", "SKILL_STATUS", SkillStatus(0, 4));
+		string data = AddSaved(NewDataFolder(), "HANGAR_AMMODAMAGE", "40", "SKILL_STATUS", SkillStatus(0, 4));
 		string multi = Tap("UISkills/GroupToggles[1]") + Tap("UISkills/SkillItems[6]/SelfUI") + "wait 20\n";
 		string log = HostRun.Run(OpenSkills + multi + Tap("UIDialog/FirstOptionButton") + "wait 20\n"
 			+ Tap("UISkills/SkillItems[6]/SelfUI") + "wait 20\n" + Tap("UIDialog/SecondOptionButton") + "wait 20\n", "--data", data);
@@ -202,11 +185,11 @@ public class HangarTests
 		int swapped = log.IndexOf("New status for skill [Laser1] is [False]");
 		Assert.True(declined >= 0 && swapped > declined);
 		Assert.DoesNotContain("Exception", log);
-		Assert.Contains("SKILL_STATUS\t" + SkillStatus(6) + "\n", Saved(data));
+		Assert.Equal(SkillStatus(6), Saved(data, "SKILL_STATUS"));
 
 		// Taking the laser off leaves the big laser without its base: it is cleared shortly after.
 		string cleared = HostRun.Run(OpenSkills + Tap("UISkills/SkillItems[0]/SelfUI") + "wait 30\n",
-			"--data", DataWith("HANGAR_AMMODAMAGE", "40", "SKILL_STATUS", SkillStatus(0, 4)));
+			"--data", AddSaved(NewDataFolder(), "HANGAR_AMMODAMAGE", "40", "SKILL_STATUS", SkillStatus(0, 4)));
 		Assert.Contains("[DataHangar] New status for skill [LaserBig] is [False]", cleared);
 	}
 }

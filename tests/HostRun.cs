@@ -1,6 +1,8 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Text.RegularExpressions;
+using Xunit;
 
 /// <summary>
 /// Runs the host program with a script and gives back its log.
@@ -12,6 +14,60 @@ public static class HostRun
 		string folder = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(folder);
 		return folder;
+	}
+
+	/// <summary>
+	/// A saved data folder from a first run, with the given stages ("W_S") opened.
+	/// </summary>
+	public static string FirstRunData(params string[] opened)
+	{
+		string data = NewDataFolder();
+		Run("wait 300", "--data", data);
+		string prefs = Path.Combine(data, "PlayerPrefs.txt");
+		string text = File.ReadAllText(prefs);
+		foreach (string stage in opened)
+		{
+			string[] ws = stage.Split('_');
+			text = text.Replace("WORLD" + ws[0] + "_STAGE" + ws[1] + "\tFalse", "WORLD" + ws[0] + "_STAGE" + ws[1] + "\tTrue");
+		}
+		File.WriteAllText(prefs, text);
+		return data;
+	}
+
+	/// <summary>
+	/// Adds saved keys and values (key, value, key, value...) to a data folder, and gives it back.
+	/// </summary>
+	public static string AddSaved(string data, params string[] keyValues)
+	{
+		string text = string.Empty;
+		for (int i = 0; i < keyValues.Length; i += 2)
+			text += keyValues[i] + "\t" + keyValues[i + 1] + "\n";
+		File.AppendAllText(Path.Combine(data, "PlayerPrefs.txt"), text);
+		return data;
+	}
+
+	/// <summary>
+	/// The saved value of a key, or null when it is not saved.
+	/// </summary>
+	public static string Saved(string data, string key)
+	{
+		Match m = Regex.Match(File.ReadAllText(Path.Combine(data, "PlayerPrefs.txt")), "^" + Regex.Escape(key) + "\t(.*)$", RegexOptions.Multiline);
+		return m.Success ? m.Groups[1].Value : null;
+	}
+
+	/// <summary>
+	/// The frame of the first log line holding the text.
+	/// </summary>
+	public static int FrameOf(string log, string text)
+	{
+		Match m = Regex.Match(log, @"\[(\d+)\] [^\n]*" + Regex.Escape(text));
+		Assert.True(m.Success, "missing: " + text);
+		return int.Parse(m.Groups[1].Value);
+	}
+
+	public static int Count(string log, string text)
+	{
+		return Regex.Matches(log, Regex.Escape(text)).Count;
 	}
 
 	public static string Run(string script, params string[] args)

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
+using static HostRun;
 
 public class MenuTests
 {
@@ -15,11 +16,6 @@ public class MenuTests
 	static string Pad(string script)
 	{
 		return HostRun.Run(PadMenu + script, "--pad", "--data", HostRun.NewDataFolder());
-	}
-
-	static int Count(string log, string text)
-	{
-		return Regex.Matches(log, Regex.Escape(text)).Count;
 	}
 
 	/// <summary>

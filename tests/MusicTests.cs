@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
+using static HostRun;
 
 /// <summary>
 /// Music and sound, the screenshot keys and the scene helpers.
@@ -116,12 +117,6 @@ public class MusicTests
 		}
 		Assert.Equal(new[] { 0, 1, 2 }, mesh.triangles);
 		Assert.Equal(UnityEngine.Color.blue, mesh.colors[0]);
-	}
-
-	static int FrameOf(string log, string text)
-	{
-		string line = log.Split('\n').First(l => l.Contains(text));
-		return int.Parse(line.Substring(1, line.IndexOf(']') - 1));
 	}
 
 	/// <summary>

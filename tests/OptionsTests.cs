@@ -1,6 +1,7 @@
 using System.IO;
 using System.Linq;
 using Xunit;
+using static HostRun;
 
 public class OptionsTests
 {
@@ -19,12 +20,6 @@ public class OptionsTests
 	const string SavedProfile = "Button 2,2,9.Button 3,3,10.Button 0,0,11.Button 1,1,12.Button 4,4,13.Button 5,5,14.Button 9,9,15.|" +
 		"Analog 0,0,1,False,-1,1,-1,1.Analog 1,1,2,True,-1,1,-1,1.Analog 2,2,3,False,-1,1,-1,1.Analog 3,3,4,True,-1,1,-1,1." +
 		"Analog 6,6,7,True,0,-1,0,-1.Analog 6,6,8,False,0,1,0,1.Analog 7,7,6,True,0,-1,0,-1.Analog 7,7,5,False,0,1,0,1.";
-
-	static string Saved(string data, string key)
-	{
-		string line = File.ReadAllLines(Path.Combine(data, "PlayerPrefs.txt")).FirstOrDefault(l => l.StartsWith(key + "\t"));
-		return line == null ? null : line.Substring(key.Length + 1);
-	}
 
 	[Fact]
 	public void TouchOptionsAreSavedAndInEffectAfterARestart()
@@ -137,12 +132,6 @@ public class OptionsTests
 		Assert.Equal(2, cancel.Split("Configuring pad buttons").Length - 1);
 		Assert.Contains("tk2dTextMesh.text = Press the button for A (fire)", cancel);
 		Assert.Null(Saved(cancelData, "profile_" + UnknownPad));
-	}
-
-	static int FrameOf(string log, string text)
-	{
-		string line = log.Split('\n').First(l => l.Contains(text));
-		return int.Parse(line.Substring(1, line.IndexOf(']') - 1));
 	}
 
 	[Fact]

@@ -1,6 +1,7 @@
 using System.IO;
 using System.Text.RegularExpressions;
 using Xunit;
+using static HostRun;
 
 public class RewardTests
 {
@@ -15,24 +16,6 @@ public class RewardTests
 	const string Flee = "wait 300\ntap UIStage/PauseButton\nwait 30\ntap UIPause/ExitButton\nwait 200\n";
 
 	/// <summary>
-	/// A saved data folder from a first run, with the given campaign stages ("W_S") opened.
-	/// </summary>
-	internal static string DataWith(params string[] opened)
-	{
-		string data = HostRun.NewDataFolder();
-		HostRun.Run("wait 300", "--data", data);
-		string prefs = Path.Combine(data, "PlayerPrefs.txt");
-		string text = File.ReadAllText(prefs);
-		foreach (string stage in opened)
-		{
-			string[] ws = stage.Split('_');
-			text = text.Replace("WORLD" + ws[0] + "_STAGE" + ws[1] + "\tFalse", "WORLD" + ws[0] + "_STAGE" + ws[1] + "\tTrue");
-		}
-		File.WriteAllText(prefs, text);
-		return data;
-	}
-
-	/// <summary>
 	/// Adds hangar levels to a saved data folder: a full hull (and, when asked, full ammo) lets the
 	/// player live through a stage's fight.
 	/// </summary>
@@ -41,12 +24,6 @@ public class RewardTests
 		File.AppendAllText(Path.Combine(data, "PlayerPrefs.txt"), "HANGAR_SHIELDRESISTANCE\t300\n" +
 			(ammo ? "HANGAR_AMMODAMAGE\t200\nHANGAR_AMMOSPEED\t200\n" : ""));
 		return data;
-	}
-
-	static string Saved(string data, string key)
-	{
-		Match m = Regex.Match(File.ReadAllText(Path.Combine(data, "PlayerPrefs.txt")), "^" + key + "\t(.*)$", RegexOptions.Multiline);
-		return m.Groups[1].Value;
 	}
 
 	[Fact]
@@ -85,7 +62,7 @@ public class RewardTests
 	[Fact]
 	public void FleeingAWorldsLastStageUnlocksNothingAndNextGoesToTheNextWorldOnlyWhenItIsOpen()
 	{
-		string data = DataWith("0_9", "3_9", "4_0");
+		string data = FirstRunData("0_9", "3_9", "4_0");
 		string next = "tap UIRewards/PlayNextButton\nwait 30\n";
 		string log = HostRun.Run(TouchCampaign + Play(0, 9) + Flee + next + "tap UIRewards/MenuButton\nwait 60\n" +
 			"tap UIMenu_Top/CampaignToggle\nwait 30\n" + Play(3, 9) + Flee + next, "--data", data);
@@ -103,7 +80,7 @@ public class RewardTests
 		Assert.StartsWith("False", Saved(data, "WORLD1_STAGE0"));
 		Assert.Equal("True_False_False_False_False_0_0", Saved(data, "WORLD4_STAGE0"));
 
-		data = DataWith("0_9", "1_0");
+		data = FirstRunData("0_9", "1_0");
 		log = HostRun.Run(TouchCampaign + Play(0, 9) + Flee + "tap UIRewards/PlayNextButton\nwait 300", "--data", data);
 		Assert.Contains("[UIRewards] Next stage available: True", log);
 		Assert.Contains("[DataStage] Entering new stage, world: 2 index: 1 level: 11", log);
@@ -113,7 +90,7 @@ public class RewardTests
 	[Fact]
 	public void ClearingInTheLastCampaignWorldUnlocksNoExtraStage()
 	{
-		string data = Strong(DataWith("3_7"), true);
+		string data = Strong(FirstRunData("3_7"), true);
 		string log = HostRun.Run(TouchCampaign + Play(3, 7) + "wait 6000", "--seed", "3", "--data", data);
 		Assert.Contains("[DataStage] Entering new stage, world: 4 index: 8 level: 38", log);
 		Assert.Contains("[DataStage] Stage clear", log);
@@ -130,7 +107,7 @@ public class RewardTests
 	public void ABossLevelsTimerBringsItsBossInsteadOfAClear()
 	{
 		// A full hull keeps the player alive against the boss past the time a clear would come.
-		string data = Strong(DataWith("0_2"), false);
+		string data = Strong(FirstRunData("0_2"), false);
 		string log = HostRun.Run(TouchCampaign + Play(0, 2) + "wait 6400", "--seed", "3", "--data", data);
 		Assert.Contains("[DataStage] Entering new stage, world: 1 index: 3 level: 3", log);
 		Assert.Contains("[DataStage] Campaign new boss", log);
@@ -146,7 +123,7 @@ public class RewardTests
 	{
 		// 1-9 (level 9, Boss1C) opens the first boss battle: its dialog's second answer switches
 		// the top menu to the extra stages, where the new battle plays.
-		string data = Strong(DataWith("0_8"), true);
+		string data = Strong(FirstRunData("0_8"), true);
 		string log = HostRun.Run(TouchCampaign + Play(0, 8) + "wait 5700\n" +
 			"value UIMenu_Top/NewChallengesLabel tk2dTextMesh.gameObject.activeSelf\ntap UIDialog/SecondOptionButton\nwait 60\n" +
 			"tap UIExtra/StageList/Stage0\ntap UIExtra/StageList/Stage0/PlayButton\nwait 200", "--seed", "3", "--data", data);

@@ -1,17 +1,11 @@
 using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
+using static HostRun;
 
 public class StageTests
 {
 	const string TouchCampaign = "wait 600\ntap UIMenu_Top/CampaignToggle\nwait 30\n";
-
-	static int FrameOf(string log, string text)
-	{
-		Match m = Regex.Match(log, @"\[(\d+)\] [^\n]*" + Regex.Escape(text));
-		Assert.True(m.Success, "missing: " + text);
-		return int.Parse(m.Groups[1].Value);
-	}
 
 	[Fact]
 	public void CampaignStageRunsPastTheTutorialToItsEndAndBackToTheMenus()
