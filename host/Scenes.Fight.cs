@@ -98,15 +98,27 @@ public static partial class Scenes
 	}
 
 	/// <summary>
+	/// The tier of each elite kind's AIs, near its band's: tiers 3, 4 and 7 hold LaserFan in their
+	/// special list, tiers 5 and 6 a synced attack, tier 8 both.
+	/// </summary>
+	static readonly AIProxy.EnemyTierType[] EliteTiers =
+	{
+		AIProxy.EnemyTierType.BodyGuard, AIProxy.EnemyTierType.Cannon, AIProxy.EnemyTierType.CollectorElite, AIProxy.EnemyTierType.RankedSoldier,
+		AIProxy.EnemyTierType.SyncedSoldier, AIProxy.EnemyTierType.SyncedSoldierElite, AIProxy.EnemyTierType.Captain, AIProxy.EnemyTierType.SyncedCommander
+	};
+
+	/// <summary>
 	/// An enemy: its manager (a boss's own class, or Meteor for asteroids) with a body collider, a
 	/// mesh that turns to aim, and its AIs under the mesh, each with a gun pointing along the mesh's
-	/// facing. Tiers 1-8 take attack rows from the start of the tier list on; C kinds are elite.
+	/// facing. Tiers 1-8 take attack rows from the start of the tier list on; C kinds are elite: two
+	/// AIs on their EliteTiers row, the first elite (rolling the special list; the stage's elite cap
+	/// clears it), the second joining its synced attacks.
 	/// </summary>
 	static GameObject EnemyPrefab(int index)
 	{
 		DataCache.EnemyType type = (DataCache.EnemyType)index;
 		string name = type.ToString();
-		bool asteroid = name.StartsWith("Asteroid"), boss = name.StartsWith("BOSS_");
+		bool asteroid = name.StartsWith("Asteroid"), boss = name.StartsWith("BOSS_"), elite = !boss && name.EndsWith("C");
 		Type component = asteroid ? typeof(Meteor) : boss ? typeof(EnemyManager).Assembly.GetType("EnemyManagerBoss" + name[5]) : typeof(EnemyManager);
 		GameObject prefab = Obj("EnemiesPrefab" + index);
 		prefab.SetActive(false);
@@ -122,15 +134,15 @@ public static partial class Scenes
 		enemy.myMesh = Obj("Mesh", prefab.transform).transform;
 		if (asteroid)
 			((Meteor)enemy).MeteorType = (Meteor.MeteorTypeEnum)Enum.Parse(typeof(Meteor.MeteorTypeEnum), name.Substring(8).Replace("Large", "Big"));
-		enemy.AIs = new AIProxy[asteroid ? 0 : boss ? 4 : 1];
+		enemy.AIs = new AIProxy[asteroid ? 0 : boss ? 4 : elite ? 2 : 1];
 		for (int i = 0; i < enemy.AIs.Length; i++)
 		{
 			AIProxy ai = Obj("AIs[" + i + "]", enemy.myMesh).AddComponent<AIProxy>();
 			enemy.AIs[i] = ai;
 			ai.myOwner = enemy;
 			ai.IsBoss = boss;
-			ai.IsElite = !boss && name.EndsWith("C");
-			ai.EnemyTier = boss ? (type == DataCache.EnemyType.BOSS_5 ? AIProxy.EnemyTierType.BOSS_5A : AIProxy.EnemyTierType.Boss_1) : (AIProxy.EnemyTierType)(index * 2);
+			ai.IsElite = elite && i == 0;
+			ai.EnemyTier = boss ? (type == DataCache.EnemyType.BOSS_5 ? AIProxy.EnemyTierType.BOSS_5A : AIProxy.EnemyTierType.Boss_1) : elite ? EliteTiers[index / 3] : (AIProxy.EnemyTierType)(index * 2);
 			ai.GunPosition = Obj("GunPosition", ai.transform).transform;
 			ai.GunPosition.localPosition = Vector3.down * 2f;
 			ai.GunPosition.localRotation = Quaternion.Euler(0f, 0f, 180f);

@@ -201,6 +201,9 @@ public class AIProxy : MonoBehaviour
 
 	private bool isEliteOnSpawn;
 	private bool hasSpawnFlags;
+	private Transform spawnParent;
+	private Vector3 spawnPosition;
+	private Quaternion spawnRotation;
 
 	public float ActionsLeft { get; private set; }
 
@@ -237,7 +240,8 @@ public class AIProxy : MonoBehaviour
 	/// <summary>
 	/// Readies the AI for a new life of its enemy, in slot index. The elite flag goes back to the
 	/// value it had at the first spawn (EnemyManager may clear it to respect the stage's elite
-	/// cap). An independent AI is taken off its enemy, so it moves on its own.
+	/// cap). An independent AI is taken off its enemy, so it moves on its own; one that is no longer
+	/// independent goes back where it was at the first spawn.
 	/// </summary>
 	public void Reset(int index)
 	{
@@ -249,6 +253,9 @@ public class AIProxy : MonoBehaviour
 		if (!hasSpawnFlags)
 		{
 			isEliteOnSpawn = IsElite;
+			spawnParent = transform.parent;
+			spawnPosition = transform.localPosition;
+			spawnRotation = transform.localRotation;
 			hasSpawnFlags = true;
 		}
 		IsElite = isEliteOnSpawn;
@@ -264,6 +271,12 @@ public class AIProxy : MonoBehaviour
 		if (IsIndependent && transform.parent != null)
 		{
 			transform.parent = null;
+		}
+		else if (!IsIndependent && transform.parent != spawnParent)
+		{
+			transform.parent = spawnParent;
+			transform.localPosition = spawnPosition;
+			transform.localRotation = spawnRotation;
 		}
 	}
 

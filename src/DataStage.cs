@@ -652,8 +652,6 @@ int asteroidCount;
 			PanelData<DataPlayer>.i.Data.CanDie = false;
 		}
 		PanelData<DataCache>.i.StopSpawning();
-		// The string overload stops only coroutines started by name. addAsteroids is started from
-		// an IEnumerator, so this call may not reach it.
 		StopCoroutine("addAsteroids");
 		StartCoroutine(WaitAndClear());
 	}
@@ -823,7 +821,7 @@ int asteroidCount;
 		// ForceMeteors skill is equipped.
 		if(forceAsteroids || asteroidRainChance <= 1f/3f || (PanelData<DataHangar>.i.hasEquipedSkill(SkillData.SkillType.ForceMeteors) && CurrentGameType != GameType.Campaign) )
 		{
-			StartCoroutine(addAsteroids());
+			StartCoroutine("addAsteroids");
 		}
 		yield return StartCoroutine(moveCameraToGamePosition());
 		if(stageIsStartingNotUpgrading)

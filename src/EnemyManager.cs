@@ -1042,7 +1042,9 @@ public class EnemyManager : HelperHitEntity
 		{
 			for(int i=0;i<AIs.Length;++i)
 			{
-				Destroy (AIs[i].gameObject);
+				// The freed AIs go back on the body: they leave with it and serve its next life.
+				AIs[i].IsIndependent = false;
+				AIs[i].Reset(i);
 			}
 		}
 		

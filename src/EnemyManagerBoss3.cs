@@ -14,8 +14,8 @@ public class EnemyManagerBoss3 : EnemyManager
         //Revert it to normal when reseting.
         if (State == STATE.ACTIVE)
         {
-            // Only the visual effects are cleared on activation; the Detached flag itself is not
-            // reset here.
+            // The split flag and its effects are reset, so the boss splits again in each life.
+            Detached = false;
             disableDetachedEffects();
         }
 

@@ -68,9 +68,12 @@ public class BossTests
 	}
 
 	[Fact]
-	public void Boss3SplitsOnceAtItsMarkAndDiesWithItsFreedParts()
+	public void Boss3SplitsOnceAtItsMarkAndDiesWithItsFreedPartsAndSplitsAndFightsAgainWhenPlayedAgain()
 	{
-		string log = HostRun.Run(Extra(2) + "wait 1900", "--seed", "2", "--data", DataWithBossBattles());
+		// Played again, the pooled boss comes in at the right: the ship goes under it until it
+		// splits, then out of its fire.
+		string log = HostRun.Run(Extra(2) + "wait 1810\ntap UIRewards/PlayAgainButton\nwait 250\ndrag 320 0\nwait 110\ndrag -320 0\nwait 200",
+			"--seed", "2", "--data", DataWithBossBattles());
 		Assert.Contains("[DataStage] Spawning new boss: BOSS_3S", log);
 		// The S kind splits under 95% hull, before the bar shows 90%, and only once.
 		int split = FrameOf(log, "[DataMusic] Playing BossChangedState");
@@ -78,6 +81,11 @@ public class BossTests
 		Assert.Equal(1, Count(log.Substring(0, log.IndexOf("Playing BossAlmostDead")), "Playing BossChangedState"));
 		Assert.True(FrameOf(log, "[DataMusic] Playing BossExploded") > FrameOf(log, "[UIStage] Boss bar: 0%"));
 		Assert.Contains("[UIRewards] Row: Bosses beaten: 1 1 x1", log);
+		// Its next life splits again, and its parts attack.
+		string again = log.Substring(log.IndexOf("[UIRewards] Playing again"));
+		Assert.True(FrameOf(again, "[DataMusic] Playing BossChangedState") > FrameOf(again, "Spawning new boss: BOSS_3S"));
+		Assert.Contains("BOSS_3S attacks: ", again.Substring(again.IndexOf("Playing BossChangedState")));
+		Assert.DoesNotContain("couldn't be started", log);
 		Assert.DoesNotContain("Exception", log);
 	}
 
@@ -141,18 +149,24 @@ public class BossTests
 	}
 
 	[Fact]
-	public void AnAsteroidShotDownDropsItsMoneyForTheShip()
+	public void OneAsteroidLoopRunsAtATimeItStopsWithTheStageAndARockShotDownDropsItsMoney()
 	{
-		// The equipped meteor field skill forces asteroids outside the campaign: seed 34 rolls no
-		// rain, so without the skill the battle has none. With it, the rain starts with the stage
-		// and again with the boss (nothing stops the first); a small rock comes from frame 1744
-		// and the ship, moved up and left under it, follows it while shooting.
-		string log = HostRun.Run(Extra(0) + "wait 400", "--seed", "34", "--data", DataWithBossBattles("HANGAR_AMMODAMAGE\t30"));
-		Assert.Contains("[DataStage] Entering new stage", log);
-		Assert.DoesNotContain("Stage has asteroids!", log);
-		log = HostRun.Run(Extra(0) + "wait 1300\ndrag -100 140\n" + Repeat("drag -5 0", 6) + "wait 350", "--seed", "34",
+		// Seed 6 rolls rain with the stage and with the boss; fled, its replay rolls none and gets
+		// none.
+		string log = HostRun.Run(Extra(0) + "wait 300\ntap UIStage/PauseButton\nwait 30\ntap UIPause/ExitButton\nwait 200\n" +
+			"tap UIRewards/PlayAgainButton\nwait 450", "--seed", "6", "--data", DataWithBossBattles("HANGAR_AMMODAMAGE\t30"));
+		string again = log.Substring(log.IndexOf("[DataStage] Playing stage again"));
+		Assert.Equal(2, Count(log, "Stage has asteroids!"));
+		Assert.Contains("[DataStage] Boss battle new boss", again);
+		Assert.DoesNotContain("Stage has asteroids!", again);
+		Assert.DoesNotContain("New asteroid", log);
+		// The equipped meteor field skill forces asteroids outside the campaign: the rain starts with
+		// the stage and again with the boss, which stops the first, so one loop spawns. A small rock
+		// comes from frame 1744 from the right; the ship, moved up and right, shoots it.
+		log = HostRun.Run(Extra(0) + "wait 1100\ndrag 250 300\nwait 520", "--seed", "34",
 			"--data", DataWithBossBattles("HANGAR_AMMODAMAGE\t30", "SKILL_UNLOCKED_METEOR_FIELD\tTrue", "SKILL_STATUS\t" + HangarTests.SkillStatus(23)));
-		Assert.Contains("[DataStage] Stage has asteroids!", log);
+		Assert.Equal(2, Count(log, "Stage has asteroids!"));
+		Assert.Equal(1, Count(log, "Spawning asteroids"));
 		Assert.Contains("[DataStage] New asteroid: AsteroidSmallMoneyA", log);
 		int destroyed = FrameOf(log, "[DataStage] Asteroid destroyed!");
 		Assert.True(FrameOf(log, "Shot hit AsteroidSmallMoneyA") < destroyed);

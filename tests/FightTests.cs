@@ -116,11 +116,15 @@ public class FightTests
 	}
 
 	[Fact]
-	public void BonusesRaiseTheChargeForTheirTimeAndRestoreHullAndADoubleTapFiresTheSpecial()
+	public void ElitesFireLaserFansAndSyncedAttacksBonusesRaiseTheChargeAndRestoreHullAndADoubleTapFiresTheSpecial()
 	{
 		string data = Data(new[] { "3_7" }, StrongWithLaser);
-		string log = HostRun.Run(Stage3_7 + "wait 4860\ndoubletap\nwait 900", "--seed", "3", "--data", data);
+		string log = HostRun.Run(Stage3_7 + "wait 4860\ndoubletap\nwait 900", "--seed", "7", "--data", data);
 		Assert.DoesNotContain("Exception", log);
+		// An elite's first AI rolls its tier's special list: LaserFan, or a synced attack that both
+		// AIs of the enemy fire together.
+		Assert.Matches(@"Tier\dC attacks: LaserFan", log);
+		Assert.Contains(Lines(log, "C attacks: Synced").GroupBy(l => l.Line), g => g.Count() == 2);
 		// The energy bonus adds 1 to the special charge: 5 x 2.165 a hit instead of 5 x 1.165, for
 		// 10 s of stage time (400 frames at game speed 1.5).
 		int bonus = FrameOf(log, "[DataStage] Player picked up EnergyChargeBonus");
@@ -129,9 +133,9 @@ public class FightTests
 		Assert.All(charges.Where(l => l.Frame < bonus + 390), l => Assert.Equal(10.825f, Charge(l.Line)));
 		Assert.Contains(charges, l => l.Frame > bonus + 410);
 		Assert.All(charges.Where(l => l.Frame > bonus + 410), l => Assert.Equal(5.825f, Charge(l.Line)));
-		// The hull bonus restores a quarter of the hull at once: the bar was at 90%.
+		// The hull bonus restores a quarter of the hull at once: the bar was at 80%.
 		int hull = FrameOf(log, "[DataStage] Player picked up HullRecoveryBonus");
-		Assert.EndsWith("Hull bar: 90%", Lines(log, "[UIStage] Hull bar").Last(l => l.Frame < hull).Line);
+		Assert.EndsWith("Hull bar: 80%", Lines(log, "[UIStage] Hull bar").Last(l => l.Frame < hull).Line);
 		Assert.Contains(Lines(log, "[UIStage] Hull bar: 100%"), l => l.Frame == hull);
 		// A double tap once the bar is full fires the laser.
 		int ready = FrameOf(log, "[DataStage] Special ready");
@@ -190,8 +194,8 @@ public class FightTests
 			"SKILL_STATUS", HangarTests.SkillStatus(12, 13));
 		File.WriteAllText(Path.Combine(data, "PlayerPrefs.txt"), File.ReadAllText(Path.Combine(data, "PlayerPrefs.txt")).Replace("LAST_WORLD\t0", "LAST_WORLD\t3"));
 		string script = "wait 300\npress Action1\nwait 60\npress Action1\nwait 60\n" + string.Concat(Enumerable.Repeat("press DPadDown\nwait 5\n", 7)) +
-			"press Action1\nwait 3800\npress Action1\nwait 600";
-		string log = HostRun.Run(script, "--pad", "--seed", "4", "--data", data);
+			"press Action1\nwait 3800\npress Action1\nwait 700";
+		string log = HostRun.Run(script, "--pad", "--seed", "1", "--data", data);
 		Assert.DoesNotContain("Exception", log);
 		int press = Lines(log, "> press Action1").Last().Frame;
 		Assert.True(FrameOf(log, "[DataStage] Special ready") < press);
@@ -217,7 +221,7 @@ public class FightTests
 		// (1 + 0.045 x 1.25) x their damage % of hull; the next emptying hit, after it, kills.
 		data = Data(new[] { "3_7" }, "HANGAR_AMMODAMAGE", "6", "HANGAR_AMMOSPEED", "6", "HANGAR_SHIELDRESISTANCE", "10",
 			"SKILL_STATUS", HangarTests.SkillStatus(12, 14));
-		log = HostRun.Run(Stage3_7 + "wait 2400", "--seed", "3", "--data", data);
+		log = HostRun.Run(Stage3_7 + "wait 1700", "--seed", "9", "--data", data);
 		Assert.DoesNotContain("Exception", log);
 		Assert.DoesNotContain("Playing PlayerChargeSpecial", log);
 		int safe = FrameOf(log, "[DataMusic] Playing BossChangedState");

@@ -57,14 +57,14 @@ public class RewardTests
 			"tap UIRewards/PlayAgainButton\nwait 60\ntap UITutorial/ContinueButton\n" + Flee + "tap UIRewards/PlayNextButton\nwait 300",
 			"--seed", "3", "--data", data);
 		Assert.Contains("[DataRewards] Stage has been cleared for the first time", log);
-		// Seed 3: every coin picked up and the hull kept, not every enemy destroyed. The coins' 85 and
-		// the 10% difficulty row (9) pay; the starred coin row pays twice.
-		foreach (string row in new[] { "Stage clear 0 x1", "Enemies destroyed: 57 % 0 x1", "Coins: 100 % 85 x2 perfect", "Hull left: 100 % 0 x2 perfect",
+		// Seed 3: every coin picked up, not every enemy destroyed nor the whole hull kept. The coins' 86
+		// and the 10% difficulty row (9) pay; the starred coin row pays twice.
+		foreach (string row in new[] { "Stage clear 0 x1", "Enemies destroyed: 51 % 0 x1", "Coins: 100 % 86 x2 perfect", "Hull left: 67 % 0 x1",
 			"Bosses beaten: 0 0 x1", "Beginner bonus 0 x1", "Difficulty bonus 9 x1" })
 			Assert.Contains("[UIRewards] Row: " + row, log);
-		Assert.Contains("[DataRewards] Stage status-> Clear [True] CoinStar [True] KillStar [False] HullStar [True]", log);
+		Assert.Contains("[DataRewards] Stage status-> Clear [True] CoinStar [True] KillStar [False] HullStar [False]", log);
 		Assert.Contains("[DataRewards] Unlocking stage [0-3]", log);
-		Assert.Contains("[DataRewards] Added to bank: 179.0662125", log);
+		Assert.Contains("[DataRewards] Added to bank: 181.0710915", log);
 		Assert.Contains("[UIRewards] Next stage available: True", log);
 		// Play again starts 1-1 (with its tutorial), and fleeing it keeps the clear and the star.
 		Assert.Contains("[DataStage] Playing stage again", log);
@@ -72,14 +72,14 @@ public class RewardTests
 		Assert.Contains("[DataRewards] Player has failed clearing the stage", log);
 		Assert.Contains("[DataStage] Entering new stage, world: 1 index: 2 level: 2", log);
 		Assert.DoesNotContain("Exception", log);
-		Assert.Equal("True_True_False_True_True_0_0", Saved(data, "WORLD0_STAGE0"));
+		Assert.Equal("True_True_False_False_True_0_0", Saved(data, "WORLD0_STAGE0"));
 
 		string restart = HostRun.Run(TouchCampaign, "--data", data);
 		Assert.Contains("[UICampaign] Setting stage [0] status, Enabled: [True], Clear: [True]", restart);
 		Assert.Contains("[UICampaign] Setting stage [1] status, Enabled: [True], Clear: [False]", restart);
 		Assert.Contains("[UICampaign] Setting stage [3] status, Enabled: [True], Clear: [False]", restart);
 		Assert.Contains("[UICampaign] Setting stage [4] status, Enabled: [False], Clear: [False]", restart);
-		Assert.StartsWith("179.07", Saved(data, "HANGAR_MONEY"));
+		Assert.StartsWith("181.07", Saved(data, "HANGAR_MONEY"));
 	}
 
 	[Fact]
