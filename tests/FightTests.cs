@@ -1,8 +1,8 @@
 using System.Globalization;
-using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
+using static HostRun;
 
 public class FightTests
 {
@@ -19,24 +19,6 @@ public class FightTests
 		"HANGAR_SHIELDRESISTANCE", "300", "HANGAR_SPECIALCHARGE", "200", "HANGAR_SPECIALDURATION", "200",
 		"SKILL_STATUS", HangarTests.SkillStatus(0) };
 
-	static int Count(string log, string text)
-	{
-		return Regex.Matches(log, Regex.Escape(text)).Count;
-	}
-
-	/// <summary>
-	/// A first run's saved data with the given campaign stages opened and saved keys added.
-	/// </summary>
-	static string Data(string[] opened, params string[] keyValues)
-	{
-		string data = HostRun.FirstRunData(opened);
-		string text = string.Empty;
-		for (int i = 0; i < keyValues.Length; i += 2)
-			text += keyValues[i] + "\t" + keyValues[i + 1] + "\n";
-		File.AppendAllText(Path.Combine(data, "PlayerPrefs.txt"), text);
-		return data;
-	}
-
 	/// <summary>
 	/// The log's lines holding the text, as (frame, line).
 	/// </summary>
@@ -44,13 +26,6 @@ public class FightTests
 	{
 		return log.Split('\n').Where(l => l.Contains(text) && l.StartsWith("["))
 			.Select(l => (int.Parse(l.Substring(1, l.IndexOf(']') - 1)), l)).ToArray();
-	}
-
-	static int FrameOf(string log, string text)
-	{
-		var lines = Lines(log, text);
-		Assert.True(lines.Length > 0, "missing: " + text);
-		return lines[0].Frame;
 	}
 
 	static float Charge(string line)
@@ -86,10 +61,8 @@ public class FightTests
 		// Stages 3-0 to 3-7 open and world 3 last played: the pad's campaign starts on 3-0, seven
 		// steps down is 3-7. One Action1 early in the stage, one after the special is ready. The
 		// base ammo leaves enemies many hits to take, each charging the bar.
-		string data = Data(new[] { "3_0", "3_1", "3_2", "3_3", "3_4", "3_5", "3_6", "3_7" }, StrongWithLaser.Skip(2).ToArray());
-		File.WriteAllText(Path.Combine(data, "PlayerPrefs.txt"), File.ReadAllText(Path.Combine(data, "PlayerPrefs.txt")).Replace("LAST_WORLD\t0", "LAST_WORLD\t3"));
-		string script = "wait 300\npress Action1\nwait 60\npress Action1\nwait 60\n" + string.Concat(Enumerable.Repeat("press DPadDown\nwait 5\n", 7)) +
-			"press Action1\nwait 1500\npress Action1\nwait 2300\npress Action1\nwait 900";
+		string data = PadStage3_7Data(StrongWithLaser.Skip(2).ToArray());
+		string script = PadToStage3_7 + "wait 1500\npress Action1\nwait 2300\npress Action1\nwait 900";
 		string log = HostRun.Run(script, "--pad", "--seed", "1", "--data", data);
 		Assert.DoesNotContain("Exception", log);
 		Assert.Contains("[DataStage] Entering new stage, world: 4 index: 8 level: 38", log);
@@ -116,11 +89,15 @@ public class FightTests
 	}
 
 	[Fact]
-	public void BonusesRaiseTheChargeForTheirTimeAndRestoreHullAndADoubleTapFiresTheSpecial()
+	public void ElitesFireLaserFansAndSyncedAttacksBonusesRaiseTheChargeAndRestoreHullAndADoubleTapFiresTheSpecial()
 	{
-		string data = Data(new[] { "3_7" }, StrongWithLaser);
-		string log = HostRun.Run(Stage3_7 + "wait 4860\ndoubletap\nwait 900", "--seed", "3", "--data", data);
+		string data = AddSaved(FirstRunData("3_7"), StrongWithLaser);
+		string log = HostRun.Run(Stage3_7 + "wait 4860\ndoubletap\nwait 900", "--seed", "7", "--data", data);
 		Assert.DoesNotContain("Exception", log);
+		// An elite's first AI rolls its tier's special list: LaserFan, or a synced attack that both
+		// AIs of the enemy fire together.
+		Assert.Matches(@"Tier\dC attacks: LaserFan", log);
+		Assert.Contains(Lines(log, "C attacks: Synced").GroupBy(l => l.Line), g => g.Count() == 2);
 		// The energy bonus adds 1 to the special charge: 5 x 2.165 a hit instead of 5 x 1.165, for
 		// 10 s of stage time (400 frames at game speed 1.5).
 		int bonus = FrameOf(log, "[DataStage] Player picked up EnergyChargeBonus");
@@ -129,9 +106,9 @@ public class FightTests
 		Assert.All(charges.Where(l => l.Frame < bonus + 390), l => Assert.Equal(10.825f, Charge(l.Line)));
 		Assert.Contains(charges, l => l.Frame > bonus + 410);
 		Assert.All(charges.Where(l => l.Frame > bonus + 410), l => Assert.Equal(5.825f, Charge(l.Line)));
-		// The hull bonus restores a quarter of the hull at once: the bar was at 90%.
+		// The hull bonus restores a quarter of the hull at once: the bar was at 80%.
 		int hull = FrameOf(log, "[DataStage] Player picked up HullRecoveryBonus");
-		Assert.EndsWith("Hull bar: 90%", Lines(log, "[UIStage] Hull bar").Last(l => l.Frame < hull).Line);
+		Assert.EndsWith("Hull bar: 80%", Lines(log, "[UIStage] Hull bar").Last(l => l.Frame < hull).Line);
 		Assert.Contains(Lines(log, "[UIStage] Hull bar: 100%"), l => l.Frame == hull);
 		// A double tap once the bar is full fires the laser.
 		int ready = FrameOf(log, "[DataStage] Special ready");
@@ -144,7 +121,7 @@ public class FightTests
 	public void ShotsDealTheirAmmoDamageAndTheHitThatEmptiesTheHullKillsThePlayerOnceAndEndsTheStage()
 	{
 		// Ammo level 6: 10 + 2 x 5 = 20 a shot, no critical chance. Hull level 10: 80 + 5 x 20 = 180.
-		string data = Data(new[] { "3_7" }, "HANGAR_AMMODAMAGE", "6", "HANGAR_AMMOSPEED", "6", "HANGAR_SHIELDRESISTANCE", "10");
+		string data = AddSaved(FirstRunData("3_7"), "HANGAR_AMMODAMAGE", "6", "HANGAR_AMMOSPEED", "6", "HANGAR_SHIELDRESISTANCE", "10");
 		string log = HostRun.Run(Stage3_7 + "wait 3000", "--seed", "3", "--data", data);
 		Assert.DoesNotContain("Exception", log);
 		var shots = Lines(log, "[DataStage] Shot hit ");
@@ -194,13 +171,11 @@ public class FightTests
 	{
 		// The shield with the recovery skill, charged and fired by Action1 on a pad, on stage 3-7
 		// (as above) with a full hull (3080) and hull recovery 1.5.
-		string data = Data(new[] { "3_0", "3_1", "3_2", "3_3", "3_4", "3_5", "3_6", "3_7" }, "HANGAR_AMMOSPEED", "200",
+		string data = PadStage3_7Data("HANGAR_AMMOSPEED", "200",
 			"HANGAR_SHIELDRESISTANCE", "300", "HANGAR_SPECIALCHARGE", "200", "HANGAR_SPECIALDURATION", "200",
 			"SKILL_STATUS", HangarTests.SkillStatus(12, 13));
-		File.WriteAllText(Path.Combine(data, "PlayerPrefs.txt"), File.ReadAllText(Path.Combine(data, "PlayerPrefs.txt")).Replace("LAST_WORLD\t0", "LAST_WORLD\t3"));
-		string script = "wait 300\npress Action1\nwait 60\npress Action1\nwait 60\n" + string.Concat(Enumerable.Repeat("press DPadDown\nwait 5\n", 7)) +
-			"press Action1\nwait 3800\npress Action1\n" + string.Concat(Enumerable.Repeat(ReadHull, 12));
-		string log = HostRun.Run(script, "--pad", "--seed", "4", "--data", data);
+		string script = PadToStage3_7 + "wait 3800\npress Action1\n" + string.Concat(Enumerable.Repeat(ReadHull, 14));
+		string log = HostRun.Run(script, "--pad", "--seed", "1", "--data", data);
 		Assert.DoesNotContain("Exception", log);
 		int press = Lines(log, "> press Action1").Last().Frame;
 		Assert.True(FrameOf(log, "[DataStage] Special ready") < press);
@@ -219,9 +194,9 @@ public class FightTests
 		// The safe shield (no recovery skill), a hull of 180, no special fired: the hit that would
 		// empty the hull leaves 1 and raises the shield for its time, whose grid hits restore
 		// (1 + 0.045 x 1.25) x their damage % of hull; the next emptying hit, after it, kills.
-		data = Data(new[] { "3_7" }, "HANGAR_AMMODAMAGE", "6", "HANGAR_AMMOSPEED", "6", "HANGAR_SHIELDRESISTANCE", "10",
+		data = AddSaved(FirstRunData("3_7"), "HANGAR_AMMODAMAGE", "6", "HANGAR_AMMOSPEED", "6", "HANGAR_SHIELDRESISTANCE", "10",
 			"SKILL_STATUS", HangarTests.SkillStatus(12, 14));
-		log = HostRun.Run(Stage3_7 + string.Concat(Enumerable.Repeat(ReadHull, 48)), "--seed", "3", "--data", data);
+		log = HostRun.Run(Stage3_7 + string.Concat(Enumerable.Repeat(ReadHull, 34)), "--seed", "9", "--data", data);
 		Assert.DoesNotContain("Exception", log);
 		Assert.DoesNotContain("Playing PlayerChargeSpecial", log);
 		int safe = FrameOf(log, "[DataMusic] Playing BossChangedState");

@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -33,6 +34,21 @@ public static class HostRun
 		File.WriteAllText(prefs, text);
 		return data;
 	}
+
+	/// <summary>
+	/// First-run data with stages 3-0 to 3-7 open, world 3 last played and the keys added.
+	/// </summary>
+	public static string PadStage3_7Data(params string[] keyValues)
+	{
+		return AddSaved(AddSaved(FirstRunData("3_0", "3_1", "3_2", "3_3", "3_4", "3_5", "3_6", "3_7"), "LAST_WORLD", "3"), keyValues);
+	}
+
+	/// <summary>
+	/// The pad's way to 3-7 on PadStage3_7Data: past the title and the controls panel to the
+	/// campaign, which starts on 3-0, then seven steps down and play.
+	/// </summary>
+	public static readonly string PadToStage3_7 = "wait 300\npress Action1\nwait 60\npress Action1\nwait 60\n" +
+		string.Concat(Enumerable.Repeat("press DPadDown\nwait 5\n", 7)) + "press Action1\n";
 
 	/// <summary>
 	/// Adds saved keys and values (key, value, key, value...) to a data folder, and gives it back.
