@@ -31,6 +31,7 @@ namespace UnityEngine
 		// World-space centre of a local offset: the offset is scaled by the world scale and turned by the rotation.
 		internal Vector3 WorldCenter(Vector3 localCenter)
 		{
+			if (localCenter == Vector3.zero) return transform.position;
 			Vector3 s = WorldScale();
 			return transform.position + transform.rotation * new Vector3(localCenter.x * s.x, localCenter.y * s.y, localCenter.z * s.z);
 		}
@@ -238,7 +239,7 @@ namespace UnityEngine
 			colliders.RemoveAll(c => c.destroyed);
 			List<Collider> found = new List<Collider>();
 			foreach (Collider c in colliders)
-				if (c.IsLive && (layerMask & (1 << c.gameObject.layer)) != 0) found.Add(c);
+				if ((layerMask & (1 << c.gameObject.layer)) != 0 && c.IsLive) found.Add(c);
 			return found;
 		}
 
