@@ -273,9 +273,9 @@ public class EntityData
 	}
 
 	/// <summary>
-	/// Energy stored for the special, 0 to MaxEnergy. The player's sets the HUD's energy bar, and a full bar makes the special
-	/// ready (DataPlayer.CanFireOverload) and shows the charged effect on the ship; any lower value
-	/// clears both.
+	/// Energy stored for the special, 0 to MaxEnergy. The player's sets the HUD's energy bar, and a
+	/// full bar makes the special ready (DataPlayer.CanFireOverload) and shows the charged effect on
+	/// the ship; any lower value clears both.
 	/// </summary>
 	public float ChargedEnergy
 	{
@@ -286,12 +286,12 @@ public class EntityData
 		set
 		{
 			chargedEnergy = Mathf.Clamp(value, 0f, MaxEnergy);
-			if (IsPlayer && PanelUI<UIStage>.UI != null)
-			{
-				PanelUI<UIStage>.UI.SetEnergy(FilledEnergy);
-			}
 			if (IsPlayer)
 			{
+				if (PanelUI<UIStage>.UI != null)
+				{
+					PanelUI<UIStage>.UI.SetEnergy(FilledEnergy);
+				}
 				updateChargedStatus();
 			}
 		}

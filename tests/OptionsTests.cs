@@ -129,7 +129,7 @@ public class OptionsTests
 		string cancelData = HostRun.NewDataFolder();
 		string cancel = HostRun.Run("wait 200\n" + MapButtons + "button 2 3\nwait 6\n" + MapAnalogsKeepingFlips +
 			"button 0 1\nwait 10\nvalue UIConfigureControls/MessageLabel tk2dTextMesh.text", "--pad", UnknownPad, "--data", cancelData);
-		Assert.Equal(2, cancel.Split("Configuring pad buttons").Length - 1);
+		Assert.Equal(2, Count(cancel, "Configuring pad buttons"));
 		Assert.Contains("tk2dTextMesh.text = Press the button for A (fire)", cancel);
 		Assert.Null(Saved(cancelData, "profile_" + UnknownPad));
 	}

@@ -1,5 +1,3 @@
-using System.IO;
-using System.Text.RegularExpressions;
 using Xunit;
 using static HostRun;
 
@@ -21,9 +19,8 @@ public class RewardTests
 	/// </summary>
 	static string Strong(string data, bool ammo)
 	{
-		File.AppendAllText(Path.Combine(data, "PlayerPrefs.txt"), "HANGAR_SHIELDRESISTANCE\t300\n" +
-			(ammo ? "HANGAR_AMMODAMAGE\t200\nHANGAR_AMMOSPEED\t200\n" : ""));
-		return data;
+		AddSaved(data, "HANGAR_SHIELDRESISTANCE", "300");
+		return ammo ? AddSaved(data, "HANGAR_AMMODAMAGE", "200", "HANGAR_AMMOSPEED", "200") : data;
 	}
 
 	[Fact]
@@ -45,7 +42,7 @@ public class RewardTests
 		Assert.Contains("[UIRewards] Next stage available: True", log);
 		// Play again starts 1-1 (with its tutorial), and fleeing it keeps the clear and the star.
 		Assert.Contains("[DataStage] Playing stage again", log);
-		Assert.Equal(2, Regex.Matches(log, @"Entering new stage, world: 1 index: 1 level: 1").Count);
+		Assert.Equal(2, Count(log, "Entering new stage, world: 1 index: 1 level: 1"));
 		Assert.Contains("[DataRewards] Player has failed clearing the stage", log);
 		Assert.Contains("[DataStage] Entering new stage, world: 1 index: 2 level: 2", log);
 		Assert.DoesNotContain("Exception", log);
@@ -75,7 +72,7 @@ public class RewardTests
 		Assert.Contains("[DataStage] Entering new stage, world: 4 index: 10 level: 40", log);
 		Assert.DoesNotContain("Checking stage status [4-0]", log);
 		Assert.DoesNotContain("Next stage available: True", log);
-		Assert.Equal(2, Regex.Matches(log, "Nothing to tap at UIRewards/PlayNextButton").Count);
+		Assert.Equal(2, Count(log, "Nothing to tap at UIRewards/PlayNextButton"));
 		Assert.Equal("True_False_False_False_False_0_0", Saved(data, "WORLD0_STAGE9"));
 		Assert.StartsWith("False", Saved(data, "WORLD1_STAGE0"));
 		Assert.Equal("True_False_False_False_False_0_0", Saved(data, "WORLD4_STAGE0"));
