@@ -79,9 +79,8 @@ public class DataMusic : PanelData<DataMusic>
     public void PlayFx(FXTrackFiles track)
     {
         Log("Playing " + track.ToString());
-        // The one-shot volume is applied on top of FxAudio.volume, so the FX volume setting has an
-        // effect twice.
-        FxAudio.PlayOneShot(FxTracks[(int)track], PanelData<DataOptions>.i.FxVolume);
+        // The FX volume setting is already on FxAudio.volume, so the one-shot plays at full scale.
+        FxAudio.PlayOneShot(FxTracks[(int)track], 1f);
     }
 
     /// <summary>

@@ -260,7 +260,10 @@ public class DataPlayer : HelperHitEntity {
             
             ClearTaps();
         }
-        lastFingerDown = newFingerDown;
+        else
+        {
+            lastFingerDown = newFingerDown;
+        }
     }
 
     private void HandleFingerGesturesOnFingerUp(int fingerIndex, Vector2 fingerPos, float timeHeldDown)

@@ -1266,7 +1266,7 @@ int asteroidCount;
 								Log("Survival new level: "+CurrentLevel);
 								EnterStage(false);
 							}
-						} else if (LevelHasBoss(CurrentLevel) > 0 && !hasSpawnedCampaignBoss)
+						} else if (CurrentGameType == GameType.Campaign && LevelHasBoss(CurrentLevel) > 0 && !hasSpawnedCampaignBoss)
 						{
 							Log("Campaign new boss");
 							// These cases must match BossLevels and BigBossLevels. A flagged level
@@ -1330,8 +1330,9 @@ int asteroidCount;
 							hasSpawnedCampaignBoss = true;
 						} else
 						{
-							// Reached by a campaign level with no boss, or by any timer expiry
-							// after the campaign boss has been handled.
+							// Reached by a campaign level with no boss, by any timer expiry
+							// after the campaign boss has been handled, or by a boss battle
+							// whose queued bosses are all beaten.
 							Log("Stage clear");
 							StageIsClear = true;
 							FinishStage(false);
