@@ -8,6 +8,7 @@ using System.Collections;
 public class DataConfigureControls : PanelData<DataConfigureControls> {
 
 	InControl.UnityInputDevice originalPad;
+	InControl.UnityInputDevice runtimePad;
 	InControl.UnityInputDevice _pad;
 	public InControl.UnityInputDevice pad {
 		get {
@@ -55,8 +56,9 @@ public class DataConfigureControls : PanelData<DataConfigureControls> {
 
 	bool isDifferentDevice(InControl.InputDevice device) {
 		// A device counts as different when either its name or its joystick id differs, so two
-		// pads of the same model are still told apart.
-		return (device.Name != pad.Name || ((InControl.UnityInputDevice)device).JoystickId != _pad.JoystickId);
+		// pads of the same model are still told apart. Only a UnityInputDevice can be configured,
+		// so other devices never count as different.
+		return (device is InControl.UnityInputDevice && (device.Name != pad.Name || ((InControl.UnityInputDevice)device).JoystickId != _pad.JoystickId));
 	}
 
 	public void loadUnsupportedProfile() {
@@ -66,9 +68,12 @@ public class DataConfigureControls : PanelData<DataConfigureControls> {
 	}
 
 	public void loadDeviceProfile(CustomMappings mappings) {
-		// Builds a fresh device on the same joystick id with the given mappings; the device it
-		// replaces stays attached.
+		// Builds a fresh device on the same joystick id with the given mappings; a runtime device
+		// loaded before is detached, the physical pad it replaces stays attached.
 		var testDev = new InControl.UnityInputDevice(new InControl.RuntimeProfile(mappings, pad.Name), pad.JoystickId);
+		if (runtimePad != null)
+			InControl.InputManager.DetachDevice(runtimePad);
+		runtimePad = testDev;
 		InControl.InputManager.AttachDevice(testDev);
 		
 		_pad = testDev as InControl.UnityInputDevice;
@@ -90,9 +95,10 @@ public class DataConfigureControls : PanelData<DataConfigureControls> {
 	}
 
 	public void RestoreOriginalPadConfiguration() {
-		// Detaches whatever pad is current, which after loadDeviceProfile is the runtime-profile
-		// device.
-		InControl.InputManager.DetachDevice(_pad);
+		// Detaches only the runtime-profile device from loadDeviceProfile, never a physical pad.
+		if (runtimePad != null)
+			InControl.InputManager.DetachDevice(runtimePad);
+		runtimePad = null;
 		InControl.InputManager.ActiveDevice = originalPad;
 		_pad = originalPad;
 	}

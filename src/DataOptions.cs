@@ -36,10 +36,11 @@ public class DataOptions : PanelData<DataOptions> {
 		
 		LoadLandscape();
 		LoadLanguage (PanelData<DataSettings>.i.GetLanguage ());
+		LoadListItems();
 		LoadQuality();
 		
 		// Difficulty, sensitivity, volumes and zoom are skipped while a scene is loading;
-		// landscape, language and quality are always applied.
+		// landscape, language with its lists and quality are always applied.
 		if (!PanelData<DataGame>.i.IsLoadingScene) {
 			LoadDifficulty ();
 			LoadSensibility ();

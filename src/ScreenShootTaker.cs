@@ -7,15 +7,16 @@ public class ScreenShootTaker : MonoBehaviour
     public int OversizedScreenShootWidth = 4096;
     public int OversizedScreenShootHeight = 2304;
     bool keyPressedLast;
+    int fileCounter = 1;
 
-    void FixedUpdate()
+    void Update()
     {
         bool PressedCurrentLine = Input.GetKeyDown(KeyCode.P);
         bool PressedOversized = Input.GetKeyDown(KeyCode.O);
 
         if (PressedCurrentLine || PressedOversized)
         {
-            // keyPressedLast blocks repeat captures until a step passes with no key down.
+            // keyPressedLast blocks repeat captures until a frame passes with no key down.
             if (!keyPressedLast)
             {
                 keyPressedLast = true;
@@ -32,7 +33,6 @@ public class ScreenShootTaker : MonoBehaviour
 
                 Camera[] allCameras = FindObjectsOfType(typeof(Camera)) as Camera[];
 
-                int fileCounter = 1;
                 int iterator = 0;
 
                 // ORDENAR LOS CAMARAS
@@ -80,8 +80,8 @@ public class ScreenShootTaker : MonoBehaviour
                     // screenshots folder must already exist.
                     if (Application.platform == RuntimePlatform.WindowsPlayer || Application.platform == RuntimePlatform.WindowsEditor)
                     {
-                        // fileCounter keeps same-second files apart, numbering cameras from 1 by
-                        // depth.
+                        // fileCounter keeps same-second files apart; it counts on across captures,
+                        // so a second capture in the same second does not overwrite the first.
                         File.WriteAllBytes(Application.dataPath + "/screenshots/screen" + DateTime.Now.ToString("dd-MM-yyyy_HH-mm-ss") + " " + fileCounter + ".png", data);
                         
                     }

@@ -352,8 +352,8 @@ public class UIConfigureControls : PanelUI<UIConfigureControls>
     {
         // ClampMagnitude keeps the stick vector within the unit circle, so each stick visual moves
         // at most stickDisplacement from its rest position.
-        ConfigItems[15].transform.localPosition = leftStickStartPosition + new Vector3(Vector3.ClampMagnitude(pad.LeftStickVector, 1f).x * stickDisplacement, Vector3.ClampMagnitude(pad.LeftStickVector, 1f).y * stickDisplacement, leftStickStartPosition.z);
-        ConfigItems[16].transform.localPosition = rightStickStartPosition + new Vector3(Vector3.ClampMagnitude(pad.RightStickVector, 1f).x * stickDisplacement, Vector3.ClampMagnitude(pad.RightStickVector, 1f).y * stickDisplacement, rightStickStartPosition.z);
+        ConfigItems[15].transform.localPosition = leftStickStartPosition + new Vector3(Vector3.ClampMagnitude(pad.LeftStickVector, 1f).x * stickDisplacement, Vector3.ClampMagnitude(pad.LeftStickVector, 1f).y * stickDisplacement, 0f);
+        ConfigItems[16].transform.localPosition = rightStickStartPosition + new Vector3(Vector3.ClampMagnitude(pad.RightStickVector, 1f).x * stickDisplacement, Vector3.ClampMagnitude(pad.RightStickVector, 1f).y * stickDisplacement, 0f);
 
         ConfigItems[11].SetActive(pad.DPadLeft.IsPressed);
         ConfigItems[12].SetActive(pad.DPadRight.IsPressed);

@@ -22,7 +22,8 @@ public class UIMenu_Gamepad : PanelUI<UIMenu_Gamepad>
 	
 	bool IsFirstRun = true;
 	/// <summary>
-	/// -1 until the menu is shown; PostEnabledUI selects the first button.
+	/// -1 until the menu is shown; PostEnabledUI unselects the button selected before and selects
+	/// the first button.
 	/// </summary>
 	int selectedButton = -1;
 	
@@ -44,6 +45,8 @@ public class UIMenu_Gamepad : PanelUI<UIMenu_Gamepad>
 	
 	public override void PostEnabledUI()
 	{
+		if (selectedButton >= 0)
+			unselectButton();
 		selectedButton = 0;
 		selectButton();
 	}

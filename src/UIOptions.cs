@@ -631,9 +631,12 @@ public class UIOptions : PanelUI<UIOptions>
 				changeScrollOption((inc ? 1 : -1) * 0.2f, selectedItem);
 				break;
 			case 1: // Zoom
-				float zoom = changeScrollOption((inc ? 1 : -1) * 0.25f, selectedItem);
-				// The new bar ratio is passed straight to ZoomChanged, so it is saved right away.
-				ZoomChanged(zoom);
+				// Zoom cannot be changed in game, which matches SetStatus disabling the bar.
+				if(!PanelData<DataOptions>.i.IsInGame) {
+					float zoom = changeScrollOption((inc ? 1 : -1) * 0.25f, selectedItem);
+					// The new bar ratio is passed straight to ZoomChanged, so it is saved right away.
+					ZoomChanged(zoom);
+				}
 				break;
 			case 2:
 				changeScrollOption((inc ? 1 : -1) * 0.05f, selectedItem);

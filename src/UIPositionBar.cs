@@ -16,7 +16,8 @@ public class UIPositionBar : MonoBehaviour
 	
 	public void UpdatePosition (float position) 
 	{
-		Vector3 currentPosition = Vector3.Lerp(PositionStart.position, PositionEnd.position, position/itemCount);
+		// With a single item there is no span, so the marker stays at PositionStart.
+		Vector3 currentPosition = Vector3.Lerp(PositionStart.position, PositionEnd.position, itemCount > 0 ? position/itemCount : 0f);
 		// Moving 0.5 toward the camera on z draws the marker in front of the bar.
 		currentPosition.z -= 0.5f;
 		PositionCurrent.position = currentPosition;

@@ -36,7 +36,9 @@ public class OptionsTests
 		Assert.Equal(new[] { "0.4", "0.4", "4", "3", "2", "3", "1", "1" }, new[] { "MUSIC", "FX", "QUALITY", "ZOOMINDEX",
 			"FINGERSENSIBILITY", "DIFFICULTY", "PANORAMIC", "LANGUAGE" }.Select(key => Saved(data, key)).ToArray());
 
-		string second = HostRun.Run("wait 200\nvalue DataMusic DataMusic.FrontAudio.volume\nvalue DataMusic DataMusic.FxAudio.volume\n" +
+		// The options data fills its localized lists at start, before the options are opened.
+		string second = HostRun.Run("wait 200\nvalue DataOptions DataOptions.ListDifficulty.Count\nvalue DataOptions DataOptions.ListLanguage.Count\n" +
+			"value DataMusic DataMusic.FrontAudio.volume\nvalue DataMusic DataMusic.FxAudio.volume\n" +
 			"value DataStage DataStage.Difficulty\ntap UIMenu_Bottom/OptionsToggle\nwait 30\n" +
 			"value UIOptions/DifficultyList/selectedTextMesh tk2dTextMesh.text", "--data", data);
 		Assert.Contains("[DataOptions] Changing screen orientation to Landscape", second);
@@ -44,6 +46,8 @@ public class OptionsTests
 		Assert.Contains("DataMusic.FxAudio.volume = 0.4", second);
 		Assert.Contains("DataStage.Difficulty = Insane", second);
 		Assert.Contains("tk2dTextMesh.text = Locura", second);
+		Assert.Contains("DataOptions.ListDifficulty.Count = 4", second);
+		Assert.Contains("DataOptions.ListLanguage.Count = 2", second);
 		Assert.DoesNotContain("Exception", second);
 	}
 
@@ -153,19 +157,19 @@ public class OptionsTests
 		Assert.DoesNotContain("Exception", log);
 		Assert.Equal(new[] { "0.4", "1" }, new[] { "MUSIC", "DIFFICULTY" }.Select(key => Saved(data, key)).ToArray());
 
-		// Pad: options from the pad pause panel keep the gamepad layout, the zoom steps, the
-		// difficulty does not in game, Action2 goes back to the pause panel and again resumes.
+		// Pad: options from the pad pause panel keep the gamepad layout, neither the zoom nor the
+		// difficulty steps in game, Action2 goes back to the pause panel and again resumes.
 		string padData = HostRun.NewDataFolder();
 		string pad = HostRun.Run("wait 300\n" + string.Concat(Enumerable.Repeat("press Action1\nwait 60\n", 4)) + "wait 140\n" +
 			"press Start\nwait 30\npress Action1\nwait 30\npress DPadDown\nwait 2\npress DPadRight\nwait 2\npress DPadDown\nwait 2\n" +
 			"press DPadDown\nwait 2\npress DPadRight\nwait 30\npress Action2\nwait 30\npress Action2\nwait 300", "--pad", "--seed", "3", "--data", padData);
 		Assert.Contains("[UIPause_Gamepad] Showing options", pad);
-		Assert.Contains("[UIOptions] Zoom has changed to value: 0.75", pad);
+		Assert.DoesNotContain("[UIOptions] Zoom has changed", pad);
 		Assert.True(pad.LastIndexOf("[UIPause_Gamepad] Enabled") > pad.IndexOf("[UIOptions] Disabled"));
 		Assert.True(FrameOf(pad, "[DataStage] Un-pausing game") > FrameOf(pad, "[UIOptions] Disabled"));
 		Assert.True(pad.LastIndexOf("[DataStage] Spawned enemy") > pad.IndexOf("[DataStage] Un-pausing game"));
 		Assert.DoesNotContain("Changing screen orientation to Landscape", pad.Substring(pad.IndexOf("Showing options")));
 		Assert.DoesNotContain("Exception", pad);
-		Assert.Equal(new[] { "3", "1" }, new[] { "ZOOMINDEX", "DIFFICULTY" }.Select(key => Saved(padData, key)).ToArray());
+		Assert.Equal(new[] { "2", "1" }, new[] { "ZOOMINDEX", "DIFFICULTY" }.Select(key => Saved(padData, key)).ToArray());
 	}
 }

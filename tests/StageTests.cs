@@ -40,12 +40,16 @@ public class StageTests
 	public void PadStartsOnlyOpenStagesAndPauseResumesThenFleesToTheRewardsAndTheGamepadMenu()
 	{
 		// Locked 2-1 does not start; the marker follows 1-2 and back, 1-1 starts. Back at the menu,
-		// the extra list's locked boss battle does not start, survival does.
+		// the extra list's locked boss battle does not start, survival does; fleeing it brings the
+		// menu back with only its first entry selected.
 		string log = HostRun.Run("wait 300\npress Action1\nwait 60\npress Action1\nwait 60\npress RightBumper\nwait 5\npress Action1\nwait 5\n" +
 			"press LeftBumper\nwait 5\npress DPadDown\nwait 5\nvalue UICampaign/WorldPositions[0]/PositionCurrent Transform.position\n" +
 			"press DPadUp\nwait 5\npress Action1\nwait 60\npress Action1\nwait 200\n" +
 			"press Start\nwait 30\npress Action2\nwait 30\npress Start\nwait 30\npress DPadDown\npress Action1\nwait 200\npress Action2\nwait 60\n" +
-			"press DPadDown\npress Action1\nwait 30\npress Action1\nwait 5\npress DPadUp\nwait 5\npress Action1\nwait 30",
+			"press DPadDown\npress Action1\nwait 30\npress Action1\nwait 5\npress DPadUp\nwait 5\npress Action1\nwait 200\n" +
+			"press Start\nwait 30\npress DPadDown\npress Action1\nwait 200\npress Action2\nwait 60\n" +
+			"value UIMenu_Gamepad/Buttons[0] Transform.localScale\nvalue UIMenu_Gamepad/Buttons[1] Transform.localScale\n" +
+			"value UIMenu_Gamepad/ButtonColors[1] tk2dSlicedSprite.color",
 			"--pad", "--data", HostRun.NewDataFolder());
 		Assert.DoesNotContain("WorldStage [1-0]", log);
 		Assert.Contains("PositionCurrent Transform.position = (14.0, 7.8, -0.5)", log);
@@ -58,6 +62,9 @@ public class StageTests
 		Assert.DoesNotContain("[DataStage] Stage clear", log);
 		Assert.Contains("[UIRewards] Back to menu", log);
 		Assert.True(FrameOf(log, "[UIRewards] Back to menu") < log.Split('\n').Where(l => l.Contains("[UIMenu_Gamepad] Enabled")).Select(l => int.Parse(l.Substring(1, l.IndexOf(']') - 1))).Max());
+		Assert.Contains("Buttons[0] Transform.localScale = (1.1, 1.1, 1.1)", log);
+		Assert.Contains("Buttons[1] Transform.localScale = (1.0, 1.0, 1.0)", log);
+		Assert.Contains("ButtonColors[1] tk2dSlicedSprite.color = RGBA(0.411, 0.654, 1.000, 1.000)", log);
 		Assert.DoesNotContain("Exception", log);
 	}
 
