@@ -71,15 +71,15 @@ public class RaycastCollisionManager : MonoBehaviour
 
         HitObjectIdList.Clear();
 
-        // Disabled grids are dropped here, and Distinct keeps one entry per transform, but two
-        // different grids sharing a name make ToDictionary throw.
+        // Disabled grids are dropped here, and Distinct keeps one entry per transform; of two
+        // different grids sharing a name, only the first is kept.
         NamedCollisionGrids = (
             from t in Data.CollisionGrids.Distinct()
             where !Data.DisabledGridNames.Contains(t.gameObject.name)
             select t
-            ).ToDictionary(k => k.gameObject.name, v => v);
+            ).GroupBy(t => t.gameObject.name).ToDictionary(k => k.Key, v => v.First());
 
-        if (Data.ShowDebugMessages) PanelData<DataGame>.i.Log(string.Format("Found [{0}] grids:\n{1}", NamedCollisionGrids.Count, GridNames.Select(g => "[" + g + "]")));
+        if (Data.ShowDebugMessages) PanelData<DataGame>.i.Log(string.Format("Found [{0}] grids:\n{1}", NamedCollisionGrids.Count, string.Join(", ", NamedCollisionGrids.Keys.Select(g => "[" + g + "]"))));
         if (NamedCollisionGrids == null || NamedCollisionGrids.Count == 0) return;
 
         if (Data.Receivers.Length == 0) PanelData<DataGame>.i.Log("Receivers not found. Collisions will occur but wont be reported.");
@@ -148,15 +148,15 @@ public class RaycastCollisionManager : MonoBehaviour
 
             for (int s = 0; s < steps; s++)
             {
-                // Without rotation, points are moved by the translation step only; with rotation,
-                // the live child positions are copied each step, so every step holds the same
-                // points.
+                // Without rotation, points are moved by the translation steps only; with rotation,
+                // each step moves the points from their last positions toward the live child
+                // positions, reaching them on the last step.
                 if (!Data.RotateGrids)
                 {
                     var p = LastPositionGridPoints[GridNames[i]].Count;
                     for (int cp = 0; cp < p; cp++)
                     {
-                        CurrentPositionGridPoints[GridNames[i]][cp] = (LastPositionGridPoints[GridNames[i]][cp] + stepV);
+                        CurrentPositionGridPoints[GridNames[i]][cp] = (LastPositionGridPoints[GridNames[i]][cp] + stepV * (s + 1));
                     }
                 }
                 else if(CurrentPositionGridPoints[GridNames[i]].Count == CollisionGridPoints[GridNames[i]].Length)
@@ -164,7 +164,7 @@ public class RaycastCollisionManager : MonoBehaviour
                     var p = CollisionGridPoints[GridNames[i]].Length;
                     for (int cp = 0; cp < p; cp++)
                     {
-                        CurrentPositionGridPoints[GridNames[i]][cp] = CollisionGridPoints[GridNames[i]][cp].position;
+                        CurrentPositionGridPoints[GridNames[i]][cp] = Vector3.Lerp(CollisionGridPoints[GridNames[i]][cp].position, LastPositionGridPoints[GridNames[i]][cp], (float)(steps - 1 - s) / steps);
                     }
                 }
                 else
@@ -175,7 +175,7 @@ public class RaycastCollisionManager : MonoBehaviour
                 InterpolatedCollisionGridPoints[GridNames[i]].AddRange(CurrentPositionGridPoints[GridNames[i]]);
             }
 
-            if (Data.ShowDebugMessages)
+            if (Data.ShowDebugMessages && LastPositionGridPoints[GridNames[i]].Count > 0)
             {
                 PanelData<DataGame>.i.Log(string.Format("Grid [{1}] --> Last frame point[0].....: [{0}]", LastPositionGridPoints[GridNames[i]][0], GridNames[i]));
                 PanelData<DataGame>.i.Log(string.Format("Grid [{1}] --> Current frame point[0]..: [{0}]", CurrentPositionGridPoints[GridNames[i]][0], GridNames[i]));
@@ -226,14 +226,16 @@ public class RaycastCollisionManager : MonoBehaviour
                         Data.HasToResetGrids = false;
                         ResetAllGrids();
                     }
+                    // Grids are moved once a pass, before any grid is checked, so each grid's
+                    // sweep covers its movement since the previous pass.
+                    UpdatePositionGrids();
 
                     for (int i = 0; i < GridNames.Count; i++)
                     {
                         if (Data.DisabledGridNames.Contains(GridNames[i])) continue;
 
-                        // Only the last grid's result is kept, so the global hit rest starts only
-                        // when that grid hits.
-                        colDetected = CheckForGridCollisions(GridNames[i]);
+                        // A hit on any grid starts the global hit rest.
+                        colDetected |= CheckForGridCollisions(GridNames[i]);
                     }
                     // A TimeBetweenHits of zero or less leaves no rest between passes.
                     if (colDetected) LoopRestRemainingTime = Data.TimeBetweenHits;
@@ -271,7 +273,7 @@ public class RaycastCollisionManager : MonoBehaviour
         foreach (var item in HitObjectRestList)
         {
             // All rest timers count down by the stage's elapsed time; entries at zero or below are
-            // removed only when that object is hit again.
+            // restarted only when that object is hit again.
             newHORL[item.Key] = item.Value - PanelData<DataStage>.i.ElapsedTime;
         }
 
@@ -308,14 +310,14 @@ public class RaycastCollisionManager : MonoBehaviour
     private bool ObjectIsResting(int HitObjectId)
     {
         // The first hit on an object starts its rest timer and is still reported; later hits are
-        // ignored until the timer runs out.
+        // ignored until the timer runs out, and the first hit after that starts it again.
         if (Data.TimeBeteewnSameObjectHit > 0)
         {
             if (HitObjectRestList.ContainsKey(HitObjectId))
             {
                 if (HitObjectRestList[HitObjectId] <= 0)
                 {
-                    HitObjectRestList.Remove(HitObjectId);
+                    HitObjectRestList[HitObjectId] = Data.TimeBeteewnSameObjectHit;
                 }
                 else
                 {
@@ -334,10 +336,6 @@ public class RaycastCollisionManager : MonoBehaviour
 
     bool CheckForGridCollisions(string GridName)
     {
-        // Grids are moved again for each grid checked, so with several grids every grid advances
-        // more than once per pass.
-        UpdatePositionGrids();
-
         bool collisionFound = false;
 
         RaycastHit[] hits;
@@ -366,9 +364,8 @@ public class RaycastCollisionManager : MonoBehaviour
 
                 CheckOnePointAgainstMany(ref hits, InterpolatedCollisionGridPoints[GridName], gridLoop[p1]);
 
-                // The array is never empty, so any pass with points reports, and collisionFound is
-                // set even if no ray hit.
-                if (hits != null && hits.Length > 0)
+                // Only a ray that hit a collider counts as a collision.
+                if (hits != null && hits.Any(h => h.collider != null))
                 {
                     collisionFound = true;
                     ReportHit(GridName, ref hits);
@@ -388,7 +385,7 @@ public class RaycastCollisionManager : MonoBehaviour
 
 			CheckOnePointAgainstMany(ref hits, i+1,InterpolatedCollisionGridPoints[GridName], gridLoop[i]);
 
-            if (hits != null && hits.Length > 0)
+            if (hits != null && hits.Any(h => h.collider != null))
             {
                 collisionFound = true;
                 ReportHit(GridName, ref hits);
@@ -407,13 +404,14 @@ public class RaycastCollisionManager : MonoBehaviour
 	void CheckOnePointAgainstMany(ref RaycastHit[] hits, int StartIndex, List<Vector3> GridPoints, Vector3 currentPoint)
 	{
         var c = GridPoints.Count;
+        // Slots before StartIndex are cleared, so no hit from an earlier cast is reported again.
+        System.Array.Clear(hits, 0, StartIndex);
 		for (int i = StartIndex; i < c; i++)
         {
             RaycastHit hit = new RaycastHit();
             // Ray length equals the distance between the points, so only colliders between the two
             // points count.
             Physics.Raycast(currentPoint, (GridPoints[i] - currentPoint).normalized, out hit, (GridPoints[i] - currentPoint).magnitude, Data.TargetLayer.value);
-            // Slots before StartIndex keep hits from the earlier cast and are reported again.
             hits[i] = hit;
 
             if (Data.ShowRayLines) Debug.DrawRay(currentPoint, GridPoints[i] - currentPoint, Color.red, Data.DebugRayLineLife);

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -98,7 +99,8 @@ public class BossTests
 	public void Boss5GoesThroughItsTiersEachWithItsHullBackThenDies()
 	{
 		// A ship with a strong hull that keeps weaving, out of the line of the boss's counters.
-		string log = HostRun.Run(Extra(4) + "wait 250\n" + Repeat("drag 80 -30\ndrag -80 -30", 100) + "wait 700",
+		string log = HostRun.Run(Extra(4) + "wait 250\n" + Repeat("drag 80 -30\ndrag -80 -30", 100) +
+			"value DataPlayer DataPlayer.Data.ShieldResistance\nwait 700",
 			"--seed", "1", "--data", DataWithBossBattles("HANGAR_SHIELDRESISTANCE", "30", "HANGAR_SHIELDRECOVERY", "30"));
 		Assert.Contains("[DataStage] Spawning new boss: BOSS_5", log);
 		// Under 75%, 50% and 25% it changes tier, and its hull comes back to all, 75% and half.
@@ -109,6 +111,15 @@ public class BossTests
 		Assert.DoesNotContain("Player destroyed", log);
 		Assert.Contains("[UIRewards] Row: Bosses beaten: 1 1 x1", log);
 		Assert.DoesNotContain("Exception", log);
+		// Each bullet on the hull takes its damage once: once the weaving ends, the hull (380) has
+		// lost the damage of the hits logged outside the finishing window, where the player takes none.
+		int window = FrameOf(log, "[DataMusic] Playing BossAlmostDead");
+		int enabled = FrameOf(log, "[DataCinematics] Enabling damage to player");
+		float taken = Regex.Matches(log, @"\[(\d+)\] \[DataStage\] Player hit by \w+ for ([\d.]+)").Cast<Match>()
+			.Where(m => int.Parse(m.Groups[1].Value) < window || int.Parse(m.Groups[1].Value) > enabled)
+			.Sum(m => float.Parse(m.Groups[2].Value, CultureInfo.InvariantCulture));
+		Assert.True(taken > 0f);
+		Assert.Contains("DataPlayer.Data.ShieldResistance = " + (380f - taken).ToString(CultureInfo.InvariantCulture) + "\n", log);
 	}
 
 	[Fact]
