@@ -420,7 +420,7 @@ public class EnemyManager : HelperHitEntity
 			
 			// Only this enemy's own boss entry is cleared, so a second boss that is still alive
 			// stays the current one.
-			if(AiIsBoss()&&PanelData<DataStage>.i.CurrentBoss.GetInstanceID() == GetInstanceID())
+			if(AiIsBoss()&&PanelData<DataStage>.i.CurrentBoss == this)
 			{
 				PanelData<DataStage>.i.CurrentBoss = null;
 			}
@@ -645,7 +645,8 @@ public class EnemyManager : HelperHitEntity
 
     private void launchAI()
     {
-        StartCoroutine(AIManager());
+        // The AI loops are started by name, so stopAI's stops by name reach them.
+        StartCoroutine("AIManager");
     }
 	
 	public void ResetGraphics()
@@ -1092,7 +1093,7 @@ public class EnemyManager : HelperHitEntity
     {
         for (int i = 0; i < AIs.Length; ++i)
         {
-            StartCoroutine(AIThread(i));
+            StartCoroutine("AIThread", i);
         }
         // The loop ends when every AI has no actions left or the enemy is dead, and then the enemy
         // flies off the bottom.

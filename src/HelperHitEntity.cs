@@ -49,8 +49,8 @@ public abstract class HelperHitEntity : RaycastCollisionReceiver
 
 	public void setDangerMatcap()
 	{
-		// Only the border turns red; the matcap texture keeps whatever was last set, and
-		// LifeDangerTexture is not applied here.
+		// The danger texture goes on and the border turns red.
+		this.setMatcapTexture(this.LifeDangerTexture);
 		this.setBorderColor(Color.red);
 	}
 
@@ -65,7 +65,10 @@ public abstract class HelperHitEntity : RaycastCollisionReceiver
 				int num2 = this.myMats[i].Length;
 				for (int j = 0; j < num2; j++)
 				{
-					this.myMats[i][j].SetTexture("_MatCap", newTexture);
+					if (this.myMats[i][j] != null)
+					{
+						this.myMats[i][j].SetTexture("_MatCap", newTexture);
+					}
 				}
 			}
 		}
@@ -81,7 +84,7 @@ public abstract class HelperHitEntity : RaycastCollisionReceiver
 				int num2 = this.myMats[i].Length;
 				for (int j = 0; j < num2; j++)
 				{
-					// Unlike setMatcapTexture, null material slots are skipped here.
+					// As in setMatcapTexture, null material slots are skipped.
 					if (this.myMats[i][j] != null)
 					{
 						this.myMats[i][j].SetColor("_Color", newColor);

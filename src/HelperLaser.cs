@@ -536,6 +536,7 @@ public class HelperLaser : UnityEngine.MonoBehaviour
 				if (this.ShootingOrigins[i] != null)
 				{
 					this.ShootingOrigins[i].Kill();
+					this.ShootingOrigins[i] = null;
 				}
 			}
 		}
@@ -561,6 +562,7 @@ public class HelperLaser : UnityEngine.MonoBehaviour
 				if (this.ShootingRays[l] != null)
 				{
 					this.ShootingRays[l].Kill();
+					this.ShootingRays[l] = null;
 				}
 			}
 		}
@@ -828,15 +830,16 @@ public class HelperLaser : UnityEngine.MonoBehaviour
 		{
 			destination = nearestEnemy.myT.position;
 		}
-		// Flight time scales with distance: 200 units with CounterTime 0.2 and
+		// Flight time scales with the distance from the start: 200 units with CounterTime 0.2 and
 		// CounterDistanceForTime 100 gives 0.4 s.
-		float proportionalCounterTime = this.getHomingRemainingTime(destination);
+		float proportionalCounterTime = this.getHomingRemainingTime(startPosition, destination);
 		float lifeLeft = proportionalCounterTime;
 		if (this.IsFiringSpecial && this.DamageIsEnabled)
 		{
 			if (this.toggledHomingSound)
 			{
 				PanelData<DataMusic>.i.PlayFx(DataMusic.FXTrackFiles.PlayerFiredMultiSpecial);
+				this.toggledHomingSound = !this.toggledHomingSound;
 			}
 			else
 			{
@@ -903,9 +906,9 @@ public class HelperLaser : UnityEngine.MonoBehaviour
 		homingBullet.Kill();
 	}
 
-	private float getHomingRemainingTime(UnityEngine.Vector3 destination)
+	private float getHomingRemainingTime(UnityEngine.Vector3 startPosition, UnityEngine.Vector3 destination)
 	{
-		return this.CounterTime * ((destination - this.Owner.myT.position).magnitude / this.CounterDistanceForTime);
+		return this.CounterTime * ((destination - startPosition).magnitude / this.CounterDistanceForTime);
 	}
 
 	private UnityEngine.Vector3 randomXYOffset(float maxXYOffset)

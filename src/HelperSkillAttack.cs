@@ -1410,10 +1410,9 @@ public static class HelperSkillAttack
     private static IEnumerator RotFull(AIProxy ai, GameObject go, int zigZagCount, float zigZagDelay, int bulletCount, int suddenBullets, bool isCurved, float chaseDelay, bool dualShoot, DataCache.EnemyBulletType bulletType)
     {
         int times = dualShoot ? 2 : 1;
-        // This value is an angle in degrees, spread evenly around a full circle and then passed
-        // through the difficulty scaling. With 12 sudden bullets it is round(360/12) = 30, which
-        // stays 30 on Normal before level 50 and becomes 28 on Easy. With 9 it is 40.
-        float suddenAngle = GetBulletCount(Mathf.RoundToInt(BASE_ROTFULL_COMPLETE_ANGLE / suddenBullets));
+        // This value is an angle in degrees, spread evenly around a full circle on every
+        // difficulty: with 12 sudden bullets it is round(360/12) = 30, with 9 it is 40.
+        float suddenAngle = Mathf.RoundToInt(BASE_ROTFULL_COMPLETE_ANGLE / suddenBullets);
         EnemyStraightBullet sItem = null;
 
         for (int i = 0; i < times; ++i)
@@ -1528,7 +1527,8 @@ public static class HelperSkillAttack
         {
             for (int j = 0; j < BASE_CURVEDTRIPLE_COUNT; ++j)
             {
-                if (Random.Range(0f, 1f) > 0.1f)
+                // One pair in ten ends the attack early.
+                if (Random.Range(0f, 1f) < 0.1f)
                 {
                     break;
                 }

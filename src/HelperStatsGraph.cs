@@ -48,7 +48,9 @@ public class HelperStatsGraph : MonoBehaviour
 		float AmmoValue = Size * ((float)AmmoLevel/max);
 		float WeaponValue = Size * ((float)WeaponLevel/max);
 
-		Mesh m = new Mesh ();
+		// The one mesh is made once and refilled on each update, so no old mesh is left behind.
+		if (statMesh == null) { statMesh = new Mesh (); }
+		Mesh m = statMesh;
 
         Vector3[] newVertices = new Vector3[3];
 		// Weapon points straight up; engine and ammo are rotated 120 degrees either way so the

@@ -92,7 +92,7 @@ public class FightTests
 	public void ElitesFireLaserFansAndSyncedAttacksBonusesRaiseTheChargeAndRestoreHullAndADoubleTapFiresTheSpecial()
 	{
 		string data = AddSaved(FirstRunData("3_7"), StrongWithLaser);
-		string log = HostRun.Run(Stage3_7 + "wait 4860\ndoubletap\nwait 900", "--seed", "7", "--data", data);
+		string log = HostRun.Run(Stage3_7 + "wait 4860\ndoubletap\nwait 900", "--seed", "30", "--data", data);
 		Assert.DoesNotContain("Exception", log);
 		// An elite's first AI rolls its tier's special list: LaserFan, or a synced attack that both
 		// AIs of the enemy fire together.
@@ -122,8 +122,15 @@ public class FightTests
 	{
 		// Ammo level 6: 10 + 2 x 5 = 20 a shot, no critical chance. Hull level 10: 80 + 5 x 20 = 180.
 		string data = AddSaved(FirstRunData("3_7"), "HANGAR_AMMODAMAGE", "6", "HANGAR_AMMOSPEED", "6", "HANGAR_SHIELDRESISTANCE", "10");
-		string log = HostRun.Run(Stage3_7 + "wait 3000", "--seed", "3", "--data", data);
+		string log = HostRun.Run(Stage3_7 + "wait 270\nvalue DataCache/EnemyBullets/EnemyBulletsPrefab22(Clone) EnemyCurveBullet.AngleStep\nwait 2730",
+			"--seed", "3", "--data", data);
 		Assert.DoesNotContain("Exception", log);
+		// The stage's first attack with the shotgun's curved bullets (pool 22) is a curved triple,
+		// which has fired its first pair (curve speed 50) by the read.
+		string early = log.Substring(0, log.IndexOf("> value DataCache"));
+		Assert.Contains("attacks: CurvedTriple", early);
+		Assert.DoesNotMatch(@"attacks: Curved(Shoot|Burst)", early);
+		Assert.Contains("EnemyBulletsPrefab22(Clone) EnemyCurveBullet.AngleStep = 50", log);
 		var shots = Lines(log, "[DataStage] Shot hit ");
 		Assert.NotEmpty(shots);
 		Assert.All(shots, l => Assert.Contains(" for 20, hull ", l.Line));
@@ -196,7 +203,7 @@ public class FightTests
 		// (1 + 0.045 x 1.25) x their damage % of hull; the next emptying hit, after it, kills.
 		data = AddSaved(FirstRunData("3_7"), "HANGAR_AMMODAMAGE", "6", "HANGAR_AMMOSPEED", "6", "HANGAR_SHIELDRESISTANCE", "10",
 			"SKILL_STATUS", HangarTests.SkillStatus(12, 14));
-		log = HostRun.Run(Stage3_7 + string.Concat(Enumerable.Repeat(ReadHull, 34)), "--seed", "9", "--data", data);
+		log = HostRun.Run(Stage3_7 + string.Concat(Enumerable.Repeat(ReadHull, 34)), "--seed", "11", "--data", data);
 		Assert.DoesNotContain("Exception", log);
 		Assert.DoesNotContain("Playing PlayerChargeSpecial", log);
 		int safe = FrameOf(log, "[DataMusic] Playing BossChangedState");
