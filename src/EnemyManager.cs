@@ -645,7 +645,9 @@ public class EnemyManager : HelperHitEntity
 
     private void launchAI()
     {
-        // The AI loops are started by name, so stopAI's stops by name reach them.
+        // The AI loops are started by name, so stopAI's stops by name reach them; loops from an
+        // earlier reset (a henchman is reset twice) are stopped first, so they never double.
+        stopAI();
         StartCoroutine("AIManager");
     }
 	

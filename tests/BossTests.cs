@@ -123,6 +123,19 @@ public class BossTests
 	}
 
 	[Fact]
+	public void AHenchmanCalledOnHardRunsItsAIOnce()
+	{
+		// On Hard the boss of this hangar level calls a Tier1C henchman after 10 s. The henchman is
+		// reset on activation and again as a henchman; its AI loops must not double.
+		string log = HostRun.Run(Extra(0) + "wait 250\n" + Repeat("drag 80 -30\ndrag -80 -30", 100) + "wait 300", "--seed", "1", "--data",
+			DataWithBossBattles("DIFFICULTY", "2", "HANGAR_SHIELDRESISTANCE", "40", "HANGAR_CRITICALDAMAGE", "5", "HANGAR_SHIELDRECOVERY", "30"));
+		MatchCollection actions = Regex.Matches(log, @"\[(\d+)\] \[DataStage\] Tier1C (?:attacks|evades)");
+		Assert.NotEmpty(actions);
+		// Each of its AIs acts once at a time, so no frame holds more than two of its actions.
+		Assert.True(actions.Cast<Match>().GroupBy(m => m.Groups[1].Value).All(g => g.Count() <= 2));
+	}
+
+	[Fact]
 	public void TouchingTheBeatenBossPlaysTheFinishMoveAndItPaysHalfAgain()
 	{
 		// Boss1S stands beaten at (-4, 23) from frame 1577; the ship flies up into it.
