@@ -315,9 +315,8 @@ public class EnemyManager : HelperHitEntity
 	{
 		if(myMesh != null)
 		{
-			Transform mySprite = myMesh;
 			float possibleAngle = (AiIsChasing() || (Laser != null && Laser.IsFiringSpecial)?BASE_BOSS_LIFE_SCALE:BASE_MAX_ANGLE_ROTATION)*PanelData<DataStage>.i.ElapsedTime;
-			float newAngle = Vector3.Angle(-mySprite.up,lookDirection);
+			float newAngle = Vector3.Angle(-myMesh.up,lookDirection);
 			if(possibleAngle > newAngle)
 			{
 				possibleAngle = newAngle;
@@ -325,10 +324,10 @@ public class EnemyManager : HelperHitEntity
 			
 			// The turn is capped by the per-frame allowance. The sign makes it turn toward the
 			// target by the shorter side.
-			possibleAngle *= Mathf.Sign(Vector3.Cross(-mySprite.up,lookDirection).z);
+			possibleAngle *= Mathf.Sign(Vector3.Cross(-myMesh.up,lookDirection).z);
 			if(newAngle!= 0)
 			{
-				mySprite.Rotate(new Vector3(0,0,possibleAngle));
+				myMesh.Rotate(new Vector3(0,0,possibleAngle));
 			}
 		}
 	}
@@ -436,8 +435,7 @@ public class EnemyManager : HelperHitEntity
 
 	private void clearBrokenGunEffects()
 	{
-		int l = AIs.Length;
-		for (int i = 0; i < l; i++)
+		for (int i = 0; i < AIs.Length; i++)
 		{
 			if (AIs[i].GunPosition != null)
 			{
@@ -859,20 +857,17 @@ public class EnemyManager : HelperHitEntity
 		
 		if(AiIsBoss())
 		{
-			EffectOneShoot effectItem = null;
-			effectItem = PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.EffectType.ExplosionOneShootBoss) as EffectOneShoot;
+			EffectOneShoot effectItem = PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.EffectType.ExplosionOneShootBoss) as EffectOneShoot;
 			effectItem.Reset(transform.position);
 		}
 		else if(AiIsElite())
 		{
-			EffectSprite effectItem = null;
-			effectItem = PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.EffectType.ExplosionCrossElite) as EffectSprite;
+			EffectSprite effectItem = PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.EffectType.ExplosionCrossElite) as EffectSprite;
 			effectItem.Reset(transform.position);
 		}
 		else
 		{
-			EffectSprite effectItem = null;
-			effectItem = PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.EffectType.ExplosionComic) as EffectSprite;
+			EffectSprite effectItem = PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.EffectType.ExplosionComic) as EffectSprite;
 			effectItem.Reset(transform.position);
 		}
 		
@@ -917,7 +912,7 @@ public class EnemyManager : HelperHitEntity
 				case DataCache.EnemyType.BOSS_4S:
 					spawnMoney(5, DataCache.BonusType.BossCoin);
 					
-					SwarmItem wingmenItem = PanelData<DataCache>.i.Bonus.ActivateItem((int)DataCache.BonusType.BossBonus) as SwarmItem;
+					SwarmItem wingmenItem = PanelData<DataCache>.i.Bonus.ActivateItem((int)DataCache.BonusType.BossBonus);
 					wingmenItem.transform.position = transform.position;
 					EnemyBonus wingmenBonus = wingmenItem.gameObject.GetComponent<EnemyBonus>();	
 					wingmenBonus.reset();
@@ -943,25 +938,25 @@ public class EnemyManager : HelperHitEntity
 			float subRange = Random.Range(0f,1f);
 			if(subRange < BASE_BONUS_AMMO)
 			{
-				item = PanelData<DataCache>.i.Bonus.ActivateItem((int)DataCache.BonusType.SpriteAmmo) as SwarmItem;
+				item = PanelData<DataCache>.i.Bonus.ActivateItem((int)DataCache.BonusType.SpriteAmmo);
 			}
 			else if(subRange < BASE_BONUS_ENGINE)
 			{
-				item = PanelData<DataCache>.i.Bonus.ActivateItem((int)DataCache.BonusType.SpriteEngine) as SwarmItem;
+				item = PanelData<DataCache>.i.Bonus.ActivateItem((int)DataCache.BonusType.SpriteEngine);
 			}
 			else if(subRange < BASE_BONUS_OL)
 			{
-				item = PanelData<DataCache>.i.Bonus.ActivateItem((int)DataCache.BonusType.SpriteOverload) as SwarmItem;
+				item = PanelData<DataCache>.i.Bonus.ActivateItem((int)DataCache.BonusType.SpriteOverload);
 			}
 			else if(subRange < BASE_BONUS_SHOOTING)
 			{
-				item = PanelData<DataCache>.i.Bonus.ActivateItem((int)DataCache.BonusType.SpriteShooting) as SwarmItem;
+				item = PanelData<DataCache>.i.Bonus.ActivateItem((int)DataCache.BonusType.SpriteShooting);
 			}
 			else if(subRange < BASE_BONUS_WEAPON)
 			{
 				if(DataPlayer.i.Data.WeaponModelBase < EntityData.MaxWeaponLevel)
 				{
-					item = PanelData<DataCache>.i.Bonus.ActivateItem((int)DataCache.BonusType.SpriteWeapon) as SwarmItem;
+					item = PanelData<DataCache>.i.Bonus.ActivateItem((int)DataCache.BonusType.SpriteWeapon);
 				}
 				else
 				{
