@@ -315,7 +315,7 @@ public class EnemyManager : HelperHitEntity
 	{
 		if(myMesh != null)
 		{
-			float possibleAngle = (AiIsChasing() || (Laser != null && Laser.IsFiringSpecial)?BASE_BOSS_LIFE_SCALE:BASE_MAX_ANGLE_ROTATION)*PanelData<DataStage>.i.ElapsedTime;
+			float possibleAngle = (AiIsChasing() || (Laser != null && Laser.IsFiringSpecial)?20f:BASE_MAX_ANGLE_ROTATION)*PanelData<DataStage>.i.ElapsedTime;
 			float newAngle = Vector3.Angle(-myMesh.up,lookDirection);
 			if(possibleAngle > newAngle)
 			{
@@ -476,7 +476,7 @@ public class EnemyManager : HelperHitEntity
         float baseStatsScaleElite = BASE_STATS_SCALE_ELITE;
         float baseBossLifeScale = BASE_BOSS_LIFE_SCALE;
         baseStatsScale *= BASE_STATS_SCALEDAMAGE;
-        baseStatsScaleElite *= BASE_BONUS_SHOOTING;
+        baseStatsScaleElite *= 0.85f;
         baseBossLifeScale *= 1;
         if (PanelData<DataStage>.i.Difficulty == DataStage.DifficultyMode.Hard)
         {
