@@ -121,7 +121,7 @@ public class Meteor : EnemyManager
         ImActive = false;
         ImDead = false;
         Data = PanelData<DataHangar>.i.getStatsDataFromStage(level, this);
-        Data.Reset(false, EnemyEliteScale, 0.2f);
+        Data.Reset(false, EnemyEliteScale, BASE_STATS_SCALEDAMAGE_ELITE);
         ResetGraphics();
         UpdateUI();
         ImActive = true;
