@@ -90,8 +90,8 @@ public class EnemyManagerBoss2 : EnemyManager
 
     public void ChangeStatus(EnemyManagerBoss2.StatusType newStatus)
     {
-        EffectOneShoot Status = (PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.EffectType.Explosion) as EffectOneShoot);
-        Status.Reset(myT);
+        EffectOneShoot explosion = (PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.EffectType.Explosion) as EffectOneShoot);
+        explosion.Reset(myT);
         this.Status = newStatus;
         switch (newStatus)
         {

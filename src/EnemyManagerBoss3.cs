@@ -91,8 +91,8 @@ public class EnemyManagerBoss3 : EnemyManager
         // again.
         Detached = true;
 
-        EffectOneShoot Status = (PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.EffectType.Explosion) as EffectOneShoot);
-        Status.Reset(myT);
+        EffectOneShoot explosion = (PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.EffectType.Explosion) as EffectOneShoot);
+        explosion.Reset(myT);
         // Requires at least three AIs; slots 1 and 2 are freed and restarted at their own index,
         // slot 0 stays with the body.
         AIs[1].IsIndependent = true;

@@ -26,10 +26,10 @@ public class EnemyManagerBoss5 : EnemyManager
 
     private void AddEffect(DataCache.EffectType newEffect)
     {
-        EffectLoop Status = (PanelData<DataCache>.i.Effects.ActivateItem((int)newEffect) as EffectLoop);
-        Status.Relocate(myT);
+        EffectLoop effect = (PanelData<DataCache>.i.Effects.ActivateItem((int)newEffect) as EffectLoop);
+        effect.Relocate(myT);
 
-        ActiveEffects.Add(Status);
+        ActiveEffects.Add(effect);
     }
 
     private void ClearEffects()
@@ -89,9 +89,9 @@ public class EnemyManagerBoss5 : EnemyManager
 
     private void Atraction()
     {
-        Vector3 myPos = DataPlayer.i.transform.position;
+        Vector3 playerPos = DataPlayer.i.transform.position;
         Vector3 bossPos = myT.position;
-        Vector3 differenceVector = (bossPos - myPos).normalized;
+        Vector3 differenceVector = (bossPos - playerPos).normalized;
         // Moves the player toward the boss by speed times frame time, e.g. 10 units/s over 0.02 s
         // is 0.2 units.
         DataPlayer.i.transform.position += differenceVector * atractionSpeedPerSecondOnHit * PanelData<DataStage>.i.ElapsedTime;
@@ -106,8 +106,8 @@ public class EnemyManagerBoss5 : EnemyManager
 
         //Increase reprisal power on the next tier.
         BossCooldownScale -= 0.075f;
-        EffectOneShoot Status = (PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.EffectType.Explosion) as EffectOneShoot);
-        Status.Reset(myT);
+        EffectOneShoot explosion = (PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.EffectType.Explosion) as EffectOneShoot);
+        explosion.Reset(myT);
         // Looping effects from the previous tier are killed before the new tier adds its own.
         ClearEffects();
 

@@ -186,14 +186,14 @@ public class Meteor : EnemyManager
     public override void Destroyed()
     {
         PanelData<DataStage>.i.Log("Asteroid destroyed!");
-        IEffect Status = null;
+        IEffect explosion = null;
         SwarmItem Bonus = null;
         switch (MeteorType)
         {
             // Only BigBoostB drops the big boost; the other boost meteors drop money bonuses.
             case MeteorTypeEnum.BigBoostB:
                 Bonus = PanelData<DataCache>.i.Bonus.ActivateItem((int)DataCache.BonusType.vzzzzhhh_BigBoost);
-                Status = (PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.EffectType.EnemyBigExplosion) as IEffect);
+                explosion = (PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.EffectType.EnemyBigExplosion) as IEffect);
                 PanelData<DataMusic>.i.PlayFx(DataMusic.FXTrackFiles.BossExploded); //Change the selected sound.
                 break;
 
@@ -201,14 +201,14 @@ public class Meteor : EnemyManager
             case MeteorTypeEnum.BigMoneyB:
             case MeteorTypeEnum.BigMoneyA:
                 Bonus = PanelData<DataCache>.i.Bonus.ActivateItem((int)DataCache.BonusType.vzzzzhhh_BigMoney);
-                Status = (PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.EffectType.EnemyBigExplosion) as IEffect);
+                explosion = (PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.EffectType.EnemyBigExplosion) as IEffect);
                 PanelData<DataMusic>.i.PlayFx(DataMusic.FXTrackFiles.BossExploded); 
                 break;
 
             case MeteorTypeEnum.MediumMoneyA:
             case MeteorTypeEnum.MediumBoostA:
                  Bonus = PanelData<DataCache>.i.Bonus.ActivateItem((int)DataCache.BonusType.vzzzzhhh_MediumMoney);
-                 Status = (PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.EffectType.EnemyMediumExplosion) as IEffect);
+                 explosion = (PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.EffectType.EnemyMediumExplosion) as IEffect);
                  PanelData<DataMusic>.i.PlayFx(DataMusic.FXTrackFiles.EnemyExploded);
                  break;
 
@@ -216,19 +216,19 @@ public class Meteor : EnemyManager
             case MeteorTypeEnum.SmallMoneyB:
             case MeteorTypeEnum.SmallBoostA:
             case MeteorTypeEnum.SmallBoostB:
-            // Unknown types fall back to the small drop so Status and Bonus are always set.
+            // Unknown types fall back to the small drop so explosion and Bonus are always set.
             default:
                  Bonus = PanelData<DataCache>.i.Bonus.ActivateItem((int)DataCache.BonusType.vzzzzhhh_SmallMoney);
-                 Status = (PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.EffectType.EnemySmallExplosion) as IEffect);
+                 explosion = (PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.EffectType.EnemySmallExplosion) as IEffect);
                  PanelData<DataMusic>.i.PlayFx(DataMusic.FXTrackFiles.EnemyExploded);
                 break;
         }
 
-        Status.Reset(transform.position);
+        explosion.Reset(transform.position);
         Bonus.transform.position = transform.position;
-        EnemyBonus Abonus = Bonus.gameObject.GetComponent<EnemyBonus>();
+        EnemyBonus enemyBonus = Bonus.gameObject.GetComponent<EnemyBonus>();
         // The pooled bonus must carry an EnemyBonus component.
-        Abonus.reset();
+        enemyBonus.reset();
     }
 
     #endregion
