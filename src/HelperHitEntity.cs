@@ -27,14 +27,13 @@ public abstract class HelperHitEntity : RaycastCollisionReceiver
 			// added under myMesh after the first READY are never recolored.
 			if (this.myMats == null || this.myMats.Length == 0)
 			{
-				Renderer[] componentsInChildren = this.myMesh.GetComponentsInChildren<Renderer>();
-				int num = componentsInChildren.Length;
-				this.myMats = new Material[num][];
-				for (int i = 0; i < num; i++)
+				Renderer[] renderers = this.myMesh.GetComponentsInChildren<Renderer>();
+				this.myMats = new Material[renderers.Length][];
+				for (int i = 0; i < renderers.Length; i++)
 				{
 					// Renderer.materials hands back per-renderer instances, so recoloring here
 					// leaves shared materials on other objects untouched.
-					this.myMats[i] = componentsInChildren[i].materials;
+					this.myMats[i] = renderers[i].materials;
 				}
 			}
 			this.setNormalMatcap();
@@ -59,11 +58,9 @@ public abstract class HelperHitEntity : RaycastCollisionReceiver
 		// A null texture leaves the current matcap in place instead of clearing it.
 		if (this.myMats != null && newTexture != null)
 		{
-			int num = this.myMats.Length;
-			for (int i = 0; i < num; i++)
+			for (int i = 0; i < this.myMats.Length; i++)
 			{
-				int num2 = this.myMats[i].Length;
-				for (int j = 0; j < num2; j++)
+				for (int j = 0; j < this.myMats[i].Length; j++)
 				{
 					if (this.myMats[i][j] != null)
 					{
@@ -78,11 +75,9 @@ public abstract class HelperHitEntity : RaycastCollisionReceiver
 	{
 		if (this.myMats != null)
 		{
-			int num = this.myMats.Length;
-			for (int i = 0; i < num; i++)
+			for (int i = 0; i < this.myMats.Length; i++)
 			{
-				int num2 = this.myMats[i].Length;
-				for (int j = 0; j < num2; j++)
+				for (int j = 0; j < this.myMats[i].Length; j++)
 				{
 					// As in setMatcapTexture, null material slots are skipped.
 					if (this.myMats[i][j] != null)
