@@ -152,7 +152,7 @@ public class Meteor : EnemyManager
                 break;
         }
 
-        return retVal + ((float)level / 1000.0f);
+        return retVal + (level / 1000.0f);
     }
 
     private void adjustStatsScale(ref float EnemyEliteScale)
