@@ -90,7 +90,7 @@ public class RaycastCollisionManager : MonoBehaviour
             var g = NamedCollisionGrids.Keys.ElementAt(i);
             // The grid's direct children are its points; their order is the index order used in
             // every later point list.
-            CollisionGridPoints[g] =  NamedCollisionGrids[g].Cast<Transform>().Select(point => point).ToArray();
+            CollisionGridPoints[g] =  NamedCollisionGrids[g].Cast<Transform>().ToArray();
             if (Data.ShowDebugMessages) PanelData<DataGame>.i.Log(string.Format("Grid[{0}] --> [{1}] points loaded", g, CollisionGridPoints[g].Length));
 
             if (GridNames.Contains(g))
@@ -105,7 +105,7 @@ public class RaycastCollisionManager : MonoBehaviour
             // position of the grid.
             LastPositions[g] = Vector3.zero;
 
-            CurrentPositionGridPoints[g] = CollisionGridPoints[g].Select(cgp => cgp.position).ToList<Vector3>(); ;
+            CurrentPositionGridPoints[g] = CollisionGridPoints[g].Select(cgp => cgp.position).ToList<Vector3>();
             if (Data.ShowDebugMessages) PanelData<DataGame>.i.Log(string.Format("Grid [{0}] --> [{1}] points loaded", g, CurrentPositionGridPoints[g].Count));
             LastPositionGridPoints[g] = null;
 
