@@ -958,7 +958,7 @@ public static class HelperSkillEvasion
 			// The hop count grows by one for every 15 levels, starting at 2. Example: level 0
 			// gives 2, level 15 gives 3, level 150 gives 12. A negative level can push this below
 			// 2.
-			return ZigZagJump(ai, go, waitBeforeContinue, Mathf.FloorToInt(2f + 10f / 150f * level));
+			return ZigZagJump(ai, go, waitBeforeContinue, Mathf.FloorToInt(BASE_ZIGZAG + BASE_ZIGZAG_PER_LEVEL * level));
 		case JumpType.OffScreenJump:
 			return OffScreenJump(ai, go, waitBeforeContinue);
 		case JumpType.TeleportJump:
@@ -978,11 +978,11 @@ public static class HelperSkillEvasion
 	{
 		SkillCategory skillCategory;
 		float value = Random.Range(0f, 1f);
-		if (value < 0.5f)
+		if (value < BASE_LOW_SKILL_BASELINE)
 		{
 			skillCategory = SkillCategory.LowEvasion;
 		}
-		else if (value < 0.75f)
+		else if (value < BASE_HIGH_EVASION_BASELINE)
 		{
 			skillCategory = SkillCategory.HighEvasion;
 		}
@@ -1017,13 +1017,13 @@ public static class HelperSkillEvasion
 		switch (skillCategory)
 		{
 		case SkillCategory.LowEvasion:
-			result = 0.15f;
+			result = BASE_LOW_SKILL_THRESSHOLD;
 			break;
 		case SkillCategory.HighEvasion:
-			result = 0.25f;
+			result = BASE_HIGH_EVASION_THRESSHOLD;
 			break;
 		case SkillCategory.SpecialEvasion:
-			result = 0.35f;
+			result = BASE_SPECIAL_SKILL_THRESSHOLD;
 			break;
 		}
 		return result;
@@ -1056,15 +1056,15 @@ public static class HelperSkillEvasion
 	/// </summary>
 	private static IEnumerator PartialJump(AIProxy ai, GameObject go, bool waitBeforeContinue, float distanceRatio)
 	{
-		float horizontalDisplacement = Random.Range(-18f * distanceRatio, 18f * distanceRatio);
-		float verticalDisplacement = Random.Range(-20f * distanceRatio, 20f * distanceRatio);
+		float horizontalDisplacement = Random.Range(-BASE_SHORT_JUMP_H * distanceRatio, BASE_SHORT_JUMP_H * distanceRatio);
+		float verticalDisplacement = Random.Range(-BASE_SHORT_JUMP_V * distanceRatio, BASE_SHORT_JUMP_V * distanceRatio);
 		// Travel time shrinks as gameSpeed rises. Example: a 1.0 second roll at gameSpeed 2 takes
 		// 0.5 seconds. A gameSpeed of zero would make the time infinite.
-		float travelTime = Random.Range(0.75f, 1.25f) / PanelData<DataStage>.i.gameSpeed;
+		float travelTime = Random.Range(BASE_SHORT_JUMP_MINTIME, BASE_SHORT_JUMP_MAXTIME) / PanelData<DataStage>.i.gameSpeed;
 		Transform goTransform = go.transform;
 		// Raises the lower limit to a fraction of GameBounds.yMin, 0.5 for bosses and 0.8
 		// otherwise, so the enemy cannot dodge too far toward that edge.
-		float yMin = ((!ai.IsBoss) ? (DataPlayer.i.GameBounds.yMin * 0.8f) : (DataPlayer.i.GameBounds.yMin * 0.5f));
+		float yMin = ((!ai.IsBoss) ? (DataPlayer.i.GameBounds.yMin * BASE_LONG_JUMP_HEIGHT_LIMIT) : (DataPlayer.i.GameBounds.yMin * BASE_BOSS_JUMP_HEIGHT_LIMIT));
 		// Clamping can cancel the offset at an edge, so a jump near the bounds may barely move.
 		Vector3 newPosition = new Vector3(Mathf.Clamp(goTransform.position.x + horizontalDisplacement, DataPlayer.i.GameBounds.xMin, DataPlayer.i.GameBounds.xMax), Mathf.Clamp(goTransform.position.y + verticalDisplacement, yMin, DataPlayer.i.GameBounds.yMax), goTransform.position.z);
 		iTweenExtensions.MoveTo(go, newPosition, travelTime, 0f, EaseType.easeInOutQuad);
@@ -1087,13 +1087,13 @@ public static class HelperSkillEvasion
 
 	public static IEnumerator LongJump(AIProxy ai, GameObject go, bool waitBeforeContinue)
 	{
-		return PartialJump(ai, go, waitBeforeContinue, 2f);
+		return PartialJump(ai, go, waitBeforeContinue, BASE_MEDIUM_TO_SHORT_RATIO);
 	}
 
 	public static IEnumerator FullJump(AIProxy ai, GameObject go, bool waitBeforeContinue)
 	{
 		// Draws a travel time of 1 to 2 seconds, divided by gameSpeed like the partial jumps.
-		return FullJump(ai, go, Random.Range(1f, 2f) / PanelData<DataStage>.i.gameSpeed, waitBeforeContinue);
+		return FullJump(ai, go, Random.Range(BASE_LONG_JUMP_MINTIME, BASE_LONG_JUMP_MAXTIME) / PanelData<DataStage>.i.gameSpeed, waitBeforeContinue);
 	}
 
 	/// <summary>
@@ -1102,7 +1102,7 @@ public static class HelperSkillEvasion
 	/// </summary>
 	public static IEnumerator FullJump(AIProxy ai, GameObject go, float travelTime, bool waitBeforeContinue)
 	{
-		float num = ((!ai.IsBoss) ? 0.8f : 0.5f);
+		float num = ((!ai.IsBoss) ? BASE_LONG_JUMP_HEIGHT_LIMIT : BASE_BOSS_JUMP_HEIGHT_LIMIT);
 		Vector3 newPosition = PanelData<DataStage>.i.GetRandomStagePoint(num);
 		iTweenExtensions.MoveTo(go, newPosition, travelTime, 0f, EaseType.easeInOutQuad);
 		if (waitBeforeContinue)
@@ -1120,9 +1120,9 @@ public static class HelperSkillEvasion
 	{
 		// The random per-hop time is drawn once and multiplied by the hop count, so every hop
 		// shares the same base duration.
-		float travelTime = Random.Range(0.75f, 1.25f) * jumpCount;
+		float travelTime = Random.Range(BASE_SHORT_JUMP_MINTIME, BASE_SHORT_JUMP_MAXTIME) * jumpCount;
 		// Adds a fixed 0.6 seconds of travel per hop on top of the random part.
-		travelTime += 0.6f * jumpCount;
+		travelTime += BASE_ZIGZAG_TRAVELTIME * jumpCount;
 		// jumpCount must be at least 1, or iTween gets an empty path. ExecuteJump passes 2 or more
 		// for any level of zero or above.
 		Vector3[] path = new Vector3[jumpCount];
@@ -1130,7 +1130,7 @@ public static class HelperSkillEvasion
 		{
 			// Bosses stay in a shallower vertical band (0.5) than other enemies (0.8), matching
 			// the limit used by the other jump types.
-			float num = ((!ai.IsBoss) ? 0.8f : 0.5f);
+			float num = ((!ai.IsBoss) ? BASE_LONG_JUMP_HEIGHT_LIMIT : BASE_BOSS_JUMP_HEIGHT_LIMIT);
 			path[segmentCount] = PanelData<DataStage>.i.GetRandomStagePoint(num);
 		}
 		iTweenExtensions.MoveTo(go, path, travelTime, 0f, EaseType.easeInOutQuad);
@@ -1161,7 +1161,7 @@ public static class HelperSkillEvasion
 	/// </summary>
 	public static IEnumerator TeleportJump(AIProxy ai, GameObject go)
 	{
-		float yMin = ((!ai.IsBoss) ? 0.8f : 0.5f);
+		float yMin = ((!ai.IsBoss) ? BASE_LONG_JUMP_HEIGHT_LIMIT : BASE_BOSS_JUMP_HEIGHT_LIMIT);
 		Vector3 position = PanelData<DataStage>.i.GetRandomStagePoint(yMin);
 		return TeleportJump(go, position);
 	}
@@ -1176,10 +1176,10 @@ public static class HelperSkillEvasion
 		// A direction of exactly 0 falls into the else branch, so the exit is then on the xMin
 		// side.
 		float hDirection = Random.Range(-1f, 1f);
-		float travelTime = Random.Range(2f, 3f) / PanelData<DataStage>.i.gameSpeed;
+		float travelTime = Random.Range(BASE_OFFSCREEN_JUMP_MINTIME, BASE_OFFSCREEN_JUMP_MAXTIME) / PanelData<DataStage>.i.gameSpeed;
 		// The hidden wait is not divided by gameSpeed, unlike the travel times.
-		float waitTime = Random.Range(3f, 6f);
-		float num = ((!ai.IsBoss) ? 0.8f : 0.5f);
+		float waitTime = Random.Range(BASE_OFFSCREEN_JUMP_WAIT_MINTIME, BASE_OFFSCREEN_JUMP_WAIT_MAXTIME);
+		float num = ((!ai.IsBoss) ? BASE_LONG_JUMP_HEIGHT_LIMIT : BASE_BOSS_JUMP_HEIGHT_LIMIT);
 		// The destination is chosen up front, so secondPoint keeps its y and z and only its x is
 		// moved off screen.
 		Vector3 newPosition = PanelData<DataStage>.i.GetRandomStagePoint(num);
@@ -1190,13 +1190,13 @@ public static class HelperSkillEvasion
 		{
 			// The exit and entry points sit 10 units outside the bounds on opposite sides, so the
 			// enemy leaves one edge and comes back through the other.
-			firstPoint.x = DataPlayer.i.GameBounds.xMax + 10f;
-			secondPoint.x = DataPlayer.i.GameBounds.xMin - 10f;
+			firstPoint.x = DataPlayer.i.GameBounds.xMax + BASE_OFFSCREEN_DISTANCE;
+			secondPoint.x = DataPlayer.i.GameBounds.xMin - BASE_OFFSCREEN_DISTANCE;
 		}
 		else
 		{
-			firstPoint.x = DataPlayer.i.GameBounds.xMin - 10f;
-			secondPoint.x = DataPlayer.i.GameBounds.xMax + 10f;
+			firstPoint.x = DataPlayer.i.GameBounds.xMin - BASE_OFFSCREEN_DISTANCE;
+			secondPoint.x = DataPlayer.i.GameBounds.xMax + BASE_OFFSCREEN_DISTANCE;
 		}
 		// Ease-in on the way out and ease-out on the way back, so the motion is slow only at the
 		// on-screen ends.
