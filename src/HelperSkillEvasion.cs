@@ -1102,8 +1102,8 @@ public static class HelperSkillEvasion
 	/// </summary>
 	public static IEnumerator FullJump(AIProxy ai, GameObject go, float travelTime, bool waitBeforeContinue)
 	{
-		float num = ((!ai.IsBoss) ? BASE_LONG_JUMP_HEIGHT_LIMIT : BASE_BOSS_JUMP_HEIGHT_LIMIT);
-		Vector3 newPosition = PanelData<DataStage>.i.GetRandomStagePoint(num);
+		float heightLimit = ((!ai.IsBoss) ? BASE_LONG_JUMP_HEIGHT_LIMIT : BASE_BOSS_JUMP_HEIGHT_LIMIT);
+		Vector3 newPosition = PanelData<DataStage>.i.GetRandomStagePoint(heightLimit);
 		iTweenExtensions.MoveTo(go, newPosition, travelTime, 0f, EaseType.easeInOutQuad);
 		if (waitBeforeContinue)
 		{
@@ -1126,12 +1126,12 @@ public static class HelperSkillEvasion
 		// jumpCount must be at least 1, or iTween gets an empty path. ExecuteJump passes 2 or more
 		// for any level of zero or above.
 		Vector3[] path = new Vector3[jumpCount];
-		for (int segmentCount = 0; segmentCount < jumpCount; segmentCount++)
+		for (int segment = 0; segment < jumpCount; segment++)
 		{
 			// Bosses stay in a shallower vertical band (0.5) than other enemies (0.8), matching
 			// the limit used by the other jump types.
-			float num = ((!ai.IsBoss) ? BASE_LONG_JUMP_HEIGHT_LIMIT : BASE_BOSS_JUMP_HEIGHT_LIMIT);
-			path[segmentCount] = PanelData<DataStage>.i.GetRandomStagePoint(num);
+			float heightLimit = ((!ai.IsBoss) ? BASE_LONG_JUMP_HEIGHT_LIMIT : BASE_BOSS_JUMP_HEIGHT_LIMIT);
+			path[segment] = PanelData<DataStage>.i.GetRandomStagePoint(heightLimit);
 		}
 		iTweenExtensions.MoveTo(go, path, travelTime, 0f, EaseType.easeInOutQuad);
 		if (waitBeforeContinue)
@@ -1156,13 +1156,12 @@ public static class HelperSkillEvasion
 	}
 
 	/// <summary>
-	/// The fraction is passed as the stage-point limit, the same as the other jumps, despite the
-	/// variable's name.
+	/// Teleports to a random stage point, with the same boss/non-boss height limit as the other jumps.
 	/// </summary>
 	public static IEnumerator TeleportJump(AIProxy ai, GameObject go)
 	{
-		float yMin = ((!ai.IsBoss) ? BASE_LONG_JUMP_HEIGHT_LIMIT : BASE_BOSS_JUMP_HEIGHT_LIMIT);
-		Vector3 position = PanelData<DataStage>.i.GetRandomStagePoint(yMin);
+		float heightLimit = ((!ai.IsBoss) ? BASE_LONG_JUMP_HEIGHT_LIMIT : BASE_BOSS_JUMP_HEIGHT_LIMIT);
+		Vector3 position = PanelData<DataStage>.i.GetRandomStagePoint(heightLimit);
 		return TeleportJump(go, position);
 	}
 
@@ -1179,10 +1178,10 @@ public static class HelperSkillEvasion
 		float travelTime = Random.Range(BASE_OFFSCREEN_JUMP_MINTIME, BASE_OFFSCREEN_JUMP_MAXTIME) / PanelData<DataStage>.i.gameSpeed;
 		// The hidden wait is not divided by gameSpeed, unlike the travel times.
 		float waitTime = Random.Range(BASE_OFFSCREEN_JUMP_WAIT_MINTIME, BASE_OFFSCREEN_JUMP_WAIT_MAXTIME);
-		float num = ((!ai.IsBoss) ? BASE_LONG_JUMP_HEIGHT_LIMIT : BASE_BOSS_JUMP_HEIGHT_LIMIT);
+		float heightLimit = ((!ai.IsBoss) ? BASE_LONG_JUMP_HEIGHT_LIMIT : BASE_BOSS_JUMP_HEIGHT_LIMIT);
 		// The destination is chosen up front, so secondPoint keeps its y and z and only its x is
 		// moved off screen.
-		Vector3 newPosition = PanelData<DataStage>.i.GetRandomStagePoint(num);
+		Vector3 newPosition = PanelData<DataStage>.i.GetRandomStagePoint(heightLimit);
 		Vector3 firstPoint = go.transform.position;
 		Vector3 secondPoint = newPosition;
 		EnemyManager eItem = go.GetComponent<EnemyManager>();
