@@ -952,22 +952,22 @@ public static class HelperSkillAttack
             case AttackType.LaserDisabling:
             // LaserDisabling runs the same pattern as RotSimpleChaser.
             case AttackType.RotSimpleChaser:
-                return RotSimple(ai, go, 1, false, 1f, useDualShoot, DataCache.EnemyBulletType.RotSimpleChaser);
+                return RotSimple(ai, go, 1, false, BASE_ROTSIMPLECHASER_DELAY, useDualShoot, DataCache.EnemyBulletType.RotSimpleChaser);
 
             case AttackType.RotSimpleDoubleChaser:
-                return RotSimple(ai, go, 2, false, 1f, useDualShoot, DataCache.EnemyBulletType.RotSimpleChaser);
+                return RotSimple(ai, go, 2, false, BASE_ROTSIMPLEDOUBLECHASER_DELAY, useDualShoot, DataCache.EnemyBulletType.RotSimpleChaser);
 
             case AttackType.RotFullChaser:
-                return RotFull(ai, go, 1, 0.35f, 3, 9, false, 1f, useDualShoot, DataCache.EnemyBulletType.RotFullChaser);
+                return RotFull(ai, go, 1, BASE_ROTFULL_DELAY, 3, 9, false, BASE_ROTFULLCHASER_DELAY, useDualShoot, DataCache.EnemyBulletType.RotFullChaser);
 
             case AttackType.RotFullDoubleChaser:
-                return RotFull(ai, go, 2, BASE_ROTFULL_DELAY, 3, 9, false, 1f, useDualShoot, DataCache.EnemyBulletType.RotFullChaser);
+                return RotFull(ai, go, 2, BASE_ROTFULL_DELAY, 3, 9, false, BASE_ROTFULLDOUBLECHASER_DELAY, useDualShoot, DataCache.EnemyBulletType.RotFullChaser);
 
             case AttackType.RouleteSimpleChaser:
-                return RotFull(ai, go, 1, 0.0f, 1, BASE_ROULETE_SUDDEN, false, 1f, useDualShoot, DataCache.EnemyBulletType.RotFullChaser);
+                return RotFull(ai, go, 1, 0.0f, 1, BASE_ROULETE_SUDDEN, false, BASE_ROULETESIMPLECHASER_DELAY, useDualShoot, DataCache.EnemyBulletType.RotFullChaser);
 
             case AttackType.RouleteMultiChaser:
-                return RotFull(ai, go, 1, BASE_ROULETEMULTI_DELAY, BASE_ROULETEMULTI_COUNT, BASE_ROULETEMULTI_SUDDEN, false, 1f, useDualShoot, DataCache.EnemyBulletType.RotSimpleChaser);
+                return RotFull(ai, go, 1, BASE_ROULETEMULTI_DELAY, BASE_ROULETEMULTI_COUNT, BASE_ROULETEMULTI_SUDDEN, false, BASE_ROULETEMULTICHASER_DELAY, useDualShoot, DataCache.EnemyBulletType.RotSimpleChaser);
 
             case AttackType.RotSimpleChaserInstant:
                 return RotSimple(ai, go, 1, false, 0.05f, useDualShoot, DataCache.EnemyBulletType.RotFullInstant);
@@ -1365,7 +1365,7 @@ public static class HelperSkillAttack
                 // For 5 bullets the step is 180/5 = 36 degrees. Its sign follows the sweep
                 // direction, and the sweep starts at -90*direction.
                 float angleStep = BASE_ROTFULL_MAXANGLE / bulletCount * direction;
-                float angleStart = 90f * -direction;
+                float angleStart = BASE_ROTSIMPLE_MAXANGLE * -direction;
 
                 for (int k = 0; k < bulletCount; ++k)
                 {
@@ -1618,7 +1618,7 @@ public static class HelperSkillAttack
                 sItem.chaseTime = BASE_TELEPORTSHOOTCHASER_DELAY;
 
                 // This fixed 2 s pause between teleports does not use the cooldown ratio.
-                yield return ai.StartCoroutine(AIProxy.WaitForTime(2.0f));
+                yield return ai.StartCoroutine(AIProxy.WaitForTime(BASE_TELEPORTSHOOT_DELAY));
             }
 
             if (dualShoot) yield return ai.StartCoroutine(AIProxy.WaitForTime(BASE_TELEPORTSHOOT_COOLDOWN * ai.myOwner.Data.CooldownRatio * BASE_DUALSHOOT_COOLDOWN_MODIFIER));
