@@ -181,11 +181,11 @@ public class HelperLaser : UnityEngine.MonoBehaviour
 			this.laserAudio.volume = 1f;
 			if (owner.Data.IsPlayer)
 			{
-				this.laserAudio.clip = PanelData<DataMusic>.i.FxTracks[19];
+				this.laserAudio.clip = PanelData<DataMusic>.i.FxTracks[(int)DataMusic.FXTrackFiles.PlayerFiredLaserSpecial];
 			}
 			else
 			{
-				this.laserAudio.clip = PanelData<DataMusic>.i.FxTracks[17];
+				this.laserAudio.clip = PanelData<DataMusic>.i.FxTracks[(int)DataMusic.FXTrackFiles.EnemyFireLaserSpecial];
 			}
 		}
 		this.SpecialDamage = this.LaserDamageMultipler;
@@ -450,16 +450,16 @@ public class HelperLaser : UnityEngine.MonoBehaviour
 			{
 				if (this.DamageIsLaser)
 				{
-					this.ShootingOrigins[i] = PanelData<DataCache>.i.Effects.ActivateItem(19) as EffectLoop;
+					this.ShootingOrigins[i] = PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.EffectType.PlayerLaserShootPoint) as EffectLoop;
 				}
 				else
 				{
-					this.ShootingOrigins[i] = PanelData<DataCache>.i.Effects.ActivateItem(28) as EffectLoop;
+					this.ShootingOrigins[i] = PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.EffectType.EnemyLaserShootPoint) as EffectLoop;
 				}
 			}
 			else
 			{
-				this.ShootingOrigins[i] = PanelData<DataCache>.i.Effects.ActivateItem(28) as EffectLoop;
+				this.ShootingOrigins[i] = PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.EffectType.EnemyLaserShootPoint) as EffectLoop;
 			}
 			this.ShootingOrigins[i].ScaleTo(this.LaserOriginSize * this.LaserLerpScale);
 			if (this.DamageIsLaser)
@@ -472,11 +472,11 @@ public class HelperLaser : UnityEngine.MonoBehaviour
 			}
 			if (this.Owner.Data.IsPlayer)
 			{
-				this.ShootingRays[i] = PanelData<DataCache>.i.Effects.ActivateItem(18) as EffectLoop;
+				this.ShootingRays[i] = PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.EffectType.PlayerLaserRay) as EffectLoop;
 			}
 			else
 			{
-				this.ShootingRays[i] = PanelData<DataCache>.i.Effects.ActivateItem(27) as EffectLoop;
+				this.ShootingRays[i] = PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.EffectType.EnemyLaserRay) as EffectLoop;
 			}
 			this.ShootingRays[i].ScaleTo(this.LaserRaySize * this.LaserLerpScale);
 			this.ShootingRays[i].Relocate(this.ShootPoints[i]);
@@ -491,25 +491,25 @@ public class HelperLaser : UnityEngine.MonoBehaviour
 			this.Shields = new System.Collections.Generic.List<EffectLoop>();
 			if (this.IsExtra)
 			{
-				this.Shields.Add(PanelData<DataCache>.i.Effects.ActivateItem(25) as EffectLoop);
+				this.Shields.Add(PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.EffectType.PlayerShieldExtra) as EffectLoop);
 			}
 			else
 			{
 				if (PanelData<DataHangar>.i.hasEquipedSkill(SkillData.SkillType.ShieldRecovery))
 				{
-					this.Shields.Add(PanelData<DataCache>.i.Effects.ActivateItem(21) as EffectLoop);
+					this.Shields.Add(PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.EffectType.PlayerShieldHeal) as EffectLoop);
 				}
 				else
 				{
-					this.Shields.Add(PanelData<DataCache>.i.Effects.ActivateItem(20) as EffectLoop);
+					this.Shields.Add(PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.EffectType.PlayerShield) as EffectLoop);
 				}
 				if (PanelData<DataHangar>.i.hasEquipedSkill(SkillData.SkillType.ShieldAtraction))
 				{
-					this.Shields.Add(PanelData<DataCache>.i.Effects.ActivateItem(22) as EffectLoop);
+					this.Shields.Add(PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.EffectType.PlayerShieldAtractor) as EffectLoop);
 				}
 				if (PanelData<DataHangar>.i.hasEquipedSkill(SkillData.SkillType.ShieldCompatible))
 				{
-					this.Shields.Add(PanelData<DataCache>.i.Effects.ActivateItem(24) as EffectLoop);
+					this.Shields.Add(PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.EffectType.PlayerShieldCounter) as EffectLoop);
 				}
 			}
 			for (int i = 0; i < this.Shields.Count; i++)
@@ -595,7 +595,7 @@ public class HelperLaser : UnityEngine.MonoBehaviour
 			// attraction.
 			if (PanelData<DataHangar>.i.hasEquipedSkill(SkillData.SkillType.ShieldAtraction) || this.IsExtra)
 			{
-				(PanelData<DataCache>.i.Effects.ActivateItem(23) as EffectOneShoot).Reset(this.ShieldRoot);
+				(PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.EffectType.PlayerShieldAtractorEnd) as EffectOneShoot).Reset(this.ShieldRoot);
 				this.AtractBullets(true);
 			}
 		}
@@ -726,11 +726,11 @@ public class HelperLaser : UnityEngine.MonoBehaviour
 		{
 			if (this.Owner.Data.IsPlayer)
 			{
-				this.ShootingHits[RayIndex].Add(PanelData<DataCache>.i.Effects.ActivateItem(17) as EffectLoop);
+				this.ShootingHits[RayIndex].Add(PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.EffectType.PlayerLaserHitPoint) as EffectLoop);
 			}
 			else
 			{
-				this.ShootingHits[RayIndex].Add(PanelData<DataCache>.i.Effects.ActivateItem(26) as EffectLoop);
+				this.ShootingHits[RayIndex].Add(PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.EffectType.EnemyLaserHitPoint) as EffectLoop);
 			}
 		}
 		for (int i = 0; i < num; i++)
@@ -850,7 +850,7 @@ public class HelperLaser : UnityEngine.MonoBehaviour
 		{
 			PanelData<DataMusic>.i.PlayFx(DataMusic.FXTrackFiles.PlayerFiredHoming);
 		}
-		SwarmItem homingBullet = ((this.Owner.Data.IsPlayer && this.IsFiringSpecial) ? PanelData<DataCache>.i.PlayerBullets.ActivateItem(3) : PanelData<DataCache>.i.PlayerBullets.ActivateItem(2));
+		SwarmItem homingBullet = ((this.Owner.Data.IsPlayer && this.IsFiringSpecial) ? PanelData<DataCache>.i.PlayerBullets.ActivateItem((int)DataCache.PlayerBulletType.MultiShoot) : PanelData<DataCache>.i.PlayerBullets.ActivateItem((int)DataCache.PlayerBulletType.Homing));
 		PlayerHomingBullet bullet = homingBullet as PlayerHomingBullet;
 		UnityEngine.Transform bulletTransform = bullet.transform;
 		bulletTransform.position = startPosition;
@@ -898,7 +898,7 @@ public class HelperLaser : UnityEngine.MonoBehaviour
 		{
 			DataPlayer.i.AutoShootTimeLeft = 0f;
 		}
-		EffectSprite effect = PanelData<DataCache>.i.Effects.ActivateItem(7) as EffectSprite;
+		EffectSprite effect = PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.EffectType.BulletImpact) as EffectSprite;
 		effect.Reset(bulletTransform.position);
 		// The trail stays visible for 2 s after impact before the bullet returns to the pool.
 		yield return new UnityEngine.WaitForSeconds(2f);
