@@ -1141,16 +1141,16 @@ public static class HelperSkillEvasion
 	}
 
 	/// <summary>
-	/// Moves instantly with no tween. It plays effect 29 at the old position and effect 30 at the
+	/// Moves instantly with no tween. It plays EnemyTeleportStart at the old position and EnemyTeleportEnd at the
 	/// new one, and captures the old position before the move so the first effect appears where the
 	/// enemy left. A failed cast of either effect leaves it null and throws on Reset.
 	/// </summary>
 	public static IEnumerator TeleportJump(GameObject go, Vector3 position)
 	{
-		EffectOneShoot effect = PanelData<DataCache>.i.Effects.ActivateItem(29) as EffectOneShoot;
+		EffectOneShoot effect = PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.EffectType.EnemyTeleportStart) as EffectOneShoot;
 		effect.Reset(go.transform.position);
 		go.transform.position = position;
-		effect = PanelData<DataCache>.i.Effects.ActivateItem(30) as EffectOneShoot;
+		effect = PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.EffectType.EnemyTeleportEnd) as EffectOneShoot;
 		effect.Reset(position);
 		yield break;
 	}
