@@ -409,23 +409,23 @@ public class HelperLaser : UnityEngine.MonoBehaviour
 	{
 		for (int i = 0; i < this.ShootPoints.Length; i++)
 		{
-			UnityEngine.RaycastHit[] array = this.CheckForHits(true, this.ShootPoints[i]);
+			UnityEngine.RaycastHit[] hits = this.CheckForHits(true, this.ShootPoints[i]);
 			UnityEngine.RaycastHit[] laserHitsToCheck = null;
 			// Without piercing, or with chaining, only the nearest hit is kept; a piercing beam
 			// damages every hit along the cast.
-			if (array.Length > 0 && (!this.LaserPierces || this.LaserMakesChain))
+			if (hits.Length > 0 && (!this.LaserPierces || this.LaserMakesChain))
 			{
-				laserHitsToCheck = HelperLaser.ClosestSingleHit(this.ShootPoints[i].position, array);
+				laserHitsToCheck = HelperLaser.ClosestSingleHit(this.ShootPoints[i].position, hits);
 			}
 			// The empty case uses the full array too, so an empty array flows into damage and
 			// effects without extra checks.
-			if (this.LaserPierces || (array.Length == 0 && !this.LaserPierces))
+			if (this.LaserPierces || (hits.Length == 0 && !this.LaserPierces))
 			{
 				if (!specialIsCharging)
 				{
-					this.ApplyLaserDamage(array);
+					this.ApplyLaserDamage(hits);
 				}
-				this.UpdateLaserEffects(i, array, !specialIsCharging);
+				this.UpdateLaserEffects(i, hits, !specialIsCharging);
 			}
 			else
 			{
@@ -636,17 +636,16 @@ public class HelperLaser : UnityEngine.MonoBehaviour
 		}
 		// Start and end points are equal, so the capsule is a sphere of BeamRadius swept
 		// BeamLength along the shoot point's up axis.
-		UnityEngine.RaycastHit[] array = UnityEngine.Physics.CapsuleCastAll(position, position, this.BeamRadius, up, this.BeamLength, this.Layer.value);
+		UnityEngine.RaycastHit[] hits = UnityEngine.Physics.CapsuleCastAll(position, position, this.BeamRadius, up, this.BeamLength, this.Layer.value);
 		System.Collections.Generic.List<UnityEngine.RaycastHit> list = new System.Collections.Generic.List<UnityEngine.RaycastHit>();
-		for (int i = 0; i < array.Length; i++)
+		for (int i = 0; i < hits.Length; i++)
 		{
-			if (array[i].collider != null)
+			if (hits[i].collider != null)
 			{
-				list.Add(array[i]);
+				list.Add(hits[i]);
 			}
 		}
-		array = list.ToArray();
-		return array;
+		return list.ToArray();
 	}
 
 	private void ApplyLaserDamage(UnityEngine.RaycastHit[] laserHits)
@@ -679,10 +678,10 @@ public class HelperLaser : UnityEngine.MonoBehaviour
 		HelperHitEntity helperHitEntity = hit.collider.gameObject.GetComponent<HelperHitEntity>();
 		if (helperHitEntity == null)
 		{
-			AIProxy component = hit.collider.gameObject.GetComponent<AIProxy>();
-			if (component != null)
+			AIProxy proxy = hit.collider.gameObject.GetComponent<AIProxy>();
+			if (proxy != null)
 			{
-				helperHitEntity = component.myOwner;
+				helperHitEntity = proxy.myOwner;
 			}
 			else
 			{
@@ -696,10 +695,10 @@ public class HelperLaser : UnityEngine.MonoBehaviour
 
 	private void UpdateLaserEffects(int RayIndex, UnityEngine.RaycastHit[] laserHits, bool showLaserRay)
 	{
-		int num = 0;
+		int hitCount = 0;
 		if (showLaserRay && laserHits != null)
 		{
-			num = laserHits.Length;
+			hitCount = laserHits.Length;
 			if (!this.hasPlayedLaserSound)
 			{
 				this.playLaserSound();
@@ -707,22 +706,22 @@ public class HelperLaser : UnityEngine.MonoBehaviour
 			}
 		}
 		UnityEngine.Vector3 position = this.ShootPoints[RayIndex].position;
-		EffectLoop effectLoop = this.ShootingOrigins[RayIndex];
-		EffectLoop effectLoop2 = this.ShootingRays[RayIndex];
+		EffectLoop origin = this.ShootingOrigins[RayIndex];
+		EffectLoop ray = this.ShootingRays[RayIndex];
 		if (this.ShootingHits[RayIndex] == null)
 		{
 			this.ShootingHits[RayIndex] = new System.Collections.Generic.List<EffectLoop>();
 		}
-		UnityEngine.Vector3 zero = UnityEngine.Vector3.zero;
-		float num2 = 0f;
+		UnityEngine.Vector3 farthestHit = UnityEngine.Vector3.zero;
+		float farthestDistance = 0f;
 		// Hit effects are grown or shrunk to match the current hit count, killing surplus from the
 		// end of the list.
-		while (num < this.ShootingHits[RayIndex].Count)
+		while (hitCount < this.ShootingHits[RayIndex].Count)
 		{
 			this.ShootingHits[RayIndex][this.ShootingHits[RayIndex].Count - 1].Kill();
 			this.ShootingHits[RayIndex].RemoveAt(this.ShootingHits[RayIndex].Count - 1);
 		}
-		while (this.ShootingHits[RayIndex].Count < num)
+		while (this.ShootingHits[RayIndex].Count < hitCount)
 		{
 			if (this.Owner.Data.IsPlayer)
 			{
@@ -733,13 +732,13 @@ public class HelperLaser : UnityEngine.MonoBehaviour
 				this.ShootingHits[RayIndex].Add(PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.EffectType.EnemyLaserHitPoint) as EffectLoop);
 			}
 		}
-		for (int i = 0; i < num; i++)
+		for (int i = 0; i < hitCount; i++)
 		{
 			float magnitude = (laserHits[i].point - position).magnitude;
-			if (magnitude > num2)
+			if (magnitude > farthestDistance)
 			{
-				num2 = magnitude;
-				zero = laserHits[i].point;
+				farthestDistance = magnitude;
+				farthestHit = laserHits[i].point;
 			}
 			UnityEngine.Vector3 direction = ((!this.Owner.Data.IsPlayer) ? (this.Owner as EnemyManager).AIs[RayIndex].GunPosition.up : this.Owner.myT.up);
 			if (!this.Owner.Data.IsPlayer && DataPlayer.i.SpecialSkill.IsFiringSpecial && DataPlayer.i.SpecialSkill.ShieldIsEnabled)
@@ -752,11 +751,11 @@ public class HelperLaser : UnityEngine.MonoBehaviour
 			this.ShootingHits[RayIndex][i].Relocate(forward);
 			this.ShootingHits[RayIndex][i].ScaleTo(this.LaserHitSize * this.LaserLerpScale);
 		}
-		effectLoop.ScaleTo(this.LaserOriginSize * this.LaserLerpScale);
+		origin.ScaleTo(this.LaserOriginSize * this.LaserLerpScale);
 		// A blocked, non-piercing beam is stretched to the farthest hit, with a negative y scale
 		// used as its length; a piercing or unblocked beam keeps its full configured length.
-		UnityEngine.Vector3 localScale = ((!showLaserRay) ? new UnityEngine.Vector3(0f, 0f, 0f) : ((!(zero != UnityEngine.Vector3.zero) || this.LaserPierces) ? new UnityEngine.Vector3(this.LaserRaySize.x * this.LaserLerpScale, this.LaserRaySize.y, this.LaserRaySize.z * this.LaserLerpScale) : new UnityEngine.Vector3(this.LaserRaySize.x * this.LaserLerpScale, -1f * ((zero - position).magnitude - ((this.Owner.Data.IsPlayer || !DataPlayer.i.SpecialSkill.IsFiringSpecial || !DataPlayer.i.SpecialSkill.ShieldIsEnabled) ? 0f : (this.ShieldRoundedRadius / 2f))), this.LaserRaySize.z * this.LaserLerpScale)));
-		effectLoop2.ScaleTo(localScale);
+		UnityEngine.Vector3 localScale = ((!showLaserRay) ? new UnityEngine.Vector3(0f, 0f, 0f) : ((!(farthestHit != UnityEngine.Vector3.zero) || this.LaserPierces) ? new UnityEngine.Vector3(this.LaserRaySize.x * this.LaserLerpScale, this.LaserRaySize.y, this.LaserRaySize.z * this.LaserLerpScale) : new UnityEngine.Vector3(this.LaserRaySize.x * this.LaserLerpScale, -1f * ((farthestHit - position).magnitude - ((this.Owner.Data.IsPlayer || !DataPlayer.i.SpecialSkill.IsFiringSpecial || !DataPlayer.i.SpecialSkill.ShieldIsEnabled) ? 0f : (this.ShieldRoundedRadius / 2f))), this.LaserRaySize.z * this.LaserLerpScale)));
+		ray.ScaleTo(localScale);
 	}
 
 	private void UpdateShields()
@@ -770,9 +769,9 @@ public class HelperLaser : UnityEngine.MonoBehaviour
 	private void AtractBullets(bool invertDirection)
 	{
 		UnityEngine.Vector3 position = base.transform.position;
-		for (int num = PanelData<DataStage>.i.EnemyBullets.Count - 1; num >= 0; num--)
+		for (int i = PanelData<DataStage>.i.EnemyBullets.Count - 1; i >= 0; i--)
 		{
-			PanelData<DataStage>.i.EnemyBullets[num].RotateAndSpeedUp(position, invertDirection);
+			PanelData<DataStage>.i.EnemyBullets[i].RotateAndSpeedUp(position, invertDirection);
 		}
 	}
 
@@ -780,14 +779,14 @@ public class HelperLaser : UnityEngine.MonoBehaviour
 	{
 		// Hits farther than 1000 units return a default RaycastHit, whose collider is null and is
 		// skipped by ApplyLaserDamage.
-		float num = 1000000f;
+		float closestSqrDistance = 1000000f;
 		UnityEngine.RaycastHit raycastHit = default(UnityEngine.RaycastHit);
 		for (int i = 0; i < laserHits.Length; i++)
 		{
 			float sqrMagnitude = (laserHits[i].point - origin).sqrMagnitude;
-			if (sqrMagnitude < num)
+			if (sqrMagnitude < closestSqrDistance)
 			{
-				num = sqrMagnitude;
+				closestSqrDistance = sqrMagnitude;
 				raycastHit = laserHits[i];
 			}
 		}
@@ -920,10 +919,10 @@ public class HelperLaser : UnityEngine.MonoBehaviour
 	{
 		if (PanelData<DataHangar>.i.hasEquipedSkill(SkillData.SkillType.MultiBounce))
 		{
-			float num = UnityEngine.Random.Range(0f, 1f);
+			float roll = UnityEngine.Random.Range(0f, 1f);
 			// A one in three chance spawns another homing shot from the hit point, which can chain
 			// again.
-			if (num <= 0.33f)
+			if (roll <= 0.33f)
 			{
 				this.MakeCounter(hitPoint, true);
 			}
