@@ -800,11 +800,11 @@ public class HelperLaser : UnityEngine.MonoBehaviour
 
 	public System.Collections.IEnumerator MakeDeferedCounter(UnityEngine.Vector3 launchPosition, bool randomMediumPoint)
 	{
-		EnemyManager nearestEnemy = PanelData<DataStage>.i.GetRandomEnemyInsideGameArea();
+		EnemyManager targetEnemy = PanelData<DataStage>.i.GetRandomEnemyInsideGameArea();
 		bool hasTarget = true;
 		bool hasLostTarget = false;
 		UnityEngine.Vector3 destination = UnityEngine.Vector3.zero;
-		if (nearestEnemy == null)
+		if (targetEnemy == null)
 		{
 			hasTarget = false;
 		}
@@ -827,7 +827,7 @@ public class HelperLaser : UnityEngine.MonoBehaviour
 		}
 		else
 		{
-			destination = nearestEnemy.myT.position;
+			destination = targetEnemy.myT.position;
 		}
 		// Flight time scales with the distance from the start: 200 units with CounterTime 0.2 and
 		// CounterDistanceForTime 100 gives 0.4 s.
@@ -857,16 +857,16 @@ public class HelperLaser : UnityEngine.MonoBehaviour
 		bullet.myTrail.SetActiveRecursively(true);
 		UnityEngine.Vector3 newPosition = UnityEngine.Vector3.zero;
 		UnityEngine.Transform enemyTransform = null;
-		if (nearestEnemy != null)
+		if (targetEnemy != null)
 		{
-			enemyTransform = nearestEnemy.myT;
+			enemyTransform = targetEnemy.myT;
 		}
 		while (lifeLeft > 0.01f && !((destination - newPosition).sqrMagnitude <= 1f) && !hasLostTarget)
 		{
 			lifeLeft -= PanelData<DataStage>.i.ElapsedTime;
 			// Losing the target ends the flight early; the hit below still checks ShieldResistance
 			// and skips damage for a dead enemy.
-			if (hasTarget && (nearestEnemy.Data.ShieldResistance <= 0f || enemyTransform == null) && !hasLostTarget)
+			if (hasTarget && (targetEnemy.Data.ShieldResistance <= 0f || enemyTransform == null) && !hasLostTarget)
 			{
 				hasLostTarget = true;
 				continue;
@@ -882,11 +882,11 @@ public class HelperLaser : UnityEngine.MonoBehaviour
 			bulletTransform.position = newPosition;
 			yield return new UnityEngine.WaitForEndOfFrame();
 		}
-		if (hasTarget && nearestEnemy.Data.ShieldResistance > 0f)
+		if (hasTarget && targetEnemy.Data.ShieldResistance > 0f)
 		{
 			// Damage adds the critical share: 10 base with 0.5 critical gives 15, then 22.5 with
 			// MultiDamage during a special.
-			nearestEnemy.applyHit((this.Owner.Data.AmmoDamage + this.Owner.Data.AmmoDamage * this.Owner.Data.CriticalDamage) * ((this.IsFiringSpecial && PanelData<DataHangar>.i.hasEquipedSkill(SkillData.SkillType.MultiDamage)) ? 1.5f : 1f), bulletTransform.position, false);
+			targetEnemy.applyHit((this.Owner.Data.AmmoDamage + this.Owner.Data.AmmoDamage * this.Owner.Data.CriticalDamage) * ((this.IsFiringSpecial && PanelData<DataHangar>.i.hasEquipedSkill(SkillData.SkillType.MultiDamage)) ? 1.5f : 1f), bulletTransform.position, false);
 			if (this.Owner.Data.IsPlayer)
 			{
 				DataPlayer.i.addEnergy();
