@@ -656,10 +656,10 @@ public class HelperLaser : UnityEngine.MonoBehaviour
 		}
 		for (int i = 0; i < laserHits.Length; i++)
 		{
-			if (!(laserHits[i].collider == null))
+			if (laserHits[i].collider != null)
 			{
 				HelperHitEntity targetFromHit = this.GetTargetFromHit(laserHits[i]);
-				if (!(targetFromHit == null))
+				if (targetFromHit != null)
 				{
 					// Damage is per second, scaled by frame time; non-player owners use
 					// damageToMeteorRatio instead of SpecialDamage.
@@ -912,7 +912,7 @@ public class HelperLaser : UnityEngine.MonoBehaviour
 
 	private UnityEngine.Vector3 randomXYOffset(float maxXYOffset)
 	{
-		return new UnityEngine.Vector3(UnityEngine.Random.Range(0f - maxXYOffset, maxXYOffset), UnityEngine.Random.Range(0f - maxXYOffset, maxXYOffset), 0f);
+		return new UnityEngine.Vector3(UnityEngine.Random.Range(-maxXYOffset, maxXYOffset), UnityEngine.Random.Range(-maxXYOffset, maxXYOffset), 0f);
 	}
 
 	private void processBounceChance(UnityEngine.Vector3 hitPoint)
