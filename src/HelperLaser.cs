@@ -88,7 +88,7 @@ public class HelperLaser : UnityEngine.MonoBehaviour
 
 	public float multishootHommingOffset = 10f;
 
-	private float LaserScale = 1f;
+	private float LaserScale = SCALE_BASE;
 
 	public bool IsExtra;
 
@@ -215,7 +215,7 @@ public class HelperLaser : UnityEngine.MonoBehaviour
 			{
 				laserShootingPositions = new UnityEngine.Transform[3] { dataPlayer.GunPosition, dataPlayer.myLeftHelper, dataPlayer.myRightHelper };
 			}
-			this.LaserScale = 1f;
+			this.LaserScale = SCALE_BASE;
 			if (PanelData<DataHangar>.i.hasEquipedSkill(SkillData.SkillType.LaserBig))
 			{
 				this.LaserScale += this.ScaleSkillBonus;
