@@ -1058,16 +1058,16 @@ public static class HelperSkillAttack
     /// </summary>
     public static float GetRandomAttackThresshold(AIProxy.EnemyTierType tierType, SkillCategory skillCategory)
     {
-        float cooldown = 0;
+        float threshold = 0;
 
         switch(skillCategory)
         {
-            case SkillCategory.WeakAttack: cooldown = BASE_WEAK_SKILL_THRESSHOLD; break;
-            case SkillCategory.StrongAttack: cooldown = BASE_STRONG_SKILL_THRESSHOLD; break;
-            case SkillCategory.SpecialAttack: cooldown = BASE_SPECIAL_SKILL_THRESSHOLD; break;
+            case SkillCategory.WeakAttack: threshold = BASE_WEAK_SKILL_THRESSHOLD; break;
+            case SkillCategory.StrongAttack: threshold = BASE_STRONG_SKILL_THRESSHOLD; break;
+            case SkillCategory.SpecialAttack: threshold = BASE_SPECIAL_SKILL_THRESSHOLD; break;
         }
 
-        return cooldown;
+        return threshold;
     }
 
     public static AttackType GetRandomAttackSkill(AIProxy.EnemyTierType tierType, SkillCategory skillCategory)
