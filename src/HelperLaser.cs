@@ -88,7 +88,7 @@ public class HelperLaser : UnityEngine.MonoBehaviour
 
 	public float multishootHommingOffset = 10f;
 
-	private float LaserScale = 1f;
+	private float LaserScale = SCALE_BASE;
 
 	public bool IsExtra;
 
@@ -181,11 +181,11 @@ public class HelperLaser : UnityEngine.MonoBehaviour
 			this.laserAudio.volume = 1f;
 			if (owner.Data.IsPlayer)
 			{
-				this.laserAudio.clip = PanelData<DataMusic>.i.FxTracks[19];
+				this.laserAudio.clip = PanelData<DataMusic>.i.FxTracks[(int)DataMusic.FXTrackFiles.PlayerFiredLaserSpecial];
 			}
 			else
 			{
-				this.laserAudio.clip = PanelData<DataMusic>.i.FxTracks[17];
+				this.laserAudio.clip = PanelData<DataMusic>.i.FxTracks[(int)DataMusic.FXTrackFiles.EnemyFireLaserSpecial];
 			}
 		}
 		this.SpecialDamage = this.LaserDamageMultipler;
@@ -215,7 +215,7 @@ public class HelperLaser : UnityEngine.MonoBehaviour
 			{
 				laserShootingPositions = new UnityEngine.Transform[3] { dataPlayer.GunPosition, dataPlayer.myLeftHelper, dataPlayer.myRightHelper };
 			}
-			this.LaserScale = 1f;
+			this.LaserScale = SCALE_BASE;
 			if (PanelData<DataHangar>.i.hasEquipedSkill(SkillData.SkillType.LaserBig))
 			{
 				this.LaserScale += this.ScaleSkillBonus;
@@ -409,23 +409,23 @@ public class HelperLaser : UnityEngine.MonoBehaviour
 	{
 		for (int i = 0; i < this.ShootPoints.Length; i++)
 		{
-			UnityEngine.RaycastHit[] array = this.CheckForHits(true, this.ShootPoints[i]);
+			UnityEngine.RaycastHit[] hits = this.CheckForHits(true, this.ShootPoints[i]);
 			UnityEngine.RaycastHit[] laserHitsToCheck = null;
 			// Without piercing, or with chaining, only the nearest hit is kept; a piercing beam
 			// damages every hit along the cast.
-			if (array.Length > 0 && (!this.LaserPierces || this.LaserMakesChain))
+			if (hits.Length > 0 && (!this.LaserPierces || this.LaserMakesChain))
 			{
-				laserHitsToCheck = HelperLaser.ClosestSingleHit(this.ShootPoints[i].position, array);
+				laserHitsToCheck = HelperLaser.ClosestSingleHit(this.ShootPoints[i].position, hits);
 			}
 			// The empty case uses the full array too, so an empty array flows into damage and
 			// effects without extra checks.
-			if (this.LaserPierces || (array.Length == 0 && !this.LaserPierces))
+			if (this.LaserPierces || (hits.Length == 0 && !this.LaserPierces))
 			{
 				if (!specialIsCharging)
 				{
-					this.ApplyLaserDamage(array);
+					this.ApplyLaserDamage(hits);
 				}
-				this.UpdateLaserEffects(i, array, !specialIsCharging);
+				this.UpdateLaserEffects(i, hits, !specialIsCharging);
 			}
 			else
 			{
@@ -450,16 +450,16 @@ public class HelperLaser : UnityEngine.MonoBehaviour
 			{
 				if (this.DamageIsLaser)
 				{
-					this.ShootingOrigins[i] = PanelData<DataCache>.i.Effects.ActivateItem(19) as EffectLoop;
+					this.ShootingOrigins[i] = PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.EffectType.PlayerLaserShootPoint) as EffectLoop;
 				}
 				else
 				{
-					this.ShootingOrigins[i] = PanelData<DataCache>.i.Effects.ActivateItem(28) as EffectLoop;
+					this.ShootingOrigins[i] = PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.EffectType.EnemyLaserShootPoint) as EffectLoop;
 				}
 			}
 			else
 			{
-				this.ShootingOrigins[i] = PanelData<DataCache>.i.Effects.ActivateItem(28) as EffectLoop;
+				this.ShootingOrigins[i] = PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.EffectType.EnemyLaserShootPoint) as EffectLoop;
 			}
 			this.ShootingOrigins[i].ScaleTo(this.LaserOriginSize * this.LaserLerpScale);
 			if (this.DamageIsLaser)
@@ -472,11 +472,11 @@ public class HelperLaser : UnityEngine.MonoBehaviour
 			}
 			if (this.Owner.Data.IsPlayer)
 			{
-				this.ShootingRays[i] = PanelData<DataCache>.i.Effects.ActivateItem(18) as EffectLoop;
+				this.ShootingRays[i] = PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.EffectType.PlayerLaserRay) as EffectLoop;
 			}
 			else
 			{
-				this.ShootingRays[i] = PanelData<DataCache>.i.Effects.ActivateItem(27) as EffectLoop;
+				this.ShootingRays[i] = PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.EffectType.EnemyLaserRay) as EffectLoop;
 			}
 			this.ShootingRays[i].ScaleTo(this.LaserRaySize * this.LaserLerpScale);
 			this.ShootingRays[i].Relocate(this.ShootPoints[i]);
@@ -491,25 +491,25 @@ public class HelperLaser : UnityEngine.MonoBehaviour
 			this.Shields = new System.Collections.Generic.List<EffectLoop>();
 			if (this.IsExtra)
 			{
-				this.Shields.Add(PanelData<DataCache>.i.Effects.ActivateItem(25) as EffectLoop);
+				this.Shields.Add(PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.EffectType.PlayerShieldExtra) as EffectLoop);
 			}
 			else
 			{
 				if (PanelData<DataHangar>.i.hasEquipedSkill(SkillData.SkillType.ShieldRecovery))
 				{
-					this.Shields.Add(PanelData<DataCache>.i.Effects.ActivateItem(21) as EffectLoop);
+					this.Shields.Add(PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.EffectType.PlayerShieldHeal) as EffectLoop);
 				}
 				else
 				{
-					this.Shields.Add(PanelData<DataCache>.i.Effects.ActivateItem(20) as EffectLoop);
+					this.Shields.Add(PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.EffectType.PlayerShield) as EffectLoop);
 				}
 				if (PanelData<DataHangar>.i.hasEquipedSkill(SkillData.SkillType.ShieldAtraction))
 				{
-					this.Shields.Add(PanelData<DataCache>.i.Effects.ActivateItem(22) as EffectLoop);
+					this.Shields.Add(PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.EffectType.PlayerShieldAtractor) as EffectLoop);
 				}
 				if (PanelData<DataHangar>.i.hasEquipedSkill(SkillData.SkillType.ShieldCompatible))
 				{
-					this.Shields.Add(PanelData<DataCache>.i.Effects.ActivateItem(24) as EffectLoop);
+					this.Shields.Add(PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.EffectType.PlayerShieldCounter) as EffectLoop);
 				}
 			}
 			for (int i = 0; i < this.Shields.Count; i++)
@@ -595,7 +595,7 @@ public class HelperLaser : UnityEngine.MonoBehaviour
 			// attraction.
 			if (PanelData<DataHangar>.i.hasEquipedSkill(SkillData.SkillType.ShieldAtraction) || this.IsExtra)
 			{
-				(PanelData<DataCache>.i.Effects.ActivateItem(23) as EffectOneShoot).Reset(this.ShieldRoot);
+				(PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.EffectType.PlayerShieldAtractorEnd) as EffectOneShoot).Reset(this.ShieldRoot);
 				this.AtractBullets(true);
 			}
 		}
@@ -636,17 +636,16 @@ public class HelperLaser : UnityEngine.MonoBehaviour
 		}
 		// Start and end points are equal, so the capsule is a sphere of BeamRadius swept
 		// BeamLength along the shoot point's up axis.
-		UnityEngine.RaycastHit[] array = UnityEngine.Physics.CapsuleCastAll(position, position, this.BeamRadius, up, this.BeamLength, this.Layer.value);
+		UnityEngine.RaycastHit[] hits = UnityEngine.Physics.CapsuleCastAll(position, position, this.BeamRadius, up, this.BeamLength, this.Layer.value);
 		System.Collections.Generic.List<UnityEngine.RaycastHit> list = new System.Collections.Generic.List<UnityEngine.RaycastHit>();
-		for (int i = 0; i < array.Length; i++)
+		for (int i = 0; i < hits.Length; i++)
 		{
-			if (array[i].collider != null)
+			if (hits[i].collider != null)
 			{
-				list.Add(array[i]);
+				list.Add(hits[i]);
 			}
 		}
-		array = list.ToArray();
-		return array;
+		return list.ToArray();
 	}
 
 	private void ApplyLaserDamage(UnityEngine.RaycastHit[] laserHits)
@@ -657,10 +656,10 @@ public class HelperLaser : UnityEngine.MonoBehaviour
 		}
 		for (int i = 0; i < laserHits.Length; i++)
 		{
-			if (!(laserHits[i].collider == null))
+			if (laserHits[i].collider != null)
 			{
 				HelperHitEntity targetFromHit = this.GetTargetFromHit(laserHits[i]);
-				if (!(targetFromHit == null))
+				if (targetFromHit != null)
 				{
 					// Damage is per second, scaled by frame time; non-player owners use
 					// damageToMeteorRatio instead of SpecialDamage.
@@ -679,10 +678,10 @@ public class HelperLaser : UnityEngine.MonoBehaviour
 		HelperHitEntity helperHitEntity = hit.collider.gameObject.GetComponent<HelperHitEntity>();
 		if (helperHitEntity == null)
 		{
-			AIProxy component = hit.collider.gameObject.GetComponent<AIProxy>();
-			if (component != null)
+			AIProxy proxy = hit.collider.gameObject.GetComponent<AIProxy>();
+			if (proxy != null)
 			{
-				helperHitEntity = component.myOwner;
+				helperHitEntity = proxy.myOwner;
 			}
 			else
 			{
@@ -696,10 +695,10 @@ public class HelperLaser : UnityEngine.MonoBehaviour
 
 	private void UpdateLaserEffects(int RayIndex, UnityEngine.RaycastHit[] laserHits, bool showLaserRay)
 	{
-		int num = 0;
+		int hitCount = 0;
 		if (showLaserRay && laserHits != null)
 		{
-			num = laserHits.Length;
+			hitCount = laserHits.Length;
 			if (!this.hasPlayedLaserSound)
 			{
 				this.playLaserSound();
@@ -707,39 +706,39 @@ public class HelperLaser : UnityEngine.MonoBehaviour
 			}
 		}
 		UnityEngine.Vector3 position = this.ShootPoints[RayIndex].position;
-		EffectLoop effectLoop = this.ShootingOrigins[RayIndex];
-		EffectLoop effectLoop2 = this.ShootingRays[RayIndex];
+		EffectLoop origin = this.ShootingOrigins[RayIndex];
+		EffectLoop ray = this.ShootingRays[RayIndex];
 		if (this.ShootingHits[RayIndex] == null)
 		{
 			this.ShootingHits[RayIndex] = new System.Collections.Generic.List<EffectLoop>();
 		}
-		UnityEngine.Vector3 zero = UnityEngine.Vector3.zero;
-		float num2 = 0f;
+		UnityEngine.Vector3 farthestHit = UnityEngine.Vector3.zero;
+		float farthestDistance = 0f;
 		// Hit effects are grown or shrunk to match the current hit count, killing surplus from the
 		// end of the list.
-		while (num < this.ShootingHits[RayIndex].Count)
+		while (hitCount < this.ShootingHits[RayIndex].Count)
 		{
 			this.ShootingHits[RayIndex][this.ShootingHits[RayIndex].Count - 1].Kill();
 			this.ShootingHits[RayIndex].RemoveAt(this.ShootingHits[RayIndex].Count - 1);
 		}
-		while (this.ShootingHits[RayIndex].Count < num)
+		while (this.ShootingHits[RayIndex].Count < hitCount)
 		{
 			if (this.Owner.Data.IsPlayer)
 			{
-				this.ShootingHits[RayIndex].Add(PanelData<DataCache>.i.Effects.ActivateItem(17) as EffectLoop);
+				this.ShootingHits[RayIndex].Add(PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.EffectType.PlayerLaserHitPoint) as EffectLoop);
 			}
 			else
 			{
-				this.ShootingHits[RayIndex].Add(PanelData<DataCache>.i.Effects.ActivateItem(26) as EffectLoop);
+				this.ShootingHits[RayIndex].Add(PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.EffectType.EnemyLaserHitPoint) as EffectLoop);
 			}
 		}
-		for (int i = 0; i < num; i++)
+		for (int i = 0; i < hitCount; i++)
 		{
 			float magnitude = (laserHits[i].point - position).magnitude;
-			if (magnitude > num2)
+			if (magnitude > farthestDistance)
 			{
-				num2 = magnitude;
-				zero = laserHits[i].point;
+				farthestDistance = magnitude;
+				farthestHit = laserHits[i].point;
 			}
 			UnityEngine.Vector3 direction = ((!this.Owner.Data.IsPlayer) ? (this.Owner as EnemyManager).AIs[RayIndex].GunPosition.up : this.Owner.myT.up);
 			if (!this.Owner.Data.IsPlayer && DataPlayer.i.SpecialSkill.IsFiringSpecial && DataPlayer.i.SpecialSkill.ShieldIsEnabled)
@@ -752,11 +751,11 @@ public class HelperLaser : UnityEngine.MonoBehaviour
 			this.ShootingHits[RayIndex][i].Relocate(forward);
 			this.ShootingHits[RayIndex][i].ScaleTo(this.LaserHitSize * this.LaserLerpScale);
 		}
-		effectLoop.ScaleTo(this.LaserOriginSize * this.LaserLerpScale);
+		origin.ScaleTo(this.LaserOriginSize * this.LaserLerpScale);
 		// A blocked, non-piercing beam is stretched to the farthest hit, with a negative y scale
 		// used as its length; a piercing or unblocked beam keeps its full configured length.
-		UnityEngine.Vector3 localScale = ((!showLaserRay) ? new UnityEngine.Vector3(0f, 0f, 0f) : ((!(zero != UnityEngine.Vector3.zero) || this.LaserPierces) ? new UnityEngine.Vector3(this.LaserRaySize.x * this.LaserLerpScale, this.LaserRaySize.y, this.LaserRaySize.z * this.LaserLerpScale) : new UnityEngine.Vector3(this.LaserRaySize.x * this.LaserLerpScale, -1f * ((zero - position).magnitude - ((this.Owner.Data.IsPlayer || !DataPlayer.i.SpecialSkill.IsFiringSpecial || !DataPlayer.i.SpecialSkill.ShieldIsEnabled) ? 0f : (this.ShieldRoundedRadius / 2f))), this.LaserRaySize.z * this.LaserLerpScale)));
-		effectLoop2.ScaleTo(localScale);
+		UnityEngine.Vector3 localScale = ((!showLaserRay) ? new UnityEngine.Vector3(0f, 0f, 0f) : ((!(farthestHit != UnityEngine.Vector3.zero) || this.LaserPierces) ? new UnityEngine.Vector3(this.LaserRaySize.x * this.LaserLerpScale, this.LaserRaySize.y, this.LaserRaySize.z * this.LaserLerpScale) : new UnityEngine.Vector3(this.LaserRaySize.x * this.LaserLerpScale, -1f * ((farthestHit - position).magnitude - ((this.Owner.Data.IsPlayer || !DataPlayer.i.SpecialSkill.IsFiringSpecial || !DataPlayer.i.SpecialSkill.ShieldIsEnabled) ? 0f : (this.ShieldRoundedRadius / 2f))), this.LaserRaySize.z * this.LaserLerpScale)));
+		ray.ScaleTo(localScale);
 	}
 
 	private void UpdateShields()
@@ -770,9 +769,9 @@ public class HelperLaser : UnityEngine.MonoBehaviour
 	private void AtractBullets(bool invertDirection)
 	{
 		UnityEngine.Vector3 position = base.transform.position;
-		for (int num = PanelData<DataStage>.i.EnemyBullets.Count - 1; num >= 0; num--)
+		for (int i = PanelData<DataStage>.i.EnemyBullets.Count - 1; i >= 0; i--)
 		{
-			PanelData<DataStage>.i.EnemyBullets[num].RotateAndSpeedUp(position, invertDirection);
+			PanelData<DataStage>.i.EnemyBullets[i].RotateAndSpeedUp(position, invertDirection);
 		}
 	}
 
@@ -780,14 +779,14 @@ public class HelperLaser : UnityEngine.MonoBehaviour
 	{
 		// Hits farther than 1000 units return a default RaycastHit, whose collider is null and is
 		// skipped by ApplyLaserDamage.
-		float num = 1000000f;
+		float closestSqrDistance = 1000000f;
 		UnityEngine.RaycastHit raycastHit = default(UnityEngine.RaycastHit);
 		for (int i = 0; i < laserHits.Length; i++)
 		{
 			float sqrMagnitude = (laserHits[i].point - origin).sqrMagnitude;
-			if (sqrMagnitude < num)
+			if (sqrMagnitude < closestSqrDistance)
 			{
-				num = sqrMagnitude;
+				closestSqrDistance = sqrMagnitude;
 				raycastHit = laserHits[i];
 			}
 		}
@@ -801,11 +800,11 @@ public class HelperLaser : UnityEngine.MonoBehaviour
 
 	public System.Collections.IEnumerator MakeDeferedCounter(UnityEngine.Vector3 launchPosition, bool randomMediumPoint)
 	{
-		EnemyManager nearestEnemy = PanelData<DataStage>.i.GetRandomEnemyInsideGameArea();
+		EnemyManager targetEnemy = PanelData<DataStage>.i.GetRandomEnemyInsideGameArea();
 		bool hasTarget = true;
 		bool hasLostTarget = false;
 		UnityEngine.Vector3 destination = UnityEngine.Vector3.zero;
-		if (nearestEnemy == null)
+		if (targetEnemy == null)
 		{
 			hasTarget = false;
 		}
@@ -828,7 +827,7 @@ public class HelperLaser : UnityEngine.MonoBehaviour
 		}
 		else
 		{
-			destination = nearestEnemy.myT.position;
+			destination = targetEnemy.myT.position;
 		}
 		// Flight time scales with the distance from the start: 200 units with CounterTime 0.2 and
 		// CounterDistanceForTime 100 gives 0.4 s.
@@ -850,7 +849,7 @@ public class HelperLaser : UnityEngine.MonoBehaviour
 		{
 			PanelData<DataMusic>.i.PlayFx(DataMusic.FXTrackFiles.PlayerFiredHoming);
 		}
-		SwarmItem homingBullet = ((this.Owner.Data.IsPlayer && this.IsFiringSpecial) ? PanelData<DataCache>.i.PlayerBullets.ActivateItem(3) : PanelData<DataCache>.i.PlayerBullets.ActivateItem(2));
+		SwarmItem homingBullet = ((this.Owner.Data.IsPlayer && this.IsFiringSpecial) ? PanelData<DataCache>.i.PlayerBullets.ActivateItem((int)DataCache.PlayerBulletType.MultiShoot) : PanelData<DataCache>.i.PlayerBullets.ActivateItem((int)DataCache.PlayerBulletType.Homing));
 		PlayerHomingBullet bullet = homingBullet as PlayerHomingBullet;
 		UnityEngine.Transform bulletTransform = bullet.transform;
 		bulletTransform.position = startPosition;
@@ -858,16 +857,16 @@ public class HelperLaser : UnityEngine.MonoBehaviour
 		bullet.myTrail.SetActiveRecursively(true);
 		UnityEngine.Vector3 newPosition = UnityEngine.Vector3.zero;
 		UnityEngine.Transform enemyTransform = null;
-		if (nearestEnemy != null)
+		if (targetEnemy != null)
 		{
-			enemyTransform = nearestEnemy.myT;
+			enemyTransform = targetEnemy.myT;
 		}
 		while (lifeLeft > 0.01f && !((destination - newPosition).sqrMagnitude <= 1f) && !hasLostTarget)
 		{
 			lifeLeft -= PanelData<DataStage>.i.ElapsedTime;
 			// Losing the target ends the flight early; the hit below still checks ShieldResistance
 			// and skips damage for a dead enemy.
-			if (hasTarget && (nearestEnemy.Data.ShieldResistance <= 0f || enemyTransform == null) && !hasLostTarget)
+			if (hasTarget && (targetEnemy.Data.ShieldResistance <= 0f || enemyTransform == null) && !hasLostTarget)
 			{
 				hasLostTarget = true;
 				continue;
@@ -883,11 +882,11 @@ public class HelperLaser : UnityEngine.MonoBehaviour
 			bulletTransform.position = newPosition;
 			yield return new UnityEngine.WaitForEndOfFrame();
 		}
-		if (hasTarget && nearestEnemy.Data.ShieldResistance > 0f)
+		if (hasTarget && targetEnemy.Data.ShieldResistance > 0f)
 		{
 			// Damage adds the critical share: 10 base with 0.5 critical gives 15, then 22.5 with
 			// MultiDamage during a special.
-			nearestEnemy.applyHit((this.Owner.Data.AmmoDamage + this.Owner.Data.AmmoDamage * this.Owner.Data.CriticalDamage) * ((this.IsFiringSpecial && PanelData<DataHangar>.i.hasEquipedSkill(SkillData.SkillType.MultiDamage)) ? 1.5f : 1f), bulletTransform.position, false);
+			targetEnemy.applyHit((this.Owner.Data.AmmoDamage + this.Owner.Data.AmmoDamage * this.Owner.Data.CriticalDamage) * ((this.IsFiringSpecial && PanelData<DataHangar>.i.hasEquipedSkill(SkillData.SkillType.MultiDamage)) ? 1.5f : 1f), bulletTransform.position, false);
 			if (this.Owner.Data.IsPlayer)
 			{
 				DataPlayer.i.addEnergy();
@@ -898,7 +897,7 @@ public class HelperLaser : UnityEngine.MonoBehaviour
 		{
 			DataPlayer.i.AutoShootTimeLeft = 0f;
 		}
-		EffectSprite effect = PanelData<DataCache>.i.Effects.ActivateItem(7) as EffectSprite;
+		EffectSprite effect = PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.EffectType.BulletImpact) as EffectSprite;
 		effect.Reset(bulletTransform.position);
 		// The trail stays visible for 2 s after impact before the bullet returns to the pool.
 		yield return new UnityEngine.WaitForSeconds(2f);
@@ -913,17 +912,17 @@ public class HelperLaser : UnityEngine.MonoBehaviour
 
 	private UnityEngine.Vector3 randomXYOffset(float maxXYOffset)
 	{
-		return new UnityEngine.Vector3(UnityEngine.Random.Range(0f - maxXYOffset, maxXYOffset), UnityEngine.Random.Range(0f - maxXYOffset, maxXYOffset), 0f);
+		return new UnityEngine.Vector3(UnityEngine.Random.Range(-maxXYOffset, maxXYOffset), UnityEngine.Random.Range(-maxXYOffset, maxXYOffset), 0f);
 	}
 
 	private void processBounceChance(UnityEngine.Vector3 hitPoint)
 	{
 		if (PanelData<DataHangar>.i.hasEquipedSkill(SkillData.SkillType.MultiBounce))
 		{
-			float num = UnityEngine.Random.Range(0f, 1f);
+			float roll = UnityEngine.Random.Range(0f, 1f);
 			// A one in three chance spawns another homing shot from the hit point, which can chain
 			// again.
-			if (num <= 0.33f)
+			if (roll <= 0.33f)
 			{
 				this.MakeCounter(hitPoint, true);
 			}
