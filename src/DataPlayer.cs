@@ -408,7 +408,7 @@ public class DataPlayer : HelperHitEntity {
             // would be recomputed on every read, which gives the same result.
             if (rightBound == -1f)
             {
-                rightBound = GameBounds.xMax + 25f;
+                rightBound = GameBounds.xMax + DataStage.BASE_GAMEBOUND_RIGHT_TOLERANCE;
             }
             return rightBound;
         }
@@ -420,7 +420,7 @@ public class DataPlayer : HelperHitEntity {
         {
             if (leftBound == -1f)
             {
-                leftBound = GameBounds.xMin - 25f;
+                leftBound = GameBounds.xMin - DataStage.BASE_GAMEBOUND_LEFT_TOLERANCE;
             }
             return leftBound;
         }
@@ -432,7 +432,7 @@ public class DataPlayer : HelperHitEntity {
         {
             if (topBound == -1f)
             {
-                topBound = GameBounds.yMax + 15f;
+                topBound = GameBounds.yMax + DataStage.BASE_GAMEBOUND_TOP_TOLERANCE;
             }
             return topBound;
         }
@@ -444,7 +444,7 @@ public class DataPlayer : HelperHitEntity {
         {
             if (bottomBound == -1f)
             {
-                bottomBound = GameBounds.yMin - SCREEN_VERTICAL_MARGIN;
+                bottomBound = GameBounds.yMin - DataStage.BASE_GAMEBOUND_BOTTOM_TOLERANCE;
             }
             return bottomBound;
         }

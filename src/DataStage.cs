@@ -541,7 +541,7 @@ public class DataStage : PanelData<DataStage>
 		}
 	}
 	[Range(0,100)]
-	private float 			timeBeforeSpawningAsteroids = BASE_GAMEBOUND_TOP_TOLERANCE;
+	private float 			timeBeforeSpawningAsteroids = 15f;
 	[Range(0,1000)]
 	private float 			timeToKeepSpawningPerLevel = 0.5f;
 	[Range(0,100)]
