@@ -966,13 +966,13 @@ int asteroidCount;
 	
 	public void switchToNormalBackground()
 	{
-		switchToNormalBackground(BASE_STAR_MENU_LENGTH);
+		switchToNormalBackground(1.5f);
 	}
 	
 	public void switchToNormalBackground(float SwitchTime)
 	{
 		Log("Background is in normal mode");
-		PanelData<DataCamera>.i.LerpStarsSpeedScale(0, SwitchTime);
+		PanelData<DataCamera>.i.LerpStarsSpeedScale(BASE_STAR_PLAY_LENGTH, SwitchTime);
 		PanelData<DataCamera>.i.LerpStarsSpeed(BASE_STAR_SPEED, SwitchTime);
 		PanelData<DataCamera>.i.LerpScrollSpeed(BASE_BACKGROUND_PLAY_SPEED, SwitchTime);
 		PanelData<DataCamera>.i.bulletCamera.enabled = true;
@@ -980,13 +980,13 @@ int asteroidCount;
 	
 	public void SwitchToSpecialBackground()
 	{
-		SwitchToSpecialBackground(BASE_STAR_MENU_LENGTH);
+		SwitchToSpecialBackground(1.5f);
 	}
 	
 	public void SwitchToSpecialBackground(float SwitchTime)
 	{
 		Log("Background is in special mode");
-		PanelData<DataCamera>.i.LerpStarsSpeedScale(0.5f, BASE_STAR_MENU_LENGTH * SwitchTime);
+		PanelData<DataCamera>.i.LerpStarsSpeedScale(BASE_STAR_OVERLOAD_LENGTH, 1.5f * SwitchTime);
 		PanelData<DataCamera>.i.LerpStarsSpeed(BASE_STAR_OVERLOAD_SPEED, SwitchTime);
 		PanelData<DataCamera>.i.LerpScrollSpeed(BASE_BACKGROUND_OVERLOAD_SPEED, SwitchTime);
 	}
