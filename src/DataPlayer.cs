@@ -325,9 +325,8 @@ public class DataPlayer : HelperHitEntity {
 
     private void RotateShip(Vector2 direction)
     {
-        // Reuses the 0.1 double-tap constant as a stick dead zone: smaller right-stick deflections
-        // leave the heading unchanged.
-        if (Mathf.Abs(direction.magnitude) > BASE_DOUBLE_TAP_MIN_DELAY)
+        // A dead zone: right-stick deflections of 0.1 or less leave the heading unchanged.
+        if (Mathf.Abs(direction.magnitude) > 0.1f)
         {
             lookAtPoint(new Vector3(myT.position.x + direction.x, myT.position.y + direction.y, myT.position.z));
         }
@@ -1160,8 +1159,7 @@ public class DataPlayer : HelperHitEntity {
                 Data.Money += 1;
                 break;
             case EnemyProyectileType.EliteCoin:
-                // Elite coins reuse the charge constant, worth 10 money.
-                Data.Money += BASE_CHARGE_AMMOUNT;
+                Data.Money += 10;
                 break;
             case EnemyProyectileType.BossCoin:
                 Data.Money += 100;
