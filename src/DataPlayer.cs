@@ -202,11 +202,11 @@ public class DataPlayer : HelperHitEntity {
     { 
         get 
         {
-            // Lazily created from effect pool item 22 and hidden at once, so the first Show only
+            // Lazily created from the effect pool and hidden at once, so the first Show only
             // happens on a bumper press.
             if (_atractionEffect == null)
             {
-                _atractionEffect = PanelData<DataCache>.i.Effects.ActivateItem(22) as EffectLoop;
+                _atractionEffect = PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.EffectType.PlayerShieldAtractor) as EffectLoop;
                 _atractionEffect.Relocate(myT);
                 _atractionEffect.Hide();
             }
@@ -516,22 +516,22 @@ public class DataPlayer : HelperHitEntity {
             case 1:
             case 2:
                 ShootingEffects = new EffectLoop[1];
-                eLoop = PanelData<DataCache>.i.Effects.ActivateItem(4) as EffectLoop;
+                eLoop = PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.EffectType.Player_Shooting_Effect_Slow) as EffectLoop;
                 eLoop.Relocate(GunPosition);
                 ShootingEffects[0] = eLoop;
                 break;
             case 3:
             case 4:
                 ShootingEffects = new EffectLoop[3];
-                eLoop = PanelData<DataCache>.i.Effects.ActivateItem(5) as EffectLoop;
+                eLoop = PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.EffectType.Player_Shooting_Effect_Normal) as EffectLoop;
                 eLoop.Relocate(GunPosition);
                 ShootingEffects[0] = eLoop;
 
-                eLoop = PanelData<DataCache>.i.Effects.ActivateItem(4) as EffectLoop;
+                eLoop = PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.EffectType.Player_Shooting_Effect_Slow) as EffectLoop;
                 eLoop.Relocate(myLeftHelper);
                 ShootingEffects[1] = eLoop;
                 
-                eLoop = PanelData<DataCache>.i.Effects.ActivateItem(4) as EffectLoop;
+                eLoop = PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.EffectType.Player_Shooting_Effect_Slow) as EffectLoop;
                 eLoop.Relocate(myRightHelper);
                 ShootingEffects[2] = eLoop;
                 break;
@@ -539,15 +539,15 @@ public class DataPlayer : HelperHitEntity {
             case 6:
             case 7:
                 ShootingEffects = new EffectLoop[3];
-                eLoop = PanelData<DataCache>.i.Effects.ActivateItem(5) as EffectLoop;
+                eLoop = PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.EffectType.Player_Shooting_Effect_Normal) as EffectLoop;
                 eLoop.Relocate(GunPosition);
                 ShootingEffects[0] = eLoop;
 
-                eLoop = PanelData<DataCache>.i.Effects.ActivateItem(5) as EffectLoop;
+                eLoop = PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.EffectType.Player_Shooting_Effect_Normal) as EffectLoop;
                 eLoop.Relocate(myLeftHelper);
                 ShootingEffects[1] = eLoop;
                 
-                eLoop = PanelData<DataCache>.i.Effects.ActivateItem(5) as EffectLoop;
+                eLoop = PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.EffectType.Player_Shooting_Effect_Normal) as EffectLoop;
                 eLoop.Relocate(myRightHelper);
                 ShootingEffects[2] = eLoop;
                 break;
@@ -637,23 +637,23 @@ public class DataPlayer : HelperHitEntity {
         switch (bulletType)
         {
             case DataCache.PlayerBulletType.Homing:
-                return PanelData<DataCache>.i.PlayerBullets.ActivateItem(2);
+                return PanelData<DataCache>.i.PlayerBullets.ActivateItem((int)DataCache.PlayerBulletType.Homing);
             case DataCache.PlayerBulletType.CurvedCritical:
-                return PanelData<DataCache>.i.PlayerBullets.ActivateItem(4);
+                return PanelData<DataCache>.i.PlayerBullets.ActivateItem((int)DataCache.PlayerBulletType.CurvedCritical);
             case DataCache.PlayerBulletType.MultiShoot:
                 if (IsCritical)
                 {
-                    return PanelData<DataCache>.i.PlayerBullets.ActivateItem(4);
+                    return PanelData<DataCache>.i.PlayerBullets.ActivateItem((int)DataCache.PlayerBulletType.CurvedCritical);
                 }
-                return PanelData<DataCache>.i.PlayerBullets.ActivateItem(3);
+                return PanelData<DataCache>.i.PlayerBullets.ActivateItem((int)DataCache.PlayerBulletType.MultiShoot);
             case DataCache.PlayerBulletType.StraightCritical:
-                return PanelData<DataCache>.i.PlayerBullets.ActivateItem(1);
+                return PanelData<DataCache>.i.PlayerBullets.ActivateItem((int)DataCache.PlayerBulletType.StraightCritical);
             case DataCache.PlayerBulletType.StraightNormal:
                 if (IsCritical)
                 {
-                    return PanelData<DataCache>.i.PlayerBullets.ActivateItem(1);
+                    return PanelData<DataCache>.i.PlayerBullets.ActivateItem((int)DataCache.PlayerBulletType.StraightCritical);
                 }
-                return PanelData<DataCache>.i.PlayerBullets.ActivateItem(0);
+                return PanelData<DataCache>.i.PlayerBullets.ActivateItem((int)DataCache.PlayerBulletType.StraightNormal);
             default:
                 return null;
         }
@@ -1053,7 +1053,7 @@ public class DataPlayer : HelperHitEntity {
         setNormalMatcap();
         toggleMeshVisibility(false);
         Data.ClearAllBonus();
-        EffectOneShoot effect = PanelData<DataCache>.i.Effects.ActivateItem(3) as EffectOneShoot;
+        EffectOneShoot effect = PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.EffectType.Explosion_Player) as EffectOneShoot;
         effect.Reset(myT.position);
         
         atractionEffect.Hide();
