@@ -288,8 +288,7 @@ public class DataCache : PanelData<DataCache>
 	/// MeshRenderer in its children, otherwise the renderer is null here.
 	/// </summary>
 	public void changeBonusVisibility(bool visible) {
-		int numBullets = PanelData<DataStage>.i.EnemyBullets.Count;
-		for (int i = 0; i < numBullets; i++)
+		for (int i = 0; i < PanelData<DataStage>.i.EnemyBullets.Count; i++)
 		{
 			switch (PanelData<DataStage>.i.EnemyBullets[i].EnemyItem) 
 			{

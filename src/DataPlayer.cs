@@ -934,11 +934,10 @@ public class DataPlayer : HelperHitEntity {
 
     public void addEnergy()
     {
-        float velocidadDisparo = 0f;
         // Higher weapon levels fire more bullets per cycle, so each event gives less energy.
         // Example: level 1 gives 1/1 = 1; level 4 gives 1/(4 + 0.99) ≈ 0.2. Level 0 would give
         // 1/(-0.33), a negative charge.
-        velocidadDisparo = 1f / (Data.WeaponLevel + (Data.WeaponLevel - 1) * 0.33f);
+        float velocidadDisparo = 1f / (Data.WeaponLevel + (Data.WeaponLevel - 1) * 0.33f);
         
         float energiaNew = 0f;
         if (PanelData<DataGame>.i.Debug)
@@ -973,7 +972,7 @@ public class DataPlayer : HelperHitEntity {
         
         Data.ChargedEnergy += Energy;
 
-        PanelData<DataGame>.i.Log(string.Format("Charged {0} energy, current charge {1}/{2} ({3:P0})", Energy / 1f, Data.ChargedEnergy, Data.MaxEnergy, Data.FilledEnergy));
+        PanelData<DataGame>.i.Log(string.Format("Charged {0} energy, current charge {1}/{2} ({3:P0})", Energy, Data.ChargedEnergy, Data.MaxEnergy, Data.FilledEnergy));
     }
 
     public override void applyHit(float Damage, Vector3 impactPoint, bool physical)

@@ -385,7 +385,7 @@ public class DataStage : PanelData<DataStage>
 		}
 		}
 		
-		int[] World_Stage = new int[]{0, 0};
+		int[] World_Stage;
 		if(GameType == GameType.Survival || GameType == GameType.BossBattle)
 		{
 			World_Stage = PanelData<DataHangar>.i.GetWorldAndStageFromLevel(PanelData<DataHangar>.i.GetStageLevelFromHangarStats(false));
@@ -453,8 +453,7 @@ public class DataStage : PanelData<DataStage>
 			StartCoroutine(PanelData<DataCinematics>.i.boss4SEntersTheStage());
 			break;
 		default:
-			EnemyManager NewBoss;
-			NewBoss = PanelData<DataCache>.i.Enemies.ActivateItem((int)boss) as EnemyManager;
+			EnemyManager NewBoss = PanelData<DataCache>.i.Enemies.ActivateItem((int)boss) as EnemyManager;
 			NewBoss.myT.position = new Vector3(UnityEngine.Random.Range(DataPlayer.i.GameBounds.xMin, DataPlayer.i.GameBounds.xMax),
 			                                   BossSpawnPoint.position.y, DataPlayer.i.GameDepthPlane);
 			if(boss == DataCache.EnemyType.BOSS_5)
@@ -556,7 +555,7 @@ public class DataStage : PanelData<DataStage>
 	private float 			minTimeToNextAsteroid = 1f;
 	float 					remainingTimeToNextAsteroid;
 	float					remainingSpawningTime;
-	float 					asteroidChance = new float();
+	float 					asteroidChance;
 	
 int[] asteroidIndex = new int[35];
 Vector3[] asteroidVelocity = new Vector3[35];
@@ -570,11 +569,10 @@ int asteroidCount;
 	private void pauseAsteroids()
 	{
 		asteroidCount = -1;
-		int enemyCount = EnemyList.Count;
-		for(int i=0; i<enemyCount; i++)
+		for(int i=0; i<EnemyList.Count; i++)
 		{
-			Meteor E = EnemyList[i].gameObject.GetComponent<Meteor>();
-			if(E != null)
+			Meteor meteor = EnemyList[i].gameObject.GetComponent<Meteor>();
+			if(meteor != null)
 			{
 				asteroidCount++;
 				Rigidbody rb = EnemyList[i].rigidbody;

@@ -100,7 +100,6 @@ public struct StageData
 	{
 		// The separator is an underscore, so no formatted value may contain one or loading
 		// misaligns the fields.
-		string stringData = string.Format (StageDataTemplate, Enabled, Clear, PerfectKill, PerfectHull, PerfectCoins, MaxLevel, MaxScore);
-		return stringData;
+		return string.Format (StageDataTemplate, Enabled, Clear, PerfectKill, PerfectHull, PerfectCoins, MaxLevel, MaxScore);
 	}
 }
