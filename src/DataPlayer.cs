@@ -1150,9 +1150,9 @@ public class DataPlayer : HelperHitEntity {
         }
     }
      
-    public void pickedUpBonus(EnemyBonus BonusType)
+    public void pickedUpBonus(EnemyBonus bonus)
     {   
-        switch (BonusType.EnemyItem)
+        switch (bonus.EnemyItem)
         {
             case EnemyProyectileType.Coin:
                 Data.Money += 1;
@@ -1168,7 +1168,7 @@ public class DataPlayer : HelperHitEntity {
             case EnemyProyectileType.HullRecoveryBonus:
             case EnemyProyectileType.EnergyChargeBonus:
             case EnemyProyectileType.CooldownBonus:
-                Data.AddBonus(BonusType.EnemyItem);
+                Data.AddBonus(bonus.EnemyItem);
                 break;
             case EnemyProyectileType.FullPowerup:
                 Data.AddBonus(EnemyProyectileType.CooldownBonus);
