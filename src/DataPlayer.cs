@@ -202,11 +202,11 @@ public class DataPlayer : HelperHitEntity {
     { 
         get 
         {
-            // Lazily created from effect pool item 22 and hidden at once, so the first Show only
+            // Lazily created from the effect pool and hidden at once, so the first Show only
             // happens on a bumper press.
             if (_atractionEffect == null)
             {
-                _atractionEffect = PanelData<DataCache>.i.Effects.ActivateItem(22) as EffectLoop;
+                _atractionEffect = PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.EffectType.PlayerShieldAtractor) as EffectLoop;
                 _atractionEffect.Relocate(myT);
                 _atractionEffect.Hide();
             }
@@ -325,9 +325,8 @@ public class DataPlayer : HelperHitEntity {
 
     private void RotateShip(Vector2 direction)
     {
-        // Reuses the 0.1 double-tap constant as a stick dead zone: smaller right-stick deflections
-        // leave the heading unchanged.
-        if (Mathf.Abs(direction.magnitude) > BASE_DOUBLE_TAP_MIN_DELAY)
+        // A dead zone: right-stick deflections of 0.1 or less leave the heading unchanged.
+        if (Mathf.Abs(direction.magnitude) > 0.1f)
         {
             lookAtPoint(new Vector3(myT.position.x + direction.x, myT.position.y + direction.y, myT.position.z));
         }
@@ -408,7 +407,7 @@ public class DataPlayer : HelperHitEntity {
             // would be recomputed on every read, which gives the same result.
             if (rightBound == -1f)
             {
-                rightBound = GameBounds.xMax + 25f;
+                rightBound = GameBounds.xMax + DataStage.BASE_GAMEBOUND_RIGHT_TOLERANCE;
             }
             return rightBound;
         }
@@ -420,7 +419,7 @@ public class DataPlayer : HelperHitEntity {
         {
             if (leftBound == -1f)
             {
-                leftBound = GameBounds.xMin - 25f;
+                leftBound = GameBounds.xMin - DataStage.BASE_GAMEBOUND_LEFT_TOLERANCE;
             }
             return leftBound;
         }
@@ -432,7 +431,7 @@ public class DataPlayer : HelperHitEntity {
         {
             if (topBound == -1f)
             {
-                topBound = GameBounds.yMax + 15f;
+                topBound = GameBounds.yMax + DataStage.BASE_GAMEBOUND_TOP_TOLERANCE;
             }
             return topBound;
         }
@@ -444,7 +443,7 @@ public class DataPlayer : HelperHitEntity {
         {
             if (bottomBound == -1f)
             {
-                bottomBound = GameBounds.yMin - SCREEN_VERTICAL_MARGIN;
+                bottomBound = GameBounds.yMin - DataStage.BASE_GAMEBOUND_BOTTOM_TOLERANCE;
             }
             return bottomBound;
         }
@@ -517,22 +516,22 @@ public class DataPlayer : HelperHitEntity {
             case 1:
             case 2:
                 ShootingEffects = new EffectLoop[1];
-                eLoop = PanelData<DataCache>.i.Effects.ActivateItem(4) as EffectLoop;
+                eLoop = PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.EffectType.Player_Shooting_Effect_Slow) as EffectLoop;
                 eLoop.Relocate(GunPosition);
                 ShootingEffects[0] = eLoop;
                 break;
             case 3:
             case 4:
                 ShootingEffects = new EffectLoop[3];
-                eLoop = PanelData<DataCache>.i.Effects.ActivateItem(5) as EffectLoop;
+                eLoop = PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.EffectType.Player_Shooting_Effect_Normal) as EffectLoop;
                 eLoop.Relocate(GunPosition);
                 ShootingEffects[0] = eLoop;
 
-                eLoop = PanelData<DataCache>.i.Effects.ActivateItem(4) as EffectLoop;
+                eLoop = PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.EffectType.Player_Shooting_Effect_Slow) as EffectLoop;
                 eLoop.Relocate(myLeftHelper);
                 ShootingEffects[1] = eLoop;
                 
-                eLoop = PanelData<DataCache>.i.Effects.ActivateItem(4) as EffectLoop;
+                eLoop = PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.EffectType.Player_Shooting_Effect_Slow) as EffectLoop;
                 eLoop.Relocate(myRightHelper);
                 ShootingEffects[2] = eLoop;
                 break;
@@ -540,15 +539,15 @@ public class DataPlayer : HelperHitEntity {
             case 6:
             case 7:
                 ShootingEffects = new EffectLoop[3];
-                eLoop = PanelData<DataCache>.i.Effects.ActivateItem(5) as EffectLoop;
+                eLoop = PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.EffectType.Player_Shooting_Effect_Normal) as EffectLoop;
                 eLoop.Relocate(GunPosition);
                 ShootingEffects[0] = eLoop;
 
-                eLoop = PanelData<DataCache>.i.Effects.ActivateItem(5) as EffectLoop;
+                eLoop = PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.EffectType.Player_Shooting_Effect_Normal) as EffectLoop;
                 eLoop.Relocate(myLeftHelper);
                 ShootingEffects[1] = eLoop;
                 
-                eLoop = PanelData<DataCache>.i.Effects.ActivateItem(5) as EffectLoop;
+                eLoop = PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.EffectType.Player_Shooting_Effect_Normal) as EffectLoop;
                 eLoop.Relocate(myRightHelper);
                 ShootingEffects[2] = eLoop;
                 break;
@@ -638,23 +637,23 @@ public class DataPlayer : HelperHitEntity {
         switch (bulletType)
         {
             case DataCache.PlayerBulletType.Homing:
-                return PanelData<DataCache>.i.PlayerBullets.ActivateItem(2);
+                return PanelData<DataCache>.i.PlayerBullets.ActivateItem((int)DataCache.PlayerBulletType.Homing);
             case DataCache.PlayerBulletType.CurvedCritical:
-                return PanelData<DataCache>.i.PlayerBullets.ActivateItem(4);
+                return PanelData<DataCache>.i.PlayerBullets.ActivateItem((int)DataCache.PlayerBulletType.CurvedCritical);
             case DataCache.PlayerBulletType.MultiShoot:
                 if (IsCritical)
                 {
-                    return PanelData<DataCache>.i.PlayerBullets.ActivateItem(4);
+                    return PanelData<DataCache>.i.PlayerBullets.ActivateItem((int)DataCache.PlayerBulletType.CurvedCritical);
                 }
-                return PanelData<DataCache>.i.PlayerBullets.ActivateItem(3);
+                return PanelData<DataCache>.i.PlayerBullets.ActivateItem((int)DataCache.PlayerBulletType.MultiShoot);
             case DataCache.PlayerBulletType.StraightCritical:
-                return PanelData<DataCache>.i.PlayerBullets.ActivateItem(1);
+                return PanelData<DataCache>.i.PlayerBullets.ActivateItem((int)DataCache.PlayerBulletType.StraightCritical);
             case DataCache.PlayerBulletType.StraightNormal:
                 if (IsCritical)
                 {
-                    return PanelData<DataCache>.i.PlayerBullets.ActivateItem(1);
+                    return PanelData<DataCache>.i.PlayerBullets.ActivateItem((int)DataCache.PlayerBulletType.StraightCritical);
                 }
-                return PanelData<DataCache>.i.PlayerBullets.ActivateItem(0);
+                return PanelData<DataCache>.i.PlayerBullets.ActivateItem((int)DataCache.PlayerBulletType.StraightNormal);
             default:
                 return null;
         }
@@ -935,11 +934,10 @@ public class DataPlayer : HelperHitEntity {
 
     public void addEnergy()
     {
-        float velocidadDisparo = 0f;
         // Higher weapon levels fire more bullets per cycle, so each event gives less energy.
         // Example: level 1 gives 1/1 = 1; level 4 gives 1/(4 + 0.99) ≈ 0.2. Level 0 would give
         // 1/(-0.33), a negative charge.
-        velocidadDisparo = 1f / (Data.WeaponLevel + (Data.WeaponLevel - 1) * 0.33f);
+        float velocidadDisparo = 1f / (Data.WeaponLevel + (Data.WeaponLevel - 1) * 0.33f);
         
         float energiaNew = 0f;
         if (PanelData<DataGame>.i.Debug)
@@ -974,7 +972,7 @@ public class DataPlayer : HelperHitEntity {
         
         Data.ChargedEnergy += Energy;
 
-        PanelData<DataGame>.i.Log(string.Format("Charged {0} energy, current charge {1}/{2} ({3:P0})", Energy / 1f, Data.ChargedEnergy, Data.MaxEnergy, Data.FilledEnergy));
+        PanelData<DataGame>.i.Log(string.Format("Charged {0} energy, current charge {1}/{2} ({3:P0})", Energy, Data.ChargedEnergy, Data.MaxEnergy, Data.FilledEnergy));
     }
 
     public override void applyHit(float Damage, Vector3 impactPoint, bool physical)
@@ -1054,7 +1052,7 @@ public class DataPlayer : HelperHitEntity {
         setNormalMatcap();
         toggleMeshVisibility(false);
         Data.ClearAllBonus();
-        EffectOneShoot effect = PanelData<DataCache>.i.Effects.ActivateItem(3) as EffectOneShoot;
+        EffectOneShoot effect = PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.EffectType.Explosion_Player) as EffectOneShoot;
         effect.Reset(myT.position);
         
         atractionEffect.Hide();
@@ -1152,16 +1150,15 @@ public class DataPlayer : HelperHitEntity {
         }
     }
      
-    public void pickedUpBonus(EnemyBonus BonusType)
+    public void pickedUpBonus(EnemyBonus bonus)
     {   
-        switch (BonusType.EnemyItem)
+        switch (bonus.EnemyItem)
         {
             case EnemyProyectileType.Coin:
                 Data.Money += 1;
                 break;
             case EnemyProyectileType.EliteCoin:
-                // Elite coins reuse the charge constant, worth 10 money.
-                Data.Money += BASE_CHARGE_AMMOUNT;
+                Data.Money += 10;
                 break;
             case EnemyProyectileType.BossCoin:
                 Data.Money += 100;
@@ -1171,7 +1168,7 @@ public class DataPlayer : HelperHitEntity {
             case EnemyProyectileType.HullRecoveryBonus:
             case EnemyProyectileType.EnergyChargeBonus:
             case EnemyProyectileType.CooldownBonus:
-                Data.AddBonus(BonusType.EnemyItem);
+                Data.AddBonus(bonus.EnemyItem);
                 break;
             case EnemyProyectileType.FullPowerup:
                 Data.AddBonus(EnemyProyectileType.CooldownBonus);
