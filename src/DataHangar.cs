@@ -644,7 +644,7 @@ public class DataHangar : PanelData<DataHangar> {
 	{
 		// The boss costs a quarter of the AmmoDamage price at the simple stage level.
 		decimal price = Stats.GetPrice(Stats.StatType.AmmoDamage, GetStageLevelFromHangarStats(true))
-            * (new Decimal(25, 0,0,false, 2)); // 25*10^-2 = 0.25
+            * 0.25m;
 		return price;
 	}
 
