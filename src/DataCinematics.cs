@@ -240,9 +240,8 @@ public class DataCinematics : PanelData<DataCinematics>
         EffectSprite explosion = null;
 
         //Explode the player
-        explosion = PanelData<DataCache>.i.Effects.ActivateItem(1) as EffectSprite;
-        // The explosion is taken from pool index 1 of the effects pool and put at the player's
-        // current position.
+        explosion = PanelData<DataCache>.i.Effects.ActivateItem((int)DataCache.EffectType.ExplosionCrossElite) as EffectSprite;
+        // The elite cross explosion is put at the player's current position.
         explosion.Reset(DataPlayer.i.myT.position);
         PanelData<DataMusic>.i.PlayFx(DataMusic.FXTrackFiles.BossExploded);
     }
