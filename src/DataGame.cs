@@ -131,8 +131,7 @@ public class DataGame : PanelData<DataGame> {
 		}
 			
 		yield return new WaitForSeconds(1);	
-		int length = cachedItems.Count;
-		for (int i = 0; i < length; i++) {
+		for (int i = 0; i < cachedItems.Count; i++) {
 			cachedItems[i].Kill();
 			current++;
 			PanelUI<UITitle>.UI.setProgress(current / total);
