@@ -447,9 +447,9 @@ public class DataSettings : PanelData<DataSettings> {
 		return PreviewLabs.PlayerPrefs.GetFloat(KEY_FX, DefaultFxVolume);
 	}
 	
-	public void SetFxVolume(float newSensibility)
+	public void SetFxVolume(float newVolume)
 	{
-		PreviewLabs.PlayerPrefs.SetFloat(KEY_FX, newSensibility);
+		PreviewLabs.PlayerPrefs.SetFloat(KEY_FX, newVolume);
 		PreviewLabs.PlayerPrefs.Flush();
 	}
 	
