@@ -126,7 +126,7 @@ public static class Stats
 		int slots = Stats.ShipBaseSlots;
 		for (int i = 1; i <= Rank; i++)
 		{
-			slots += Mathf.FloorToInt((int) (i / 2));	
+			slots += Mathf.FloorToInt(i / 2);	
 		}
 
 		// Ranks reach ShipRankBase + ShipRankMax (9) only at the very top, so the premium slots
