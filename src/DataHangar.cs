@@ -432,16 +432,16 @@ public class DataHangar : PanelData<DataHangar> {
 		// Every cached level is reloaded from settings, so values set on this object and not saved
 		// are overwritten here.
 		Money =  PanelData<DataSettings>.i.GetHangarMoney();
-		CriticalChanceLevel = PanelData<DataSettings>.i.GetStatLevel("HANGAR_CRITICALCHANCE");
-		CriticalDamageLevel = PanelData<DataSettings>.i.GetStatLevel("HANGAR_CRITICALDAMAGE");
-		AmmoDamageLevel = PanelData<DataSettings>.i.GetStatLevel("HANGAR_AMMODAMAGE");
-		AmmoSpeedLevel = PanelData<DataSettings>.i.GetStatLevel("HANGAR_AMMOSPEED");
-		ShieldResistanceLevel = PanelData<DataSettings>.i.GetStatLevel("HANGAR_SHIELDRESISTANCE");
-		ShieldRecoveryLevel = PanelData<DataSettings>.i.GetStatLevel("HANGAR_SHIELDRESISTANCE");
-		SpecialChargeLevel = PanelData<DataSettings>.i.GetStatLevel("HANGAR_SPECIALCHARGE");
-		SpecialDurationLevel = PanelData<DataSettings>.i.GetStatLevel("HANGAR_SPECIALDURATION");
-		WeaponCooldownLevel =  PanelData<DataSettings>.i.GetStatLevel("HANGAR_WEAPONCOOLDOWN");
-		WeaponModelLevel =  PanelData<DataSettings>.i.GetStatLevel("HANGAR_WEAPONMODEL");
+		CriticalChanceLevel = PanelData<DataSettings>.i.GetStatLevel(DataSettings.KEY_HANGAR_CRITICALCHANCE);
+		CriticalDamageLevel = PanelData<DataSettings>.i.GetStatLevel(DataSettings.KEY_HANGAR_CRITICALDAMAGE);
+		AmmoDamageLevel = PanelData<DataSettings>.i.GetStatLevel(DataSettings.KEY_HANGAR_AMMODAMAGE);
+		AmmoSpeedLevel = PanelData<DataSettings>.i.GetStatLevel(DataSettings.KEY_HANGAR_AMMOSPEED);
+		ShieldResistanceLevel = PanelData<DataSettings>.i.GetStatLevel(DataSettings.KEY_HANGAR_SHIELDRESISTANCE);
+		ShieldRecoveryLevel = PanelData<DataSettings>.i.GetStatLevel(DataSettings.KEY_HANGAR_SHIELDRESISTANCE);
+		SpecialChargeLevel = PanelData<DataSettings>.i.GetStatLevel(DataSettings.KEY_HANGAR_SPECIALCHARGE);
+		SpecialDurationLevel = PanelData<DataSettings>.i.GetStatLevel(DataSettings.KEY_HANGAR_SPECIALDURATION);
+		WeaponCooldownLevel =  PanelData<DataSettings>.i.GetStatLevel(DataSettings.KEY_HANGAR_WEAPONCOOLDOWN);
+		WeaponModelLevel =  PanelData<DataSettings>.i.GetStatLevel(DataSettings.KEY_HANGAR_WEAPONMODEL);
 		setSkillStatusFromText(PanelData<DataSettings>.i.GetSkillStatus());
 	}
 
@@ -483,8 +483,8 @@ public class DataHangar : PanelData<DataHangar> {
 				// newLevel and is written to storage for both keys.
 				AmmoDamageLevel = newLevel = ++AmmoDamageLevel;
 				AmmoSpeedLevel++;
-				PanelData<DataSettings>.i.SetStatValue("HANGAR_AMMODAMAGE", newLevel);
-                PanelData<DataSettings>.i.SetStatValue("HANGAR_AMMOSPEED", newLevel);
+				PanelData<DataSettings>.i.SetStatValue(DataSettings.KEY_HANGAR_AMMODAMAGE, newLevel);
+                PanelData<DataSettings>.i.SetStatValue(DataSettings.KEY_HANGAR_AMMOSPEED, newLevel);
 
                 checkUpgradedAndPlaySound(Stats.StatType.AmmoDamage, Stats.StatType.AmmoSpeed, newLevel);
 			break;
@@ -492,32 +492,32 @@ public class DataHangar : PanelData<DataHangar> {
 			case Stats.StatType.CriticalDamage:
 				CriticalChanceLevel = newLevel = ++CriticalChanceLevel;
 				CriticalDamageLevel++;
-				PanelData<DataSettings>.i.SetStatValue("HANGAR_CRITICALCHANCE", newLevel);
-				PanelData<DataSettings>.i.SetStatValue("HANGAR_CRITICALDAMAGE", newLevel);
+				PanelData<DataSettings>.i.SetStatValue(DataSettings.KEY_HANGAR_CRITICALCHANCE, newLevel);
+				PanelData<DataSettings>.i.SetStatValue(DataSettings.KEY_HANGAR_CRITICALDAMAGE, newLevel);
                 checkUpgradedAndPlaySound(Stats.StatType.CriticalChance, Stats.StatType.CriticalDamage, newLevel);
 			break;
 			case Stats.StatType.ShieldResistance:
 			case Stats.StatType.ShieldRecovery:
 				ShieldRecoveryLevel = newLevel = ++ShieldRecoveryLevel;
 				ShieldResistanceLevel++;
-				PanelData<DataSettings>.i.SetStatValue("HANGAR_SHIELDRESISTANCE", newLevel);
-				PanelData<DataSettings>.i.SetStatValue("HANGAR_SHIELDRESISTANCE", newLevel);
+				PanelData<DataSettings>.i.SetStatValue(DataSettings.KEY_HANGAR_SHIELDRESISTANCE, newLevel);
+				PanelData<DataSettings>.i.SetStatValue(DataSettings.KEY_HANGAR_SHIELDRESISTANCE, newLevel);
                 checkUpgradedAndPlaySound(Stats.StatType.ShieldRecovery, Stats.StatType.ShieldResistance, newLevel);
 			break;
 			case Stats.StatType.SpecialCharge:
 			case Stats.StatType.SpecialDuration:
 				SpecialChargeLevel = newLevel = ++SpecialChargeLevel;
 				SpecialDurationLevel++;
-				PanelData<DataSettings>.i.SetStatValue("HANGAR_SPECIALCHARGE", newLevel);
-				PanelData<DataSettings>.i.SetStatValue("HANGAR_SPECIALDURATION", newLevel);
+				PanelData<DataSettings>.i.SetStatValue(DataSettings.KEY_HANGAR_SPECIALCHARGE, newLevel);
+				PanelData<DataSettings>.i.SetStatValue(DataSettings.KEY_HANGAR_SPECIALDURATION, newLevel);
                 checkUpgradedAndPlaySound(Stats.StatType.SpecialCharge, Stats.StatType.SpecialDuration, newLevel);
 			break;
 			case Stats.StatType.WeaponCooldown:
 			case Stats.StatType.WeaponModel:
 				WeaponModelLevel = newLevel = ++WeaponModelLevel;
 				WeaponCooldownLevel++;
-				PanelData<DataSettings>.i.SetStatValue("HANGAR_WEAPONCOOLDOWN", newLevel);
-				PanelData<DataSettings>.i.SetStatValue("HANGAR_WEAPONMODEL", newLevel);
+				PanelData<DataSettings>.i.SetStatValue(DataSettings.KEY_HANGAR_WEAPONCOOLDOWN, newLevel);
+				PanelData<DataSettings>.i.SetStatValue(DataSettings.KEY_HANGAR_WEAPONMODEL, newLevel);
                 checkUpgradedAndPlaySound(Stats.StatType.WeaponCooldown, Stats.StatType.WeaponModel, newLevel);
 			break;
 		}
