@@ -76,7 +76,7 @@ public class DataConfigureControls : PanelData<DataConfigureControls> {
 		runtimePad = testDev;
 		InControl.InputManager.AttachDevice(testDev);
 		
-		_pad = testDev as InControl.UnityInputDevice;
+		_pad = testDev;
 		InControl.InputManager.ActiveDevice = _pad;
 	}
 
