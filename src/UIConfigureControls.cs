@@ -343,7 +343,7 @@ public class UIConfigureControls : PanelUI<UIConfigureControls>
         InvertSkipItem.SetActive(true);
         yield return StartCoroutine(flipLeftStickVertical());
         yield return StartCoroutine(flipRightStickVertical());
-        yield return StartCoroutine(flipDPaVertical());
+        yield return StartCoroutine(flipDPadVertical());
 
         InvertSkipItem.SetActive(false);
     }
@@ -504,7 +504,7 @@ public class UIConfigureControls : PanelUI<UIConfigureControls>
         yield return new WaitForEndOfFrame();
     }
 
-    IEnumerator flipDPaVertical()
+    IEnumerator flipDPadVertical()
     {
         MessageLabel.text = Localization.instance.Get("FLIPDPADVERTICAL");
 
