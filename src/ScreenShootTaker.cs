@@ -11,10 +11,10 @@ public class ScreenShootTaker : MonoBehaviour
 
     void Update()
     {
-        bool PressedCurrentLine = Input.GetKeyDown(KeyCode.P);
+        bool PressedCurrentSize = Input.GetKeyDown(KeyCode.P);
         bool PressedOversized = Input.GetKeyDown(KeyCode.O);
 
-        if (PressedCurrentLine || PressedOversized)
+        if (PressedCurrentSize || PressedOversized)
         {
             // keyPressedLast blocks repeat captures until a frame passes with no key down.
             if (!keyPressedLast)
@@ -33,10 +33,10 @@ public class ScreenShootTaker : MonoBehaviour
 
                 Camera[] allCameras = FindObjectsOfType(typeof(Camera)) as Camera[];
 
-                int iterator = 0;
+                int minDepthIndex = 0;
 
                 // ORDENAR LOS CAMARAS
-                var orderedCameras = new System.Collections.Generic.List<int>();
+                var usedIndices = new System.Collections.Generic.List<int>();
                 var sortedCameras = new System.Collections.Generic.List<Camera>();
                 // Selection sort by camera depth, lowest first; used indices are skipped so equal
                 // depths each get taken once.
@@ -45,17 +45,17 @@ public class ScreenShootTaker : MonoBehaviour
                     float minDepth = System.Single.MaxValue;
                     for (int t = 0; t < allCameras.Length; t++)
                     {
-                        if (orderedCameras.Contains(t))
+                        if (usedIndices.Contains(t))
                             continue;
 
                         if (allCameras[t].depth < minDepth)
                         {
-                            iterator = t;
+                            minDepthIndex = t;
                             minDepth = allCameras[t].depth;
                         }
                     }
-                    orderedCameras.Add(iterator);
-                    sortedCameras.Add(allCameras[iterator]);
+                    usedIndices.Add(minDepthIndex);
+                    sortedCameras.Add(allCameras[minDepthIndex]);
                 }
                 allCameras = sortedCameras.ToArray();
 
