@@ -44,9 +44,9 @@ public class HelperStatsGraph : MonoBehaviour
 		
 		// Each corner is scaled against the largest level, so the biggest stat always reaches
 		// Size; e.g. levels 0,1,3 become 1,2,4 and give 1.75, 3.5, 7 with Size 7.
-		float EngineValue = Size * ((float)EngineLevel/max);
-		float AmmoValue = Size * ((float)AmmoLevel/max);
-		float WeaponValue = Size * ((float)WeaponLevel/max);
+		float EngineValue = Size * (EngineLevel/max);
+		float AmmoValue = Size * (AmmoLevel/max);
+		float WeaponValue = Size * (WeaponLevel/max);
 
 		// The one mesh is made once and refilled on each update, so no old mesh is left behind.
 		if (statMesh == null) { statMesh = new Mesh (); }
