@@ -16,8 +16,6 @@ public class UICampaign : PanelUI<UICampaign>
     public Color UnselectedGroupColor = new Color(0.5f, 0.5f, 0.5f, 1);
     public float GamepadDisplacement = 8f;
 
-    public UICampaign() { }
-
     public override void PreEnabledUI()
     {
         Log("Setting campaign stages status");
@@ -117,7 +115,7 @@ public class UICampaign : PanelUI<UICampaign>
         if (WorldPositions.Length > WorldIndex)
         {
             // Restores the position bar to this world's remembered gamepad stage.
-            WorldPositions[WorldIndex].UpdatePosition(currentStage[WorldIndex] * 1f);
+            WorldPositions[WorldIndex].UpdatePosition(currentStage[WorldIndex]);
         }
     }
 
@@ -356,7 +354,7 @@ public class UICampaign : PanelUI<UICampaign>
 
         stage.SelfUI.IsOn = true;
 
-        WorldPositions[currentWorld].UpdatePosition(currentStage[currentWorld] * 1f);
+        WorldPositions[currentWorld].UpdatePosition(currentStage[currentWorld]);
     }
 
     /// <summary>
