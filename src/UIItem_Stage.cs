@@ -32,7 +32,7 @@ public class UIItem_Stage : UIItem
 
     public override void UpdateUI()
     {
-        checkStateChanged((tk2dUIToggleButton)SelfUI);
+        checkStateChanged(SelfUI);
     }
 
     public override void checkStateChanged(tk2dUIToggleButton button)
