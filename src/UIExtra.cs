@@ -65,11 +65,11 @@ public class UIExtra : PanelUI<UIExtra>
         stage.CheckNewStatus();
         // Each item starts at x = DistanceToEnterItems and eases to x = 0. With the defaults, each
         // item takes between 0.25 and 0.5 seconds, so the items arrive staggered.
-        Vector3 endPosiotn = stage.transform.localPosition;
-        endPosiotn.x = 0f;
-        Vector3 newPosition = new Vector3(DistanceToEnterItems, endPosiotn.y, endPosiotn.z);
+        Vector3 endPosition = stage.transform.localPosition;
+        endPosition.x = 0f;
+        Vector3 newPosition = new Vector3(DistanceToEnterItems, endPosition.y, endPosition.z);
         stage.transform.localPosition = newPosition;
-        stage.gameObject.MoveTo(endPosiotn, BaseTimeToEnterItems + Random.Range(0f, RandomTimeToEnterItems), 0f,
+        stage.gameObject.MoveTo(endPosition, BaseTimeToEnterItems + Random.Range(0f, RandomTimeToEnterItems), 0f,
             EaseType.easeOutSine, true);
     }
 
