@@ -292,9 +292,9 @@ public class UIItem_Skill : UIItem
 	{
 		Vector3 defaultLocalPosition = AnimDummy.transform.localPosition;
 		defaultLocalPosition.x = 0;
-        Vector3 targetLocalPosition = new Vector3(DistanceToEnterItems, defaultLocalPosition.y, defaultLocalPosition.z);
+        Vector3 startLocalPosition = new Vector3(DistanceToEnterItems, defaultLocalPosition.y, defaultLocalPosition.z);
 		
-		AnimDummy.transform.localPosition = targetLocalPosition;
+		AnimDummy.transform.localPosition = startLocalPosition;
 		
 		AnimDummy.gameObject.MoveTo(defaultLocalPosition, BaseTimeToEnterItems + Random.Range(0.0f, RandomTimeToEnterItems), 0, EaseType.easeOutSine, true);
 		checkNewSkill();
